@@ -1,0 +1,13 @@
+namespace DataAccess
+{
+    public enum DepositErrorType
+    {
+        UserInfo,
+        ImageKeyUpload,
+        FrontImageUpload,
+        BackImageUpload,
+        OverLimit,
+        Verification,
+        Finalize
+    }
+}
