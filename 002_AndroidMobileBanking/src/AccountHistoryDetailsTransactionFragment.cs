@@ -8,7 +8,7 @@ using AndroidMobileBanking;
 using AndroidX.Fragment.App;
 using DataAccess;
 using DeviceBanking.DTO;
-using Settings = DataAccess.Settings;
+using Settings = AndroidMobileBanking.Settings;
 
 namespace AndroidMobileBanking
 {

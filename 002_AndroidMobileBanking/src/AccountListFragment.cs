@@ -7,7 +7,7 @@ using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using DataAccess;
 using DeviceBanking.DTO;
-using Settings = DataAccess.Settings;
+using Settings = AndroidMobileBanking.Settings;
 
 namespace AndroidMobileBanking
 {

@@ -12,6 +12,7 @@ using DeviceBanking.DTO;
 using Java.IO;
 using Java.Lang;
 using Com.Github.Barteksc.Pdfviewer;
+using static AndroidMobileBanking.AndroidMobileBanking;
 
 namespace AndroidMobileBanking
 {

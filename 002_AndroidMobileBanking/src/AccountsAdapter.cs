@@ -15,6 +15,7 @@ using Color = Android.Graphics.Color;
 using DeviceBanking.DTO;
 using System.Collections.Generic;
 using System.Linq;
+using static AndroidMobileBanking.AndroidMobileBanking;
 
 namespace AndroidMobileBanking
 {

@@ -15,6 +15,7 @@ using DeviceBanking.DTO;
 using System;
 using System.Threading.Tasks;
 using static Android.App.ActionBar;
+using MainActivity = AndroidMobileBanking.AndroidMobileBanking;
 
 namespace AndroidMobileBanking
 {

@@ -171,7 +171,7 @@ namespace AndroidMobileBanking
 				{
 					// The fetch runs off the UI thread. The await resumes on the UI thread, so the
 					// views can be touched afterwards.
-					await Task.Run(() => { destinations = TransactionManager.GetTravelMemoDestinations(); });
+					await Task.Run(() => { destinations = TransactionManager.GetTravelMemoDestinations(theCard); });
 				}
 				 
 				progressBar.Visibility = ViewStates.Gone;

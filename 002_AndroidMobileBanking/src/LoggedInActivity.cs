@@ -704,7 +704,7 @@ namespace AndroidMobileBanking
                 {
                     currentFragmentType = MenuFragmentTypes.MenuFragmentType.NonMenuFragment;
 
-                    ChangePasswordFragment changePasswordFragment = new ChangePasswordFragment(ShowAccountsScreen, changePasswordResponse, showBack: true);
+                    ChangePasswordFragment changePasswordFragment = new ChangePasswordFragment(ShowAccountsScreen, changePasswordResponse, showCancel: true);
                     ShowFragment(changePasswordFragment);
                 })
                 .SetNegativeButton("Later", (a, c) =>

@@ -209,7 +209,7 @@ namespace AndroidMobileBanking
                             // The date is saved as soon as the dialog appears, not when a button
                             // is tapped, so reopening the app on the same day does not prompt
                             // again.
-                            DataAccess.Settings.Instance.NotifyUpdateLastDateShown = System.DateTime.Today.Date.ToString();
+                            Settings.Instance.NotifyUpdateLastDateShown = System.DateTime.Today.Date.ToString();
                         }
 
                     }

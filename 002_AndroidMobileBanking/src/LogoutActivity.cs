@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using FragmentTransaction = AndroidX.Fragment.App.FragmentTransaction;
+using MobileBanking = AndroidMobileBanking;
 
 namespace AndroidMobileBanking {
     /// <summary>

@@ -9,6 +9,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Fragment = AndroidX.Fragment.App.Fragment;
+using MobileBanking = AndroidMobileBanking;
 
 namespace AndroidMobileBanking {
     /// <summary>

@@ -11,6 +11,7 @@ using System.Xml;
 using AndroidMobileBanking;
 using AndroidX.Fragment.App;
 using Android.Net;
+using Utilities = AndroidMobileBanking.AndroidMobileBanking;
 
 namespace AndroidMobileBanking
 {

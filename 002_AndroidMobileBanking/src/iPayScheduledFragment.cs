@@ -15,6 +15,7 @@ using DataAccess.wrBillPayService;
 using DeviceBanking.DTO;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using FragmentTransaction = AndroidX.Fragment.App.FragmentTransaction;
+using Payment = DataAccess.wrBillPayService.Payment;
 
 namespace AndroidMobileBanking
 {
@@ -236,7 +237,7 @@ namespace AndroidMobileBanking
         {
             // The sender's adapter is read at click time, so the row comes from whichever list is
             // shown now.
-            iPayScheduledAdapter temp = (iPayScheduledAdapter)(((AdapterView)sender).Adapter);
+            iPayScheduledAdapter temp = (iPayScheduledAdapter)(((ListView)sender).Adapter);
 
             Payment payment = temp.GetRow(e.Position);
 
