@@ -10,7 +10,11 @@ namespace DeviceBanking.DTO
         MasterCard,
         Visa,
         Amex,
-        Other
+        Other,
+        CreditCard,
+        DebitCard,
+        Certificate,
+        ATM
     }
 
     /// <summary>
@@ -32,7 +36,9 @@ namespace DeviceBanking.DTO
         FirstTimeLogon,
         DeviceBankingDisabled,
         MKComplete = 10,
-        TwoStepVerificationChallenge = 11
+        TwoStepVerificationChallenge = 11,
+        EnterPasscode = 12,
+        MKQuestions = 13
     }
 
     /// <summary>
@@ -44,7 +50,13 @@ namespace DeviceBanking.DTO
         PhoneApp,
 
         // Tablet Application
-        TabletApp
+        TabletApp,
+
+        // Android application
+        Android,
+
+        // Native mobile client
+        MobileNative
     }
 
     /// <summary>
@@ -55,7 +67,12 @@ namespace DeviceBanking.DTO
         None,
         DeviceBanking,
         MobileDeposit,
-        Both
+        Both,
+        Banking = DeviceBanking,
+        Login = DeviceBanking,
+        User = DeviceBanking,
+        Deposit = MobileDeposit,
+        RemoteDeposit = MobileDeposit
     }
 
     /// <summary>
@@ -82,7 +99,14 @@ namespace DeviceBanking.DTO
         Last6Months = 11,
         Last12Months = 12,
         Last18Months = 13,
-        SinceLastLogin = 14
+        SinceLastLogin = 14,
+        Advanced = None,
+        LastWeek = Last7Days,
+        Last180Days = Last6Months,
+        Last365Days = Last12Months,
+        Last545Days = Last18Months,
+        ThisMonth = MonthToDate,
+        LifeOfAccount = LifeToDate
     }
 
     /// <summary>
@@ -92,7 +116,9 @@ namespace DeviceBanking.DTO
     {
         None,
         Front,
-        Back
+        Back,
+        CheckFront = Front,
+        CheckBack = Back
     }
 
     public enum MultiKeyAnswerType
@@ -104,7 +130,14 @@ namespace DeviceBanking.DTO
         Text,
         Password,
         None,
-        Pin
+        Pin,
+        MultipleChoice = Index,
+        FreeForm = Text,
+        Response = Text,
+        MaskedResponse = Password,
+        Code = Pin,
+        NoAnswer = None,
+        NoCall = None
     }
 
     public enum MultiKeyQuestionType
@@ -132,7 +165,11 @@ namespace DeviceBanking.DTO
         InlineText,
         Pdf,
         Text,
-        Markdown
+        Markdown,
+        HTMLLink,
+        PDFBase64,
+        HTML = Html,
+        PDF = Pdf
     }
 
     public enum ProjectStepAnswerType
@@ -144,7 +181,10 @@ namespace DeviceBanking.DTO
         Text,
         Date,
         Numeric,
-        Currency
+        Currency,
+        Percentage,
+        Calendar = Date,
+        Number = Numeric
     }
 
     public enum ProjectStepType
@@ -163,7 +203,10 @@ namespace DeviceBanking.DTO
         /// None sits between other members, so it is not 0; appending kept earlier values fixed.
         /// </summary>
         None,
-        eNoticeAccounts
+        eNoticeAccounts,
+        EStatementAccounts = eStatementAccounts,
+        SurveyQuestions = SurveyQuestion,
+        ENoticeAccounts = eNoticeAccounts
     }
 
     /// <summary>
@@ -195,7 +238,29 @@ namespace DeviceBanking.DTO
         OffersAndAgreements,
         ChangeAddress,
         TwoStepVerification,
-        ChangeUserID
+        ChangeUserID,
+        Unknown = NoChallenge,
+        AccountInformationScreen = AccountList,
+        ACCOUNTS = AccountList,
+        Summary = AccountSummary,
+        HISTORY = AccountHistory,
+        Statements = OnlineStatements,
+        HIST_DETAIL_SCREEN = ViewCheck,
+        QuickTransferScreen = Transfers,
+        DepositScreen = Deposits,
+        BillPayScreen = BillPay,
+        CardControlScreen = CardControl,
+        DocumentScreen = Documents,
+        MoneyDesktopScreen = MoneyDesktop,
+        P2PScreen = P2P,
+        MessagesScreen = Messages,
+        eAlertsScreen = eAlerts,
+        TransferApprovalScreen = Authorize,
+        UserAdminScreen = UserAdmin,
+        EPasswordSettingsPage = ChangePassword,
+        ConfirmEmailScreen = ChangeEmail,
+        EChangeAddressPage = ChangeAddress,
+        EChangeUserIDPage = ChangeUserID
     }
 
 
@@ -207,7 +272,8 @@ namespace DeviceBanking.DTO
         All,
         Debit,
         Credit,
-        Check
+        Check,
+        Tax
     }
 
     /// <summary>
@@ -222,7 +288,9 @@ namespace DeviceBanking.DTO
         IRA,
         HomeEquity,
         ReadyReserve,
-        CD
+        CD,
+        ONE_LINE,
+        N_LINER
     }
 
     /// <summary>
@@ -236,7 +304,8 @@ namespace DeviceBanking.DTO
         Monthly,
         Quarterly,
         SemiAnnually,
-        Annually
+        Annually,
+        OneTime
     }
 
     /// <summary>
@@ -256,7 +325,11 @@ namespace DeviceBanking.DTO
         EqualTo,
         LessThan,
         GreaterThan,
-        Between
+        Between,
+        IsEqualTo = EqualTo,
+        IsLessThan = LessThan,
+        IsGreaterThan = GreaterThan,
+        IsBetween = Between
     }
 
     public enum eAlertTemplateType
@@ -294,5 +367,27 @@ namespace DeviceBanking.DTO
         HOME_EQUITY = 600,
         READY_RESERVE = 700,
         CD = 800,
+        Checking = DDA,
+        Demand = DDA,
+        Savings = SAV,
+        Saving = SAV,
+        Share = SAV,
+        Loan = LOAN,
+        Loans = LOAN,
+        PersonalLoan = 301,
+        ConsumerLoan = PersonalLoan,
+        Mortgage = 302,
+        SBA = 303,
+        IRA = 503,
+        CertificateOfDeposit = CD,
+        Certificates = CD,
+        LineOfCredit = READY_RESERVE,
+        LOC = READY_RESERVE,
+        LOC_AddOn = 701,
+        LOC_BaseAcct = 702,
+        CreditCard = 900,
+        Credit = CreditCard,
+        BarClear = 1000,
+        Vault = 1100,
     }
 }
