@@ -8,6 +8,7 @@ namespace DataAccess
         BackImageUpload,
         OverLimit,
         Verification,
-        Finalize
+        Finalize,
+        UnknownFinalizeReturn
     }
 }

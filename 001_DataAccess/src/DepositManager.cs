@@ -360,6 +360,9 @@ namespace DataAccess
             }
             finally
             {
+                // The deposit screen reports a failed finalize under UnknownFinalizeReturn.
+                if (Errors.ContainsKey(DepositErrorType.Finalize))
+                    AddError(DepositErrorType.UnknownFinalizeReturn, Errors[DepositErrorType.Finalize]);
                 // The pending list is discarded whether the call succeeds, fails or throws, so
                 // failed deposits must be verified again.
                 PendingDeposits = new List<DepositItem>();

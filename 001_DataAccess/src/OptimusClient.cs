@@ -22,8 +22,7 @@ namespace DataAccess
                     Transport = new HttpTransportSecurity()
                     {
                         ClientCredentialType = HttpClientCredentialType.None,
-                        ProxyCredentialType = HttpProxyCredentialType.None,
-                        Realm = ""
+                        ProxyCredentialType = HttpProxyCredentialType.None
                     }
                 },
                 ReaderQuotas = new System.Xml.XmlDictionaryReaderQuotas { MaxArrayLength = 2147483646, MaxStringContentLength = 5242880 },
@@ -32,7 +31,7 @@ namespace DataAccess
                 ReceiveTimeout = new TimeSpan(0,0,10)
             };
 
-            EndpointAddress address = new EndpointAddress("https://services.example/Optimus/Optimus.svc");
+            EndpointAddress address = new EndpointAddress(SettingsManager.OptimusAddress);
 
             channel = new OptimusServiceClient(bind, address);
             // Opened at construction, so a failure shows up here, not on the first call. Dispose

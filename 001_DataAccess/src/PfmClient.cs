@@ -22,8 +22,7 @@ namespace DataAccess
                     Transport = new HttpTransportSecurity()
                     {
                         ClientCredentialType = HttpClientCredentialType.None,
-                        ProxyCredentialType = HttpProxyCredentialType.None,
-                        Realm = ""
+                        ProxyCredentialType = HttpProxyCredentialType.None
                     }
                 },
                 ReaderQuotas = new System.Xml.XmlDictionaryReaderQuotas() { MaxArrayLength = 2147483646, MaxStringContentLength = 5242880 },

@@ -11,6 +11,11 @@ namespace DataAccess
     /// </summary>
     public static class SettingsManager
     {
+        /// <summary>
+        /// Address of the Optimus service that GetInstanceID and GetBankURL ask first.
+        /// </summary>
+        public static string OptimusAddress { get; set; } = "https://services.example/Optimus/Optimus.svc";
+
         //PFM properties
         public static string InstanceID { get; set; }
         public static string SetUrlPath { get; set; }

@@ -9,7 +9,9 @@ using DataAccess.wrBillPayService;
 using DeviceBanking.DTO;
 using System.Diagnostics;
 using System.IO;
-using DataAccess.Requests;
+using Account = DeviceBanking.DTO.Account;
+using Payment = DataAccess.wrBillPayService.Payment;
+using Payee = DataAccess.wrBillPayService.Payee;
 
 namespace DataAccess
 {
@@ -1361,7 +1363,7 @@ namespace DataAccess
             }
         }
 
-        public static List<Account> GetBillPayAccounts(User user, AccountTypes type)
+        public static List<wrBillPayService.Account> GetBillPayAccounts(User user, AccountTypes type)
         {
             try
             {
@@ -1374,13 +1376,13 @@ namespace DataAccess
                 }
                 // A null response gives an empty list. A response whose result array is null
                 // throws in ToList and is handled in the catch.
-                return response == null ? new List<Account>() : response.GetAccountListResult.ToList();
+                return response == null ? new List<wrBillPayService.Account>() : response.GetAccountListResult.ToList();
             }
             catch (Exception ex)
             {
                 LogException(ex);
                 BillPayResult = ex.Message;
-                return new List<Account>();
+                return new List<wrBillPayService.Account>();
             }
         }
 

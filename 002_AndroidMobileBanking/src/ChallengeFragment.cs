@@ -18,7 +18,6 @@ using AndroidX.Core.View;
 using AndroidX.Fragment.App;
 using DeviceBanking.DTO;
 using DataAccess;
-using DataAccess.ErrorMessages;
 using ColorStateList = Android.Content.Res.ColorStateList;
 
 namespace AndroidMobileBanking

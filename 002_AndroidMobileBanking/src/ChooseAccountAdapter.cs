@@ -71,7 +71,7 @@ namespace AndroidMobileBanking
             }
             else
             {
-                if (item.Type == AccountTypeEnum.Loan || item.Type == AccountTypeEnum.ConsumerLoan)
+                if (item.Type == AcctType.Loan || item.Type == AcctType.ConsumerLoan)
                 {
                     // A missing payoff amount is shown as zero, e.g. "$0.00", not left blank.
                     Double amt = 0.0;

@@ -329,7 +329,7 @@ namespace AndroidMobileBanking
 						grfaCd = transfer.GrfaCd;
 						// For a loan, the to account call above has already shown the option row;
 						// this sets the option text from the stored value.
-						if (transfer.ToAccountType == DeviceBanking.DTO.Enums.ADS_AT.LOAN)
+						if (transfer.ToAccountType == AcctType.LOAN)
 						{
 								loanOptionLayout.Visibility = ViewStates.Visible;
 								SetLoanPaymentOption(loanPaymentOption, DataAccess.TransferManager.SetLoanPaymentType(loanPaymentOption).ToString());
@@ -423,7 +423,7 @@ namespace AndroidMobileBanking
 						}
 						else
 						{
-								if (acct.Type == DeviceBanking.DTO.Enums.ADS_AT.LOAN || acct.Type == DeviceBanking.DTO.Enums.ADS_AT.SBA)
+								if (acct.Type == AcctType.LOAN || acct.Type == AcctType.SBA)
 								{
 										// LoanPayoffAmount is read through .Value, so a loan or
 										// SBA account must have a payoff amount here.
@@ -435,7 +435,7 @@ namespace AndroidMobileBanking
 								}
 						}
 
-						if (acct != null && acct.Type == DeviceBanking.DTO.Enums.ADS_AT.LOAN)
+						if (acct != null && acct.Type == AcctType.LOAN)
 						{
 								loanOptionLayout.Visibility = ViewStates.Visible;
 						}
@@ -548,7 +548,7 @@ namespace AndroidMobileBanking
 						DataAccess.TransactionManager.ResetExpiration();
 						// A loan payment option is required only when the to account is a loan. -1
 						// is the unset value from ResetTransfer.
-						if (fromAccount == null || toAccount == null || amount == 0 || (loanPaymentOption == -1 && toAccount.Type == DeviceBanking.DTO.Enums.ADS_AT.LOAN))
+						if (fromAccount == null || toAccount == null || amount == 0 || (loanPaymentOption == -1 && toAccount.Type == AcctType.LOAN))
 						{
 								Toast.MakeText(Activity, "You must fill out all fields, except description.", ToastLength.Long).Show();
 								((LoggedInActivity)Activity).HideProgressDialog();

@@ -10,7 +10,8 @@ namespace DataAccess.Logging
     {
         Minimal,
         Normal,
-        Verbose
+        Verbose,
+        DEBUG = Verbose
     }
 
     public class Logger
