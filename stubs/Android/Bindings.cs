@@ -1,6 +1,6 @@
 // Stand-in for third-party bindings the app and DataAccess use: Firebase Messaging and Google Play services
 // (Xamarin.Firebase/GooglePlayServices bindings), the barteksc PDF viewer binding, Xam.Plugin.Media, MAUI Essentials'
-// Android-only Platform and FilePicker, ModernHttpClient, and the Google Material namespaces the code only imports.
+// Android-only Platform and FilePicker, and the Google Material namespaces the code only imports.
 // What the phone's user or services supply (a photo, a picked file) comes from the host through the static hooks.
 using System;
 using System.Collections.Generic;
@@ -265,14 +265,6 @@ namespace Microsoft.Maui.Storage
 			var path = Picker?.Invoke(options);
 			return System.Threading.Tasks.Task.FromResult(path == null ? null : new FileResult(path));
 		}
-	}
-}
-
-namespace ModernHttpClient
-{
-	/// <summary>The platform HTTP handler; on .NET it is the ordinary one.</summary>
-	public class NativeMessageHandler : System.Net.Http.HttpClientHandler
-	{
 	}
 }
 
