@@ -219,7 +219,7 @@ namespace AndroidMobileBanking
 				else
 				{
 					// Finish removes the login screen so going back does not return to it.
-					StartActivity(typeof(LoggedInActivity));
+					Activity.StartActivity(typeof(LoggedInActivity));
 					Activity.Finish();
 				}
 			}
@@ -301,7 +301,7 @@ namespace AndroidMobileBanking
 						}
 						else
 						{
-							StartActivity(typeof(LoggedInActivity));
+							Activity.StartActivity(typeof(LoggedInActivity));
 							Activity.Finish();
 						}
 					}
@@ -318,7 +318,7 @@ namespace AndroidMobileBanking
 					// login; the user still reaches the accounts screen.
 					Toast.MakeText(Activity, "Your mobile deposit agreement has been submitted for approval.", ToastLength.Long).Show();
 
-					StartActivity(typeof(LoggedInActivity));
+					Activity.StartActivity(typeof(LoggedInActivity));
 					Activity.Finish();
 				}
 			}

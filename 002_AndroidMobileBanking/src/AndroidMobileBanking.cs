@@ -597,7 +597,7 @@ namespace AndroidMobileBanking
 
 		public override void Show()
 		{
-			if (context.Resources.Configuration.Orientation == Orientation.Portrait)
+			if (context.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Portrait)
 				callingActivity.RequestedOrientation = ScreenOrientation.Portrait;
 			else
 				callingActivity.RequestedOrientation = ScreenOrientation.Landscape;

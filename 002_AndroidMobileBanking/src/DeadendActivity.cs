@@ -7,6 +7,7 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using Android.Graphics;
 using System;
+using Environment = System.Environment;
 
 namespace AndroidMobileBanking
 {

@@ -10,6 +10,7 @@ using Android.Content;
 using static Android.Widget.AdapterView;
 using Android.Util;
 using Android.Content.Res;
+using Orientation = Android.Widget.Orientation;
 using DeviceBanking.DTO;
 using System.Linq;
 using Android.Runtime;

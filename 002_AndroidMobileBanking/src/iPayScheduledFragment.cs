@@ -236,7 +236,7 @@ namespace AndroidMobileBanking
         {
             // The sender's adapter is read at click time, so the row comes from whichever list is
             // shown now.
-            iPayScheduledAdapter temp = (iPayScheduledAdapter)(((AdapterView)sender).Adapter);
+            iPayScheduledAdapter temp = (iPayScheduledAdapter)(((AdapterView<IListAdapter>)sender).Adapter);
 
             Payment payment = temp.GetRow(e.Position);
 

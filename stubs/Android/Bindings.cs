@@ -1,6 +1,6 @@
 // Stand-in for third-party bindings the app and DataAccess use: Firebase Messaging and Google Play services
 // (Xamarin.Firebase/GooglePlayServices bindings), the barteksc PDF viewer binding, Xam.Plugin.Media, MAUI Essentials'
-// Android-only Platform and FilePicker, and the Google Material namespaces the code only imports.
+// Android-only Platform and FilePicker, and the namespaces the code only imports (Google Material, MimeTypes).
 // What the phone's user or services supply (a photo, a picked file) comes from the host through the static hooks.
 using System;
 using System.Collections.Generic;
@@ -281,4 +281,9 @@ namespace Google.Android.Material.TextField
 namespace Google.Android.Material.TextField.Filled
 {
 	internal static class FilledNamespace { }
+}
+
+namespace MimeTypes
+{
+	internal static class MimeTypesNamespace { }
 }
