@@ -52,7 +52,17 @@ namespace Android.App
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ServiceAttribute : Attribute { }
+	public sealed class ServiceAttribute : Attribute
+	{
+		public bool Exported { get; set; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class IntentFilterAttribute : Attribute
+	{
+		public IntentFilterAttribute(string[] actions) { Actions = actions; }
+		public string[] Actions { get; }
+	}
 
 	public abstract class ActionBar : Java.Lang.Object { }
 

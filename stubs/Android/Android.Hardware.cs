@@ -93,12 +93,58 @@ namespace Android.Hardware.Display
 
 namespace Android.Hardware.Fingerprints
 {
+	public enum FingerprintAuthenticationFlags { None = 0 }
+
+	public enum FingerprintState { ErrorHwUnavailable = 1, ErrorUnableToProcess = 2, ErrorTimeout = 3, ErrorNoSpace = 4, ErrorCanceled = 5, ErrorLockout = 7 }
+
 	public class FingerprintManager : Java.Lang.Object
 	{
+		/// <summary>The authentication waiting for the user's finger; the host answers it.</summary>
+		public static FingerprintManager Listening { get; private set; }
+
+		AuthenticationCallback callback;
+		Android.OS.CancellationSignal cancel;
+		CryptoObject crypto;
+
 		public class CryptoObject : Java.Lang.Object
 		{
 			public CryptoObject(Javax.Crypto.Cipher cipher) { Cipher = cipher; }
 			public Javax.Crypto.Cipher Cipher { get; }
+		}
+
+		public class AuthenticationResult : Java.Lang.Object
+		{
+			public AuthenticationResult(CryptoObject crypto) { CryptoObject = crypto; }
+			public CryptoObject CryptoObject { get; }
+		}
+
+		public abstract class AuthenticationCallback : Java.Lang.Object
+		{
+			public virtual void OnAuthenticationSucceeded(AuthenticationResult result) { }
+			public virtual void OnAuthenticationFailed() { }
+			public virtual void OnAuthenticationError(FingerprintState errorCode, Java.Lang.ICharSequence errString) { }
+		}
+
+		public void Authenticate(CryptoObject crypto, Android.OS.CancellationSignal cancel, FingerprintAuthenticationFlags flags, AuthenticationCallback callback, Android.OS.Handler handler)
+		{
+			this.crypto = crypto;
+			this.cancel = cancel;
+			this.callback = callback;
+			Listening = this;
+		}
+
+		/// <summary>The user's finger: a match or not. A match ends the authentication.</summary>
+		public void Answer(bool match)
+		{
+			if (callback == null || cancel?.IsCanceled == true)
+				return;
+			if (match)
+			{
+				Listening = null;
+				callback.OnAuthenticationSucceeded(new AuthenticationResult(crypto));
+			}
+			else
+				callback.OnAuthenticationFailed();
 		}
 	}
 }

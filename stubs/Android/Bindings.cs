@@ -108,6 +108,14 @@ namespace Android.Gms.Common
 
 namespace Firebase.Messaging
 {
+	/// <summary>Receives the messaging events: a renewed token, a message.</summary>
+	public abstract class FirebaseMessagingService : Android.App.Service
+	{
+		public virtual void OnNewToken(string token) { }
+		public virtual void OnMessageReceived(RemoteMessage message) { }
+		public override Android.OS.IBinder OnBind(Android.Content.Intent intent) => null;
+	}
+
 	public sealed class RemoteMessage : Java.Lang.Object
 	{
 		public RemoteMessage(IDictionary<string, string> data) { Data = data; }

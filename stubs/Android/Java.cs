@@ -21,6 +21,9 @@ namespace Java.Interop
 namespace Java.Lang
 {
 	/// <summary>Base of every bound Java type. Primitive values and arrays are wrapped so they can travel as Objects.</summary>
+	/// <summary>A readable character sequence; ToString gives its text.</summary>
+	public interface ICharSequence { }
+
 	public class Object : Android.Runtime.IJavaObject, Java.Interop.IJavaPeerable
 	{
 		public Object() { }
