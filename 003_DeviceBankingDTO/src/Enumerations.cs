@@ -137,7 +137,7 @@ namespace DeviceBanking.DTO
         MaskedResponse = Password,
         Code = Pin,
         NoAnswer = None,
-        NoCall = None
+        NoCall = 6
     }
 
     public enum MultiKeyQuestionType
