@@ -116,7 +116,11 @@ namespace BankServer
 				else if (path.EndsWith("/PfmService.svc"))
 					reply = Pfm(body, baseUrl);
 				else if (path.EndsWith("/MobileService.asmx"))
-					(status, reply) = BillPaySoap(body);
+				{
+					(status, reply, var token) = BillPaySoap(body, ctx.Request.Cookies["BillPaySession"]);
+					if (token != Guid.Empty)
+						ctx.Response.Cookies.Append("BillPaySession", token.ToString(), new CookieOptions { Path = "/billpay/", Secure = true, HttpOnly = true });
+				}
 				else if (path.EndsWith(".svc"))
 					reply = Optimus(body, baseUrl);
 				else

@@ -117,7 +117,7 @@ namespace BankServer
 			return doc.Root;
 		}
 
-		(int, string) BillPaySoap(string body)
+		(int, string, Guid) BillPaySoap(string body, string cookie)
 		{
 			XElement op;
 			try
@@ -126,7 +126,7 @@ namespace BankServer
 			}
 			catch (Exception)
 			{
-				return (400, Fault("Bad request"));
+				return (400, Fault("Bad request"), Guid.Empty);
 			}
 			string name = op.Name.LocalName;
 			XElement Arg(string n) => op.Elements().FirstOrDefault(e => e.Name.LocalName == n);
@@ -134,7 +134,10 @@ namespace BankServer
 			var payment = FromXml<BP.Payment>(Arg("payment"));
 			var payee = FromXml<BP.Payee>(Arg("payee"));
 			var entity = (BP.Entity)user ?? (BP.Entity)payment ?? payee;
-			var session = entity == null ? null : St.Sessions.Values.FirstOrDefault(s => s.BillPayToken == entity.Token && s.BillPayToken != Guid.Empty && s.LoggedIn);
+			// The token travels in each entity; the session cookie (the client keeps cookies) covers
+			// entities the client built without one.
+			Guid token = entity != null && entity.Token != Guid.Empty ? entity.Token : Guid.TryParse(cookie, out var c) ? c : Guid.Empty;
+			var session = St.Sessions.Values.FirstOrDefault(s => s.BillPayToken == token && token != Guid.Empty && s.LoggedIn);
 			var u = session?.User;
 			object result;
 			string response = "OK";
@@ -148,7 +151,12 @@ namespace BankServer
 			else
 				result = BillPayOp(name, u, user, payment, payee, Arg("type")?.Value, ref response);
 			if (result is string fault)
-				return (500, Fault(fault));
+				return (500, Fault(fault), Guid.Empty);
+			foreach (var e in (result as BP.Entity[] ?? new BP.Entity[0]).Append(entity).Where(e => e != null && u != null))
+			{
+				e.Token = token;
+				e.Login = u.UserName;
+			}
 			entity ??= new BP.User();
 			entity.Response = response;
 			var reply = new XElement(XName.Get(name + "Response", BillPayNs));
@@ -170,7 +178,7 @@ namespace BankServer
 				reply.Add(ToXml("payment", payment));
 			else if (payee != null)
 				reply.Add(ToXml("payee", payee));
-			return (200, new XElement(SoapNs + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", SoapNs.NamespaceName), new XElement(SoapNs + "Body", reply)).ToString(SaveOptions.DisableFormatting));
+			return (200, new XElement(SoapNs + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", SoapNs.NamespaceName), new XElement(SoapNs + "Body", reply)).ToString(SaveOptions.DisableFormatting), u == null ? Guid.Empty : token);
 		}
 
 		static string Fault(string message)
