@@ -235,7 +235,10 @@ namespace BankServer
 				return "Enter an amount greater than zero.";
 			if (!c.U.Features.OneTimeTransfersEnabled && !c.U.Features.ScheduledTransfersEnabled)
 				return "Transfers are not available.";
-			t.Sequence = (int)St.NewId();
+			// A sequence already in the list is an edit of that scheduled transfer.
+			bool edit = t.Sequence != 0 && c.U.Transfers.Any(x => x.Sequence == t.Sequence);
+			if (!edit)
+				t.Sequence = (int)St.NewId();
 			t.FromAccountMasked = from.MaskedNumber;
 			t.ToAccountMasked = to.MaskedNumber;
 			t.FromAccountType = from.Type;
@@ -250,11 +253,13 @@ namespace BankServer
 				if (t.TranDate.Date < DateTime.Today)
 					return "The transfer date cannot be in the past.";
 				t.IsEditable = true;
+				c.U.Transfers.RemoveAll(x => x.Sequence == t.Sequence);
 				c.U.Transfers.Add(t);
 				return t.Sequence.ToString();
 			}
 			if (from.AvailBal < t.Amount)
 				return "Insufficient funds in " + from.MaskedNumber + ".";
+			c.U.Transfers.RemoveAll(x => x.Sequence == t.Sequence);
 			c.U.Post(from, -t.Amount, "Transfer to " + to.MaskedNumber);
 			c.U.Post(to, to.Type == AcctType.LOAN ? -t.Amount : t.Amount, "Transfer from " + from.MaskedNumber);
 			if (to.Type == AcctType.LOAN && to.LoanPayoffAmount != null)
