@@ -83,10 +83,19 @@ namespace Android.App
 		public Application Application => Application.Context as Application;
 		public Window Window { get; } = new Window();
 		public IWindowManager WindowManager { get; } = new WindowManagerImpl();
-		public FragmentManager FragmentManager { get; } = new FragmentManager();
+		public FragmentManager FragmentManager => fragmentManager ??= new FragmentManager(this);
+		FragmentManager fragmentManager;
 		public LayoutInflater LayoutInflater => LayoutInflater.From(this);
 		public View ContentView => contentView;
 		public bool IsFinishing { get; private set; }
+		public bool IsDestroyed { get; private set; }
+		/// <summary>Between OnResume and OnPause: the activity the user sees.</summary>
+		public bool IsResumed { get; private set; }
+		/// <summary>Set from [Activity(NoHistory = true)]: the activity finishes once another one covers it.</summary>
+		public bool NoHistory { get; internal set; }
+		/// <summary>The activity that asked for this one's result, and its request code.</summary>
+		internal Activity ResultTo;
+		internal int RequestCode = -1;
 		public Result ResultCode { get; private set; } = Result.Canceled;
 		public Intent ResultData { get; private set; }
 		public ScreenOrientation RequestedOrientation
@@ -108,7 +117,36 @@ namespace Android.App
 		public virtual void OnWindowFocusChanged(bool hasFocus) { }
 		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
 
-		public virtual void Finish() { IsFinishing = true; }
+		public virtual void Finish()
+		{
+			if (IsFinishing)
+				return;
+			IsFinishing = true;
+			ActivityThread.Current?.Finish(this);
+		}
+
+		// The lifecycle calls the activity manager makes.
+		internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+		internal void PerformStart() => OnStart();
+		internal void PerformResume()
+		{
+			OnResume();
+			IsResumed = true;
+		}
+		internal void PerformPause()
+		{
+			IsResumed = false;
+			OnPause();
+		}
+		internal void PerformStop() => OnStop();
+		internal void PerformDestroy()
+		{
+			IsDestroyed = true;
+			OnDestroy();
+		}
+		internal virtual void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+		internal void PerformRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) => OnRequestPermissionsResult(requestCode, permissions, grantResults);
+
 		public void SetResult(Result resultCode) { ResultCode = resultCode; }
 		public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
 		public bool RequestWindowFeature(WindowFeatures featureId) => Window.RequestFeature(featureId);
@@ -116,9 +154,25 @@ namespace Android.App
 		public virtual void SetContentView(int layoutResId) { SetContentView(LayoutInflater.Inflate(layoutResId, null)); }
 		public View FindViewById(int id) => contentView?.FindViewById(id);
 		public T FindViewById<T>(int id) where T : View => contentView?.FindViewById<T>(id);
-		public virtual void StartActivityForResult(Intent intent, int requestCode) => throw new NotImplementedException("Starting activities needs the host.");
-		public void RequestPermissions(string[] permissions, int requestCode) => throw new NotImplementedException("Permission requests need the host.");
-		public void RunOnUiThread(Action action) => throw new NotImplementedException("The UI thread needs the host.");
+		public virtual void StartActivityForResult(Intent intent, int requestCode) => ActivityThread.Require().StartActivity(this, intent, requestCode);
+
+		/// <summary>The user grants every permission asked for; the answer arrives on the UI thread.</summary>
+		public void RequestPermissions(string[] permissions, int requestCode)
+		{
+			lock (GrantedPermissions)
+				GrantedPermissions.UnionWith(permissions);
+			var granted = Array.ConvertAll(permissions, p => Permission.Granted);
+			ActivityThread.Require().Post(() => PerformRequestPermissionsResult(requestCode, permissions, granted));
+		}
+
+		public void RunOnUiThread(Action action)
+		{
+			var looper = Looper.MainLooper ?? throw new NotImplementedException("The UI thread needs the host.");
+			if (looper.IsCurrentThread)
+				action();
+			else
+				looper.Post(action);
+		}
 	}
 
 	public enum DialogFragmentStyle { Normal = 0, NoTitle = 1, NoFrame = 2, NoInput = 3 }
@@ -126,6 +180,8 @@ namespace Android.App
 	/// <summary>Framework FragmentManager: keeps the framework dialog fragments by tag.</summary>
 	public class FragmentManager : Java.Lang.Object
 	{
+		internal FragmentManager(Activity activity) { Activity = activity; }
+		internal Activity Activity { get; }
 		internal readonly Dictionary<string, DialogFragment> Tagged = new Dictionary<string, DialogFragment>();
 		public Java.Lang.Object FindFragmentByTag(string tag) => tag != null && Tagged.TryGetValue(tag, out var f) ? f : null;
 	}
@@ -150,18 +206,31 @@ namespace Android.App
 		public virtual void OnPause() { }
 		public void SetStyle(DialogFragmentStyle style, int theme) { Style = style; Theme = theme; }
 
+		/// <summary>Attaches the fragment to the manager's activity and shows its view as a dialog.</summary>
 		public void Show(FragmentManager manager, string tag)
 		{
 			this.manager = manager;
 			this.tag = tag;
 			if (tag != null)
 				manager.Tagged[tag] = this;
+			ActivityThread.Require().Post(() =>
+			{
+				OnAttach(manager.Activity);
+				OnCreate(null);
+				View = OnCreateView(LayoutInflater.From(manager.Activity), null, null);
+				Dialog = new Dialog(manager.Activity) { ContentView = View };
+				Dialog.SetTitle(tag);
+				Dialog.Show();
+				OnResume();
+			});
 		}
 
 		public void Dismiss()
 		{
 			if (tag != null && manager != null)
 				manager.Tagged.Remove(tag);
+			if (Dialog != null && Dialog.IsShowing)
+				OnPause();
 			Dialog?.Dismiss();
 		}
 	}
@@ -171,15 +240,35 @@ namespace Android.App
 		public Dialog(Context context) { Context = context; }
 		protected Dialog(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
+		/// <summary>The dialogs on screen, oldest first; the host shows them over the activity.</summary>
+		public static readonly List<Dialog> Showing = new List<Dialog>();
+
 		public Context Context { get; }
 		public bool IsShowing { get; private set; }
 		public bool Cancelable { get; private set; } = true;
 		public string Title { get; private set; }
+		/// <summary>The dialog's own view, if it has one.</summary>
+		public View ContentView { get; set; }
 
-		public virtual void Show() { IsShowing = true; }
-		public virtual void Dismiss() { IsShowing = false; }
+		public virtual void Show()
+		{
+			IsShowing = true;
+			lock (Showing)
+			{
+				Showing.Remove(this);
+				Showing.Add(this);
+			}
+		}
+
+		public virtual void Dismiss() => Hide();
 		public virtual void Cancel() { Dismiss(); }
-		public void Hide() { IsShowing = false; }
+
+		public void Hide()
+		{
+			IsShowing = false;
+			lock (Showing)
+				Showing.Remove(this);
+		}
 		public void SetCancelable(bool flag) { Cancelable = flag; }
 		public void SetTitle(string title) { Title = title; }
 		public virtual void OnBackPressed()
@@ -202,7 +291,7 @@ namespace Android.App
 		public string Message { get; private set; }
 		public string[] Items { get; internal set; }
 		public EventHandler<DialogClickEventArgs> ItemsHandler { get; internal set; }
-		public View View { get; internal set; }
+		public View View { get => ContentView; internal set => ContentView = value; }
 
 		public void SetMessage(string message) { Message = message; }
 		public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) { Buttons[DialogClickEventArgs.ButtonPositive] = (text, handler); }
@@ -475,7 +564,6 @@ namespace Android.Content
 		public const string WindowService = "window";
 
 		static readonly Dictionary<string, Java.Lang.Object> services = new Dictionary<string, Java.Lang.Object>();
-		static Resources resources;
 
 		/// <summary>The system services, one of each per process as on a device.</summary>
 		public virtual Java.Lang.Object GetSystemService(string name)
@@ -492,6 +580,7 @@ namespace Android.Content
 						case NotificationService: service = new Android.App.NotificationManager(); break;
 						case VibratorService: service = new Vibrator(); break;
 						case PowerService: service = new PowerManager(); break;
+						case "fingerprint": service = new Android.Hardware.Fingerprints.FingerprintManager(); break;
 						default: return null;
 					}
 					services[name] = service;
@@ -500,23 +589,29 @@ namespace Android.Content
 			}
 		}
 
-		public virtual Resources Resources => resources ??= new Resources();
+		public virtual Resources Resources => Resources.App;
 		public virtual Context ApplicationContext => Android.App.Application.Context ?? this;
 		public virtual string PackageName => Android.App.Application.Context is ContextWrapper app && app != this ? app.PackageName : GetType().Namespace;
 		public virtual PackageManager PackageManager { get; } = new PackageManager();
 		public virtual Java.IO.File CacheDir => new Java.IO.File(System.IO.Path.Combine(DataDir, "cache"));
 		public virtual Java.IO.File FilesDir => new Java.IO.File(System.IO.Path.Combine(DataDir, "files"));
-		/// <summary>The app's private data folder on the device.</summary>
-		public virtual string DataDir => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-data", PackageName ?? "app");
-		public virtual Java.Util.Concurrent.IExecutor MainExecutor => throw new NotImplementedException("The UI thread needs the host.");
+		/// <summary>The app's private data folder on the device; the host may set it.</summary>
+		public virtual string DataDir => DataDirectory ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-data", PackageName ?? "app");
+		public static string DataDirectory { get; set; }
+		public virtual Java.Util.Concurrent.IExecutor MainExecutor => new MainThreadExecutor();
 
 		/// <summary>The permissions the user has granted the app.</summary>
 		public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
 		public virtual Permission CheckSelfPermission(string permission) => GrantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
-		public virtual void StartActivity(Intent intent) => throw new NotImplementedException("Starting activities needs the host.");
+		public virtual void StartActivity(Intent intent) => Android.App.ActivityThread.Require().StartActivity(this as Android.App.Activity, intent, -1);
 		public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
-		public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags) => throw new NotImplementedException("Services need the host.");
-		public virtual void UnbindService(IServiceConnection conn) => throw new NotImplementedException("Services need the host.");
+		public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags) => Android.App.ActivityThread.Require().BindService(service, conn);
+		public virtual void UnbindService(IServiceConnection conn) => Android.App.ActivityThread.Require().UnbindService(conn);
+
+		sealed class MainThreadExecutor : Java.Lang.Object, Java.Util.Concurrent.IExecutor
+		{
+			public void Execute(Java.Lang.IRunnable command) => Looper.MainLooper.Post(command.Run);
+		}
 		public string GetString(int resId) => Resources.GetString(resId);
 	}
 
@@ -601,15 +696,24 @@ namespace Android.Content.Res
 		public UiMode UiMode { get; set; } = UiMode.TypeNormal | UiMode.NightNo;
 	}
 
-	/// <summary>The app's resources by id; the values are loaded from the app's resource files.</summary>
-	public class Resources : Java.Lang.Object
+	/// <summary>The app's resources by id; the values are loaded from the app's resource files (Resources.Loader.cs).</summary>
+	public partial class Resources : Java.Lang.Object
 	{
 		public readonly Dictionary<int, string> Strings = new Dictionary<int, string>();
 		public readonly Dictionary<int, bool> Booleans = new Dictionary<int, bool>();
 		public readonly Dictionary<int, float> Dimensions = new Dictionary<int, float>();
+		public readonly Dictionary<int, Android.Graphics.Color> Colors = new Dictionary<int, Android.Graphics.Color>();
 
 		public Configuration Configuration { get; } = new Configuration();
-		public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
+		public Android.Util.DisplayMetrics DisplayMetrics
+		{
+			get
+			{
+				var metrics = new Android.Util.DisplayMetrics();
+				new Android.Views.Display().GetMetrics(metrics);
+				return metrics;
+			}
+		}
 
 		public string GetString(int id) => Strings.TryGetValue(id, out var s) ? s : throw new NotFoundException(id);
 		public bool GetBoolean(int id) => Booleans.TryGetValue(id, out var b) ? b : throw new NotFoundException(id);
@@ -712,11 +816,6 @@ namespace Android.OS
 		public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(System.IO.Path.Combine(ExternalStorageDirectory, type));
 	}
 
-	public class Handler : Java.Lang.Object
-	{
-		public bool PostDelayed(Action action, long delayMillis) => throw new NotImplementedException("The UI thread needs the host.");
-		public void RemoveCallbacks(Action action) => throw new NotImplementedException("The UI thread needs the host.");
-	}
 
 	public enum WakeLockFlags { Partial = 1 }
 

@@ -124,7 +124,7 @@ namespace Android.Views
 			if (LayoutLoader == null)
 				throw new InvalidOperationException("No layout loader is set.");
 			var view = LayoutLoader(Context, resource, root);
-			if (attachToRoot && root != null)
+			if (attachToRoot && root != null && view != root)
 			{
 				root.AddView(view);
 				return root;

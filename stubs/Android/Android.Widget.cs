@@ -503,9 +503,39 @@ namespace Android.Widget
 
 	public abstract class AdapterView<T> : AdapterView where T : class, IAdapter
 	{
+		T adapter;
 		protected AdapterView(Context context) : base(context) { }
-		public virtual T Adapter { get; set; }
 		protected override IAdapter RawAdapter => Adapter;
+
+		/// <summary>Setting or notifying the adapter makes a row view per item (the list shows them all).</summary>
+		public virtual T Adapter
+		{
+			get { return adapter; }
+			set
+			{
+				if (adapter is BaseAdapter old)
+					old.DataSetChanged -= OnDataSetChanged;
+				adapter = value;
+				if (value is BaseAdapter now)
+					now.DataSetChanged += OnDataSetChanged;
+				BindRows();
+			}
+		}
+
+		void OnDataSetChanged(object sender, EventArgs e) => BindRows();
+
+		void BindRows()
+		{
+			RemoveAllViews();
+			for (int i = 0; adapter != null && i < adapter.Count; i++)
+			{
+				var row = adapter.GetView(i, null, this);
+				if (row == null)
+					continue;
+				(row.Parent as ViewGroup)?.RemoveView(row);
+				AddView(row);
+			}
+		}
 	}
 
 	public abstract class AbsListView : AdapterView<IListAdapter>
@@ -526,9 +556,53 @@ namespace Android.Widget
 		public IExpandableListAdapter ExpandableListAdapter { get; private set; }
 		public event EventHandler<GroupClickEventArgs> GroupClick;
 
-		public void SetAdapter(IExpandableListAdapter adapter) { ExpandableListAdapter = adapter; expanded.Clear(); }
-		public bool ExpandGroup(int groupPos) => expanded.Add(groupPos);
-		public bool CollapseGroup(int groupPos) => expanded.Remove(groupPos);
+		public void SetAdapter(IExpandableListAdapter adapter)
+		{
+			if (ExpandableListAdapter is BaseExpandableListAdapter old)
+				old.DataSetChanged -= OnGroupsChanged;
+			ExpandableListAdapter = adapter;
+			if (adapter is BaseExpandableListAdapter now)
+				now.DataSetChanged += OnGroupsChanged;
+			expanded.Clear();
+			BindGroups();
+		}
+
+		public bool ExpandGroup(int groupPos) => Rebind(expanded.Add(groupPos));
+		public bool CollapseGroup(int groupPos) => Rebind(expanded.Remove(groupPos));
+		bool Rebind(bool changed)
+		{
+			if (changed)
+				BindGroups();
+			return changed;
+		}
+
+		void OnGroupsChanged(object sender, EventArgs e) => BindGroups();
+
+		/// <summary>The row views: each group, followed by its children when it is expanded; the tag says which is which.</summary>
+		public readonly List<(int Group, int Child)> RowPositions = new List<(int, int)>();
+
+		void BindGroups()
+		{
+			RemoveAllViews();
+			RowPositions.Clear();
+			var a = ExpandableListAdapter;
+			for (int g = 0; a != null && g < a.GroupCount; g++)
+			{
+				AddRow(a.GetGroupView(g, expanded.Contains(g), null, this), g, -1);
+				if (expanded.Contains(g))
+					for (int c = 0, n = a.GetChildrenCount(g); c < n; c++)
+						AddRow(a.GetChildView(g, c, c == n - 1, null, this), g, c);
+			}
+		}
+
+		void AddRow(View row, int group, int child)
+		{
+			if (row == null)
+				return;
+			(row.Parent as ViewGroup)?.RemoveView(row);
+			AddView(row);
+			RowPositions.Add((group, child));
+		}
 		public bool IsGroupExpanded(int groupPosition) => expanded.Contains(groupPosition);
 
 		/// <summary>Taps a group header: its listeners decide, else the group expands or collapses.</summary>
@@ -567,6 +641,13 @@ namespace Android.Widget
 			{
 				base.Adapter = value;
 				SelectedItemPosition = value != null && value.Count > 0 ? 0 : -1;
+				// the spinner reports its first selection once it is laid out
+				if (SelectedItemPosition == 0)
+					Android.OS.Looper.MainLooper?.Post(() =>
+					{
+						if (Adapter == value && SelectedItemPosition == 0)
+							OnItemSelectedListener?.OnItemSelected(this, GetChildAt(0), 0, value.GetItemId(0));
+					});
 			}
 		}
 	}

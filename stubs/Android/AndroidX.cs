@@ -94,14 +94,19 @@ namespace AndroidX.Fragment.App
 		internal int Enqueue(FragmentTransaction transaction)
 		{
 			pending.Add(transaction);
+			// the UI thread runs committed transactions after the code that committed them
+			Android.OS.Looper.MainLooper?.Post(() => ExecutePendingTransactions());
 			return nextCommitId++;
 		}
+
+		/// <summary>Adds a fragment a layout names (&lt;fragment&gt;); its view takes the tag's place.</summary>
+		internal View AddFromLayout(Fragment fragment, int id, string tag) => AddFragment(fragment, id, tag, true);
 
 		/// <summary>Runs the committed transactions; the UI thread does this after the code that committed them.</summary>
 		public bool ExecutePendingTransactions()
 		{
 			bool any = false;
-			while (pending.Count > 0)
+			while (pending.Count > 0 && (activity == null || !activity.IsDestroyed))
 			{
 				var transaction = pending[0];
 				pending.RemoveAt(0);
@@ -153,7 +158,7 @@ namespace AndroidX.Fragment.App
 
 		View FindContainer(int containerId) => parent != null ? parent.View?.FindViewById(containerId) : activity.FindViewById(containerId);
 
-		void AddFragment(Fragment fragment, int containerId, string tag)
+		View AddFragment(Fragment fragment, int containerId, string tag, bool fromLayout = false)
 		{
 			if (fragments.Contains(fragment))
 				throw new Java.Lang.IllegalStateException("Fragment already added: " + fragment.GetType().Name);
@@ -166,8 +171,8 @@ namespace AndroidX.Fragment.App
 			fragment.IsAdded = true;
 			fragment.IsHidden = false;
 			fragment.OnCreate(null);
-			var container = containerId == 0 ? null : FindContainer(containerId) as ViewGroup;
-			if (containerId != 0 && container == null)
+			var container = containerId == 0 || fromLayout ? null : FindContainer(containerId) as ViewGroup;
+			if (containerId != 0 && container == null && !fromLayout)
 				throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + containerId.ToString("x") + " for fragment " + fragment.GetType().Name);
 			var view = fragment.OnCreateView(LayoutInflater.From(activity), container, null);
 			fragment.View = view;
@@ -179,6 +184,7 @@ namespace AndroidX.Fragment.App
 			fragment.OnStart();
 			fragment.OnResume();
 			fragment.IsResumed = true;
+			return view;
 		}
 
 		void RemoveFragment(Fragment fragment)
@@ -426,7 +432,29 @@ namespace AndroidX.RecyclerView.Widget
 		public IList<ItemDecoration> ItemDecorations => decorations.AsReadOnly();
 
 		public Adapter GetAdapter() => adapter;
-		public void SetAdapter(Adapter adapter) { this.adapter = adapter; }
+		/// <summary>Setting or notifying the adapter creates and binds a row per item (the list shows them all).</summary>
+		public void SetAdapter(Adapter adapter)
+		{
+			if (this.adapter != null)
+				this.adapter.DataSetChanged -= OnDataSetChanged;
+			this.adapter = adapter;
+			if (adapter != null)
+				adapter.DataSetChanged += OnDataSetChanged;
+			BindRows();
+		}
+
+		void OnDataSetChanged(object sender, EventArgs e) => BindRows();
+
+		void BindRows()
+		{
+			RemoveAllViews();
+			for (int i = 0; adapter != null && i < adapter.ItemCount; i++)
+			{
+				var row = adapter.CreateAndBind(this, i).ItemView;
+				(row.Parent as ViewGroup)?.RemoveView(row);
+				AddView(row);
+			}
+		}
 		public void SetLayoutManager(LayoutManager layout) { Layout = layout; }
 		public void AddItemDecoration(ItemDecoration decor) { decorations.Add(decor); }
 
