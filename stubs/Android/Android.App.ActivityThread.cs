@@ -28,6 +28,8 @@ namespace Android.App
 		public Looper Looper { get; }
 		/// <summary>The intents for other apps, in order; the host reads them.</summary>
 		public readonly List<Intent> ExternalIntents = new List<Intent>();
+		/// <summary>Every activity started, in order; the host reads them.</summary>
+		public readonly List<Type> Launched = new List<Type>();
 		/// <summary>Answers an intent for another app that was started for a result (a photo...); null means cancelled.</summary>
 		public Func<Intent, (Result Code, Intent Data)?> ExternalResult;
 		/// <summary>The activities from the bottom of the back stack to the top (UI thread only).</summary>
@@ -71,6 +73,8 @@ namespace Android.App
 				activity.RequestCode = requestCode;
 			}
 			stack.Add(activity);
+			lock (Launched)
+				Launched.Add(intent.ComponentType);
 			activity.PerformCreate(null);
 			if (!activity.IsFinishing)
 			{

@@ -1,0 +1,610 @@
+// Stand-in phone: hosts the app on the Android stand-in (stubs/Android). It prepares the UI thread, the app's
+// resources and data folder, trusts the bank server's certificate as a user CA, starts the launcher activity and
+// plays the user: each command acts on the screen as a finger would, waits until the app is idle and returns
+// what the screen shows (the visible views, list rows, dialogs, toasts and intents for other apps).
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+
+namespace Phone
+{
+	public sealed class Device
+	{
+		static readonly object setupLock = new object();
+		static Looper looper;
+		static ActivityThread system;
+		static Android.Content.Res.Resources res;
+		static readonly List<string> crashes = new List<string>();
+		static int httpInFlight;
+
+		readonly Assembly app;
+		int toastsSeen, intentsSeen, launchedSeen;
+		string nextPhoto;
+
+		/// <summary>The phone with the app installed; its private data lives in dataDir (a fresh temp folder when null).</summary>
+		public Device(string dataDir = null)
+		{
+			app = typeof(AndroidMobileBanking.LoadingSplashActivity).Assembly;
+			var baseDir = AppContext.BaseDirectory;
+			var manifest = Path.Combine(baseDir, "AndroidManifest.xml");
+			PackageName = File.Exists(manifest) ? (string)XDocument.Load(manifest).Root.Attribute("package") : app.GetName().Name;
+			DataDir = Path.GetFullPath(dataDir ?? Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N").Substring(0, 8), PackageName));
+			lock (setupLock)
+			{
+				if (looper != null)
+					return;
+				// the app's private folder is the phone user's home: .NET's documents folder (DataAccess's log) is in it,
+				// and so is the user's certificate store
+				Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
+				System.Environment.SetEnvironmentVariable("HOME", DataDir);
+				Context.DataDirectory = DataDir;
+				Android.OS.Environment.ExternalStorageDirectory = Path.Combine(DataDir, "sdcard");
+				res = Android.Content.Res.Resources.App;
+				res.Load(app.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant"), Path.Combine(baseDir, "Resources"));
+				Application.Context = new PhoneApplication(PackageName);
+				Android.Gms.Common.GoogleApiAvailabilityLight.ServicesInstalled = true;
+				Looper.UncaughtException = e => { lock (crashes) crashes.Add(e.GetType().Name + ": " + e.Message); Console.Error.WriteLine(e); };
+				DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+				looper = Looper.PrepareMainLooper();
+				system = new ActivityThread(looper);
+			}
+			system.ExternalResult = AnswerExternal;
+			Plugin.Media.CrossMedia.Camera = options => TakePhoto();
+			Android.Hardware.Camera.Shoot = () => { var f = TakePhoto(); return f == null ? null : File.ReadAllBytes(f); };
+		}
+
+		public string PackageName { get; }
+		public string DataDir { get; }
+
+		/// <summary>Trusts the bank server, points the app at it and starts the launcher activity; returns the first idle screen.</summary>
+		public string Start(string serverUrl)
+		{
+			var crt = Path.Combine(AppContext.BaseDirectory, "bankserver.crt");
+			if (File.Exists(crt))
+				using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+				{
+					store.Open(OpenFlags.ReadWrite);
+					store.Add(X509CertificateLoader.LoadCertificateFromFile(crt));
+				}
+			DataAccess.SettingsManager.OptimusAddress = serverUrl.TrimEnd('/') + "/Optimus/Optimus.svc";
+			var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+			return Act(() => system.Launch(null, new Intent(Application.Context, launcher), -1));
+		}
+
+		/// <summary>Runs one command line; the result is the screen after it (or a usage note).</summary>
+		public string Run(string line)
+		{
+			var args = Split(line);
+			if (args.Count == 0)
+				return Screen();
+			string Arg(int i) => i < args.Count ? args[i] : throw new ArgumentException("missing argument");
+			int? Index(int i) => i < args.Count && int.TryParse(args[i], out var n) ? n : (int?)null;
+			try
+			{
+				switch (args[0].ToLowerInvariant())
+				{
+					case "screen": return Screen();
+					case "wait": return Wait();
+					case "tap":
+						int? row = args.Count > 2 ? Index(args.Count - 1) : null;
+						return Tap(string.Join(" ", args.Skip(1).Take(args.Count - (row == null ? 1 : 2))), row ?? 0);
+					case "type": return Type(Arg(1), string.Join(" ", args.Skip(2)));
+					case "check": return Check(Arg(1), Arg(2) == "on");
+					case "pick": return Pick(Arg(1), Index(2) ?? throw new ArgumentException("pick ID N"));
+					case "date": return Date(DateTime.ParseExact(Arg(1), "yyyy-MM-dd", null));
+					case "time": return Time(TimeSpan.Parse(Arg(1)));
+					case "dialog": return Dialog(string.Join(" ", args.Skip(1)));
+					case "back": return Back();
+					case "camera": return Camera(Arg(1));
+					case "fingerprint": return Fingerprint(Arg(1) == "ok");
+					case "quit": Quit(); return "";
+					default: return "commands: screen, tap ID [N], type ID TEXT, check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, wait, quit";
+				}
+			}
+			catch (ArgumentException e)
+			{
+				return "? " + e.Message + System.Environment.NewLine + Screen();
+			}
+		}
+
+		public string Tap(string key, int n = 0) => Act(() =>
+		{
+			var view = Find(key, n, out var index);
+			if (!view.Enabled)
+				return;
+			switch (view)
+			{
+				case ExpandableListView groups when index >= 0:
+					var (g, c) = groups.RowPositions[index];
+					if (c < 0)
+						groups.PerformGroupClick(groups.GetChildAt(index), g);
+					else
+						groups.GetChildAt(index).PerformClick();
+					break;
+				case AdapterView list when index >= 0:
+					list.PerformItemClick(list.GetChildAt(index), index, index);
+					break;
+				case RecyclerView recycler when index >= 0:
+					recycler.GetChildAt(index).PerformClick();
+					break;
+				default:
+					Click(view);
+					break;
+			}
+		});
+
+		public string Type(string key, string text) => Act(() =>
+		{
+			var view = Find(key, 0, out _) as TextView ?? throw new ArgumentException(key + " is no text field");
+			view.RequestFocus();
+			view.Text = text;
+		});
+
+		public string Check(string key, bool on) => Act(() =>
+		{
+			var view = Find(key, 0, out _) as CompoundButton ?? throw new ArgumentException(key + " is no check box or switch");
+			if (view.Checked != on && view.Enabled)
+				view.PerformClick();
+		});
+
+		public string Pick(string key, int n) => Act(() =>
+		{
+			var view = Find(key, 0, out _);
+			switch (view)
+			{
+				case Spinner spinner: spinner.SetSelection(n); break;
+				case RadioGroup radios: radios.Check(Children(radios).OfType<RadioButton>().ElementAt(n).Id); break;
+				case AdapterView list: list.PerformItemClick(list.GetChildAt(n), n, n); break;
+				case RecyclerView recycler: recycler.GetChildAt(n).PerformClick(); break;
+				default: throw new ArgumentException(key + " is no list");
+			}
+		});
+
+		public string Date(DateTime date) => Act(() =>
+		{
+			var picker = TopDialog() as DatePickerDialog ?? throw new ArgumentException("no date picker open");
+			picker.DatePicker.UpdateDate(date.Year, date.Month - 1, date.Day);
+			picker.SetDate();
+		});
+
+		public string Time(TimeSpan time) => Act(() =>
+		{
+			var picker = TopDialog() as TimePickerDialog ?? throw new ArgumentException("no time picker open");
+			picker.UpdateTime(time.Hours, time.Minutes);
+			picker.SetTime();
+		});
+
+		/// <summary>Presses a button (or list item) of the top dialog by its text.</summary>
+		public string Dialog(string button) => Act(() =>
+		{
+			var dialog = TopDialog() ?? throw new ArgumentException("no dialog open");
+			bool Is(string text) => string.Equals(text?.Trim(), button.Trim(), StringComparison.OrdinalIgnoreCase);
+			var buttons = Buttons(dialog);
+			var match = buttons.FirstOrDefault(b => Is(b.Text));
+			if (match.Text != null)
+			{
+				dialog.Dismiss();
+				match.Handler?.Invoke(dialog, new DialogClickEventArgs(match.Which));
+				return;
+			}
+			if (dialog is Android.App.AlertDialog alert && alert.Items != null && Array.FindIndex(alert.Items, Is) is int i && i >= 0)
+			{
+				dialog.Dismiss();
+				alert.ItemsHandler?.Invoke(dialog, new DialogClickEventArgs(i));
+				return;
+			}
+			if (dialog is DatePickerDialog date && (Is("ok") || Is("cancel")))
+			{
+				if (Is("ok")) date.SetDate(); else date.Dismiss();
+				return;
+			}
+			if (dialog is TimePickerDialog time && (Is("ok") || Is("cancel")))
+			{
+				if (Is("ok")) time.SetTime(); else time.Dismiss();
+				return;
+			}
+			if (dialog.ContentView != null)
+			{
+				Click(Find(button, 0, out _));
+				return;
+			}
+			throw new ArgumentException("the dialog has no button " + button);
+		});
+
+		/// <summary>The back key: it closes a cancelable dialog, else the top activity handles it.</summary>
+		public string Back() => Act(() =>
+		{
+			var dialog = TopDialog();
+			if (dialog != null)
+				dialog.OnBackPressed();
+			else
+				system.Back();
+		});
+
+		/// <summary>The image file the camera returns next.</summary>
+		public string Camera(string file)
+		{
+			nextPhoto = Path.GetFullPath(file);
+			return Screen();
+		}
+
+		public string Fingerprint(bool match) => Act(() =>
+		{
+			if (Android.Hardware.Biometrics.BiometricPrompt.Showing != null)
+				Android.Hardware.Biometrics.BiometricPrompt.Showing.Answer(match);
+			else if (Android.Hardware.Fingerprints.FingerprintManager.Listening != null)
+				Android.Hardware.Fingerprints.FingerprintManager.Listening.Answer(match);
+			else
+				throw new ArgumentException("nothing is asking for a fingerprint");
+		});
+
+		/// <summary>Closes the app: every activity finishes.</summary>
+		public void Quit()
+		{
+			looper.Invoke(() =>
+			{
+				foreach (var a in system.Stack.Reverse())
+					a.Finish();
+				return 0;
+			});
+			WaitIdle();
+		}
+
+		public string Wait()
+		{
+			WaitIdle();
+			return Screen();
+		}
+
+		/// <summary>Waits until the UI thread has nothing to do, no request is on the wire and the screen has stopped changing.</summary>
+		public void WaitIdle(int timeoutMillis = 60000)
+		{
+			var clock = Stopwatch.StartNew();
+			string last = null;
+			long stableSince = 0;
+			while (clock.ElapsedMilliseconds < timeoutMillis)
+			{
+				var now = looper.Invoke(Render);
+				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0;
+				if (!idle || now != last)
+				{
+					last = now;
+					stableSince = clock.ElapsedMilliseconds;
+				}
+				else if (clock.ElapsedMilliseconds - stableSince >= 700)
+					return;
+				Thread.Sleep(50);
+			}
+		}
+
+		string Act(Action action)
+		{
+			looper.Invoke(() => { action(); return 0; });
+			return Wait();
+		}
+
+		/// <summary>What the screen shows now, with the toasts, other apps' intents and crashes since the last look.</summary>
+		public string Screen()
+		{
+			var sb = new StringBuilder();
+			lock (system.Launched)
+			{
+				if (system.Launched.Count - launchedSeen > 1)
+					sb.AppendLine("screens: " + string.Join(" > ", system.Launched.Skip(launchedSeen).Select(t => t.Name)));
+				launchedSeen = system.Launched.Count;
+			}
+			sb.Append(looper.Invoke(Render));
+			lock (Toast.Shown)
+			{
+				foreach (var t in Toast.Shown.Skip(toastsSeen))
+					sb.AppendLine("toast: " + t.Text);
+				toastsSeen = Toast.Shown.Count;
+			}
+			lock (system.ExternalIntents)
+			{
+				foreach (var i in system.ExternalIntents.Skip(intentsSeen))
+					sb.AppendLine("other app: " + i.Action + " " + (i.Data?.ToString() ?? i.Type ?? ""));
+				intentsSeen = system.ExternalIntents.Count;
+			}
+			lock (crashes)
+			{
+				foreach (var c in crashes)
+					sb.AppendLine("app crashed: " + c);
+				crashes.Clear();
+			}
+			return sb.ToString();
+		}
+
+		string Render()
+		{
+			var sb = new StringBuilder();
+			var top = system.Top;
+			if (top == null)
+				return "(home screen: the app is not running)" + System.Environment.NewLine;
+			sb.AppendLine("== " + top.GetType().Name + " ==");
+			if (top.ContentView != null)
+				Dump(top.ContentView, 0, sb);
+			List<Android.App.Dialog> dialogs;
+			lock (Android.App.Dialog.Showing)
+				dialogs = Android.App.Dialog.Showing.ToList();
+			foreach (var d in dialogs)
+			{
+				sb.AppendLine("-- dialog" + (string.IsNullOrEmpty(d.Title) ? "" : ": " + d.Title) + " --");
+				var message = d is Android.App.AlertDialog a ? a.Message : (d as AndroidX.AppCompat.App.AlertDialog)?.Message;
+				if (!string.IsNullOrEmpty(message))
+					sb.AppendLine("  " + message.Replace("\n", "\n  "));
+				if (d is DatePickerDialog date)
+					sb.AppendLine("  date picker: " + date.DatePicker.DateTime.ToString("yyyy-MM-dd"));
+				if (d is TimePickerDialog time)
+					sb.AppendLine("  time picker: " + time.HourOfDay.ToString("00") + ":" + time.Minute.ToString("00"));
+				if (d is Android.App.AlertDialog withItems && withItems.Items != null)
+					for (int i = 0; i < withItems.Items.Length; i++)
+						sb.AppendLine("  [" + i + "] " + withItems.Items[i]);
+				if (d.ContentView != null)
+					Dump(d.ContentView, 1, sb);
+				var buttons = Buttons(d);
+				if (buttons.Count > 0)
+					sb.AppendLine("  " + string.Join(" ", buttons.Select(b => "[" + b.Text + "]")));
+			}
+			return sb.ToString();
+		}
+
+		static List<(string Text, int Which, EventHandler<DialogClickEventArgs> Handler)> Buttons(Android.App.Dialog d)
+		{
+			var buttons = d is Android.App.AlertDialog a ? a.Buttons : (d as AndroidX.AppCompat.App.AlertDialog)?.Buttons;
+			return buttons == null ? new List<(string, int, EventHandler<DialogClickEventArgs>)>()
+				: buttons.OrderBy(b => b.Key == DialogClickEventArgs.ButtonNeutral ? 0 : b.Key == DialogClickEventArgs.ButtonNegative ? 1 : 2)
+					.Select(b => (b.Value.Text, b.Key, b.Value.Handler)).ToList();
+		}
+
+		static Android.App.Dialog TopDialog()
+		{
+			lock (Android.App.Dialog.Showing)
+				return Android.App.Dialog.Showing.LastOrDefault();
+		}
+
+		string Name(View v) => v.Id == -1 ? null : res.GetResourceEntryName(v.Id) ?? "#" + v.Id;
+
+		static IEnumerable<View> Children(ViewGroup g)
+		{
+			for (int i = 0; i < g.ChildCount; i++)
+				yield return g.GetChildAt(i);
+		}
+
+		static bool IsList(View v) => v is AdapterView || v is RecyclerView;
+
+		/// <summary>One line per view that shows something or can be used; layout-only containers are left out.</summary>
+		void Dump(View v, int depth, StringBuilder sb)
+		{
+			if (v.Visibility != ViewStates.Visible)
+				return;
+			var line = Describe(v);
+			bool shown = line != null;
+			if (shown)
+				sb.Append(' ', depth * 2).AppendLine(line);
+			if (IsList(v))
+			{
+				int i = 0;
+				foreach (var row in Children((ViewGroup)v))
+					sb.Append(' ', depth * 2 + 2).AppendLine("[" + i++ + "] " + RowText(row));
+				return;
+			}
+			if (v is ViewGroup g)
+				foreach (var child in Children(g))
+					Dump(child, shown ? depth + 1 : depth, sb);
+		}
+
+		string Describe(View v)
+		{
+			var parts = new List<string> { v.GetType().Name };
+			var name = Name(v);
+			if (name != null)
+				parts.Add(name);
+			if (v is TextView t)
+			{
+				if (t.Text.Length > 0)
+					parts.Add("\"" + t.Text.Replace("\n", "\\n") + "\"");
+				else if (!string.IsNullOrEmpty(t.Hint))
+					parts.Add("hint \"" + t.Hint + "\"");
+				if (t is CompoundButton c)
+					parts.Add(c.Checked ? "on" : "off");
+				if ((t.InputType & Android.Text.InputTypes.TextVariationPassword) != 0 && t is EditText)
+					parts.Add("password");
+			}
+			else if (v is ImageView image)
+			{
+				if (image.Drawable is Android.Graphics.Drawables.ResourceDrawable r)
+					parts.Add("image " + (res.GetResourceEntryName(r.ResourceId) ?? r.ResourceId.ToString()));
+				else if (image.Drawable is Android.Graphics.Drawables.BitmapDrawable b && b.Bitmap != null)
+					parts.Add("image " + b.Bitmap.Width + "x" + b.Bitmap.Height);
+				else if (name == null && !v.HasOnClickListeners)
+					return null;
+			}
+			else if (v is Android.Webkit.WebView web)
+				parts.Add("url " + web.Url + (web.LoadedData != null ? " (" + web.LoadedData.Length + " chars)" : ""));
+			else if (v is Com.Github.Barteksc.Pdfviewer.PDFView pdf)
+				parts.Add("pdf " + (pdf.Document?.Length ?? 0) + " bytes");
+			else if (v is Spinner spinner)
+				parts.Add("selected " + spinner.SelectedItemPosition);
+			else if (IsList(v))
+				parts.Add(((ViewGroup)v).ChildCount + " rows");
+			else if (v is ViewGroup && (name == null || name.StartsWith("#")) && !v.HasOnClickListeners)
+				return null;
+			else if (!(v is ViewGroup) && name == null && !v.HasOnClickListeners)
+				return null;
+			if (v.HasOnClickListeners && !(v is CompoundButton))
+				parts.Add("(tap)");
+			if (!v.Enabled)
+				parts.Add("disabled");
+			return string.Join(" ", parts);
+		}
+
+		static string RowText(View row)
+		{
+			var texts = new List<string>();
+			void Collect(View v)
+			{
+				if (v.Visibility != ViewStates.Visible)
+					return;
+				if (v is CompoundButton c)
+					texts.Add((c.Text.Length > 0 ? c.Text + " " : "") + (c.Checked ? "on" : "off"));
+				else if (v is TextView t && t.Text.Length > 0)
+					texts.Add(t.Text.Replace("\n", " "));
+				else if (v is ViewGroup g)
+					foreach (var child in Children(g))
+						Collect(child);
+			}
+			Collect(row);
+			return string.Join(" | ", texts);
+		}
+
+		/// <summary>The visible views a key names (id name, #id, text or hint), the top dialog's first; for a list and N, the list and its row.</summary>
+		View Find(string key, int n, out int row)
+		{
+			row = -1;
+			var roots = new List<View>();
+			var dialog = TopDialog();
+			if (dialog?.ContentView != null)
+				roots.Add(dialog.ContentView);
+			if (system.Top?.ContentView != null)
+				roots.Add(system.Top.ContentView);
+			var matches = new List<View>();
+			void Walk(View v)
+			{
+				if (v.Visibility != ViewStates.Visible)
+					return;
+				if (string.Equals(Name(v), key, StringComparison.OrdinalIgnoreCase) || key == "#" + v.Id
+					|| v is ImageView i && i.Drawable is Android.Graphics.Drawables.ResourceDrawable r && string.Equals(res.GetResourceEntryName(r.ResourceId), key, StringComparison.OrdinalIgnoreCase)
+					|| v is TextView t && (string.Equals(t.Text, key, StringComparison.OrdinalIgnoreCase) || t.Text.Length == 0 && string.Equals(t.Hint, key, StringComparison.OrdinalIgnoreCase)))
+					matches.Add(v);
+				if (v is ViewGroup g)
+					foreach (var c in Children(g))
+						Walk(c);
+			}
+			roots.ForEach(Walk);
+			if (matches.Count == 0)
+				throw new ArgumentException("no view " + key + " on screen");
+			if (matches.Count == 1 && IsList(matches[0]))
+			{
+				if (n >= ((ViewGroup)matches[0]).ChildCount)
+					throw new ArgumentException(key + " has no row " + n);
+				row = n;
+				return matches[0];
+			}
+			if (n >= matches.Count)
+				throw new ArgumentException("no view " + key + " number " + n);
+			return matches[n];
+		}
+
+		/// <summary>A finger on a view: its own click listener, else the list row it sits in, else the nearest clickable parent.</summary>
+		static void Click(View view)
+		{
+			for (View v = view, child = null; v != null; child = v, v = v.Parent as View)
+			{
+				if (child != null && v is AdapterView list && !(v is ExpandableListView))
+				{
+					int i = Children(list).ToList().IndexOf(child);
+					list.PerformItemClick(child, i, i);
+					return;
+				}
+				if (v.HasOnClickListeners)
+				{
+					if (v.Enabled)
+						v.PerformClick();
+					return;
+				}
+			}
+		}
+
+		string TakePhoto()
+		{
+			var photo = nextPhoto;
+			nextPhoto = null;
+			return photo;
+		}
+
+		(Android.App.Result, Intent)? AnswerExternal(Intent intent)
+		{
+			if (intent.Action != "android.media.action.IMAGE_CAPTURE")
+				return null;
+			var photo = TakePhoto();
+			if (photo == null)
+				return null;
+			var data = new Intent();
+			data.PutExtra("path", photo);
+			return (Android.App.Result.Ok, data);
+		}
+
+		/// <summary>Splits a command line at spaces; "double quotes" keep spaces in one argument.</summary>
+		static List<string> Split(string line)
+		{
+			var args = new List<string>();
+			var sb = new StringBuilder();
+			bool quoted = false, any = false;
+			foreach (var c in line.Trim())
+			{
+				if (c == '"')
+				{
+					quoted = !quoted;
+					any = true;
+				}
+				else if (c == ' ' && !quoted)
+				{
+					if (any)
+						args.Add(sb.ToString());
+					sb.Clear();
+					any = false;
+				}
+				else
+				{
+					sb.Append(c);
+					any = true;
+				}
+			}
+			if (any)
+				args.Add(sb.ToString());
+			return args;
+		}
+
+		sealed class PhoneApplication : Application
+		{
+			readonly string package;
+			public PhoneApplication(string package) { this.package = package; }
+			public override string PackageName => package;
+		}
+
+		/// <summary>Counts the HTTP requests on the wire (the app's calls to the bank), so "idle" waits for their answers.</summary>
+		sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+		{
+			public void OnNext(DiagnosticListener listener)
+			{
+				if (listener.Name == "HttpHandlerDiagnosticListener")
+					listener.Subscribe(this);
+			}
+
+			public void OnNext(KeyValuePair<string, object> e)
+			{
+				if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+					Interlocked.Increment(ref httpInFlight);
+				else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+					Interlocked.Decrement(ref httpInFlight);
+			}
+
+			public void OnCompleted() { }
+			public void OnError(Exception error) { }
+		}
+	}
+}
