@@ -80,6 +80,8 @@ namespace Phone
 					store.Add(X509CertificateLoader.LoadCertificateFromFile(crt));
 				}
 			DataAccess.SettingsManager.OptimusAddress = serverUrl.TrimEnd('/') + "/Optimus/Optimus.svc";
+			if (system.Top != null)
+				Quit();
 			var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 			return Act(() => system.Launch(null, new Intent(Application.Context, launcher), -1));
 		}
@@ -148,14 +150,14 @@ namespace Phone
 
 		public string Type(string key, string text) => Act(() =>
 		{
-			var view = Find(key, 0, out _) as TextView ?? throw new ArgumentException(key + " is no text field");
+			var view = Find(key, 0, out _, v => v is EditText) as TextView ?? throw new ArgumentException(key + " is no text field");
 			view.RequestFocus();
 			view.Text = text;
 		});
 
 		public string Check(string key, bool on) => Act(() =>
 		{
-			var view = Find(key, 0, out _) as CompoundButton ?? throw new ArgumentException(key + " is no check box or switch");
+			var view = Find(key, 0, out _, v => v is CompoundButton) as CompoundButton ?? throw new ArgumentException(key + " is no check box or switch");
 			if (view.Checked != on && view.Enabled)
 				view.PerformClick();
 		});
@@ -415,13 +417,14 @@ namespace Phone
 				parts.Add(name);
 			if (v is TextView t)
 			{
+				bool password = (t.InputType & Android.Text.InputTypes.TextVariationPassword) != 0 && t is EditText;
 				if (t.Text.Length > 0)
-					parts.Add("\"" + t.Text.Replace("\n", "\\n") + "\"");
+					parts.Add("\"" + (password ? new string('•', t.Text.Length) : t.Text.Replace("\n", "\\n")) + "\"");
 				else if (!string.IsNullOrEmpty(t.Hint))
 					parts.Add("hint \"" + t.Hint + "\"");
 				if (t is CompoundButton c)
 					parts.Add(c.Checked ? "on" : "off");
-				if ((t.InputType & Android.Text.InputTypes.TextVariationPassword) != 0 && t is EditText)
+				if (password)
 					parts.Add("password");
 			}
 			else if (v is ImageView image)
@@ -472,7 +475,7 @@ namespace Phone
 		}
 
 		/// <summary>The visible views a key names (id name, #id, text or hint), the top dialog's first; for a list and N, the list and its row.</summary>
-		View Find(string key, int n, out int row)
+		View Find(string key, int n, out int row, Func<View, bool> prefer = null)
 		{
 			row = -1;
 			var roots = new List<View>();
@@ -497,6 +500,8 @@ namespace Phone
 			roots.ForEach(Walk);
 			if (matches.Count == 0)
 				throw new ArgumentException("no view " + key + " on screen");
+			if (prefer != null && matches.Any(prefer))
+				matches = matches.Where(prefer).ToList();
 			if (matches.Count == 1 && IsList(matches[0]))
 			{
 				if (n >= ((ViewGroup)matches[0]).ChildCount)
