@@ -718,7 +718,7 @@ namespace Android.Content.Res
 		public string GetString(int id) => Strings.TryGetValue(id, out var s) ? s : throw new NotFoundException(id);
 		public bool GetBoolean(int id) => Booleans.TryGetValue(id, out var b) ? b : throw new NotFoundException(id);
 		public int GetDimensionPixelSize(int id) => Dimensions.TryGetValue(id, out var d) ? (int)Math.Round(d) : throw new NotFoundException(id);
-		public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ResourceDrawable(id);
+		public Android.Graphics.Drawables.Drawable GetDrawable(int id) => LoadDrawable(id);
 
 		public class NotFoundException : Java.Lang.RuntimeException
 		{
@@ -792,10 +792,12 @@ namespace Android.OS
 					timer = null;
 				}
 			}
-			if (left <= 0)
-				OnFinish();
+			// the callbacks run on the UI thread, as the timer's handler does on a device
+			Action call = left <= 0 ? (Action)OnFinish : () => OnTick(left);
+			if (Looper.MainLooper != null)
+				Looper.MainLooper.Post(call);
 			else
-				OnTick(left);
+				call();
 		}
 
 		public void Cancel()

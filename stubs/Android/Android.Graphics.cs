@@ -367,14 +367,28 @@ namespace Android.Webkit
 
 		public void SetWebViewClient(WebViewClient client) { WebViewClient = client; }
 		public void SetWebChromeClient(WebChromeClient client) { WebChromeClient = client; }
-		public void LoadUrl(string url) { Url = url; LoadedData = null; LoadedMimeType = null; }
+		public void LoadUrl(string url)
+		{
+			Url = url;
+			LoadedData = null;
+			LoadedMimeType = null;
+			PageLoaded(url);
+		}
 
 		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
 		{
 			Url = baseUrl ?? "about:blank";
 			LoadedData = data;
 			LoadedMimeType = mimeType;
+			PageLoaded(Url);
 		}
+
+		/// <summary>The page loads on the UI thread after the call; the client hears when it starts and finishes.</summary>
+		void PageLoaded(string url) => Android.OS.Looper.MainLooper?.Post(() =>
+		{
+			WebViewClient?.OnPageStarted(this, url, null);
+			WebViewClient?.OnPageFinished(this, url);
+		});
 
 		sealed class Settings_ : WebSettings { }
 	}

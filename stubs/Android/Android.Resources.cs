@@ -76,7 +76,23 @@ namespace Android.Content.Res
 						break;
 				}
 			}
-			LayoutInflater.LayoutLoader = (context, resource, root) => new LayoutXml(this, context).Inflate(resource, root);
+			LayoutInflater.LayoutLoader = (inflater, resource, root) => new LayoutXml(this, inflater).Inflate(resource, root);
+		}
+
+		/// <summary>A drawable by id: a &lt;shape&gt; file is a GradientDrawable of its solid colour, any other one is known by its id.</summary>
+		Android.Graphics.Drawables.Drawable LoadDrawable(int id)
+		{
+			var name = GetResourceEntryName(id);
+			var file = name == null || Directory == null ? null
+				: System.IO.Directory.GetDirectories(Directory, "drawable*").Select(d => Path.Combine(d, name + ".xml")).FirstOrDefault(File.Exists);
+			var root = file == null ? null : XDocument.Load(file).Root;
+			if (root?.Name.LocalName != "shape")
+				return new Android.Graphics.Drawables.ResourceDrawable(id);
+			var shape = new Android.Graphics.Drawables.GradientDrawable();
+			var color = (string)root.Element("solid")?.Attribute(XName.Get("color", "http://schemas.android.com/apk/res/android"));
+			if (color != null && color.StartsWith("#"))
+				shape.SetColor(Android.Graphics.Color.ParseColor(color));
+			return shape;
 		}
 
 		/// <summary>Follows @type/name references to their values.</summary>
@@ -144,8 +160,9 @@ namespace Android.Views
 
 		readonly Android.Content.Res.Resources res;
 		readonly Context context;
+		readonly AndroidX.Fragment.App.Fragment owner;
 
-		public LayoutXml(Android.Content.Res.Resources res, Context context) { this.res = res; this.context = context; }
+		public LayoutXml(Android.Content.Res.Resources res, LayoutInflater inflater) { this.res = res; context = inflater.Context; owner = inflater.Fragment; }
 
 		public View Inflate(int resource, ViewGroup root)
 		{
@@ -216,7 +233,8 @@ namespace Android.Views
 			var type = Resolve(Attr(e, "name") ?? Attr(e, "class"), false);
 			var fragment = (AndroidX.Fragment.App.Fragment)Activator.CreateInstance(type);
 			var id = Id(Attr(e, "id"));
-			var view = activity.SupportFragmentManager.AddFromLayout(fragment, id, Attr(e, "tag")) ?? new FrameLayout(context);
+			var manager = owner != null ? owner.ChildFragmentManager : activity.SupportFragmentManager;
+			var view = manager.AddFromLayout(fragment, id, Attr(e, "tag")) ?? new FrameLayout(context);
 			if (view.Id == -1)
 				view.Id = id;
 			return view;

@@ -109,10 +109,12 @@ namespace Android.Views
 	public abstract class LayoutInflater : Java.Lang.Object
 	{
 		/// <summary>Builds the view tree of a layout resource; the loader of the app's layouts sets it.</summary>
-		public static Func<Context, int, ViewGroup, View> LayoutLoader;
+		public static Func<LayoutInflater, int, ViewGroup, View> LayoutLoader;
 
 		protected LayoutInflater(Context context) { Context = context; }
 		public Context Context { get; }
+		/// <summary>The fragment whose view this inflater builds: the fragments its layout names are that fragment's children.</summary>
+		internal AndroidX.Fragment.App.Fragment Fragment { get; set; }
 
 		public static LayoutInflater From(Context context) => new Inflater(context);
 		public static LayoutInflater FromContext(Context context) => From(context);
@@ -123,7 +125,7 @@ namespace Android.Views
 		{
 			if (LayoutLoader == null)
 				throw new InvalidOperationException("No layout loader is set.");
-			var view = LayoutLoader(Context, resource, root);
+			var view = LayoutLoader(this, resource, root);
 			if (attachToRoot && root != null && view != root)
 			{
 				root.AddView(view);
@@ -221,7 +223,7 @@ namespace Android.Views
 		public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
 		public void SetBackgroundColor(Color color) { Background = new ColorDrawable(color); }
-		public void SetBackgroundResource(int resid) { Background = resid == 0 ? null : new ResourceDrawable(resid); }
+		public void SetBackgroundResource(int resid) { Background = resid == 0 ? null : Android.Content.Res.Resources.App.GetDrawable(resid); }
 		public void SetForegroundGravity(GravityFlags gravity) { ForegroundGravity = gravity; }
 		public void SetPadding(int left, int top, int right, int bottom) { Padding = new[] { left, top, right, bottom }; }
 		public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }

@@ -174,7 +174,9 @@ namespace AndroidX.Fragment.App
 			var container = containerId == 0 || fromLayout ? null : FindContainer(containerId) as ViewGroup;
 			if (containerId != 0 && container == null && !fromLayout)
 				throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + containerId.ToString("x") + " for fragment " + fragment.GetType().Name);
-			var view = fragment.OnCreateView(LayoutInflater.From(activity), container, null);
+			var inflater = LayoutInflater.From(activity);
+			inflater.Fragment = fragment;
+			var view = fragment.OnCreateView(inflater, container, null);
 			fragment.View = view;
 			if (view != null)
 			{

@@ -51,12 +51,14 @@ namespace Phone
 				Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
 				System.Environment.SetEnvironmentVariable("HOME", DataDir);
 				Context.DataDirectory = DataDir;
+				// the phone's locale
+				System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = new System.Globalization.CultureInfo("en-US");
 				Android.OS.Environment.ExternalStorageDirectory = Path.Combine(DataDir, "sdcard");
 				res = Android.Content.Res.Resources.App;
 				res.Load(app.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant"), Path.Combine(baseDir, "Resources"));
 				Application.Context = new PhoneApplication(PackageName);
 				Android.Gms.Common.GoogleApiAvailabilityLight.ServicesInstalled = true;
-				Looper.UncaughtException = e => { lock (crashes) crashes.Add(e.GetType().Name + ": " + e.Message); Console.Error.WriteLine(e); };
+				Looper.UncaughtException = e => { lock (crashes) crashes.Add(e.GetType().Name + ": " + e.Message); Console.WriteLine(e); };
 				DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
 				looper = Looper.PrepareMainLooper();
 				system = new ActivityThread(looper);
