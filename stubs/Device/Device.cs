@@ -225,7 +225,7 @@ namespace Phone
 				Click(Find(button, 0, out _));
 				return;
 			}
-			throw new ArgumentException("the dialog has no button " + button);
+			throw new ArgumentException("the top dialog has no button " + button);
 		});
 
 		/// <summary>The back key: it closes a cancelable dialog, else the top activity handles it.</summary>
