@@ -120,15 +120,15 @@ namespace DataAccess
                             success = true;
 
                             // Only same-day transfers adjust cached balances, because later ones
-                            // have not moved money yet. Example: Amount 50 adds 50 to a Loan or
-                            // Credit deposit account, subtracts 50 from any other deposit account,
+                            // have not moved money yet. Example: Amount 50 takes 50 off a Loan or
+                            // Credit deposit account, adds 50 to any other deposit account,
                             // and subtracts 50 from the withdrawal account.
                             if (transfer.TranDate.Date == DateTime.Now.Date)
                             {
                                 if (DepositAccount.Type == AcctType.Credit || DepositAccount.Type == AcctType.Loan)
-                                    AccountManager.UpdateAccountBalance(DepositAccount, 1d * (double)Amount, true);
-                                else
                                     AccountManager.UpdateAccountBalance(DepositAccount, -1d * (double)Amount, true);
+                                else
+                                    AccountManager.UpdateAccountBalance(DepositAccount, 1d * (double)Amount, true);
 
                                 AccountManager.UpdateAccountBalance(WithdrawalAccount, -1d * (double)Amount, true);
                             }

@@ -86,7 +86,7 @@ namespace BankServer
 				return new TransferDebitLimitResponse
 				{
 					WithdrawalLimitText = "Savings accounts allow 6 transfers or withdrawals per month. You have made " + used + " this month.",
-					LimitedDebitCount = Math.Max(0, 6 - used)
+					LimitedDebitCount = used
 				};
 			});
 
