@@ -282,9 +282,10 @@ namespace BankServer
 				return Failed("Enter the amount of the check.");
 			if (PendingTotal(c.U) + c.S.Deposits.Values.Sum(d => d.Amount) / 100m + cents / 100m > c.U.Features.DepositLimit)
 				return Failed("This deposit is over your daily limit of " + c.U.Features.DepositLimit.ToString("C") + ".");
+			// The client finalizes a verified check under its image password, so that is its key.
 			var r = new DepositResponse
 			{
-				Passed = true, Seq = ++c.U.DepositSeq, Key = Guid.NewGuid(), AccountNum = a.Number, AccountType = a.Type, Amount = cents,
+				Passed = true, Seq = ++c.U.DepositSeq, Key = c.S.ImagePassword, AccountNum = a.Number, AccountType = a.Type, Amount = cents,
 				FrontImage = c.S.Images["Front"], BackImage = c.S.Images["Back"], Message = "The check was accepted."
 			};
 			c.S.Deposits[r.Key] = r;
