@@ -106,7 +106,7 @@ namespace BankServer
 				c.S.Images[side.Contains("Back") ? "Back" : "Front"] = image;
 				return true;
 			});
-			On("D", "IsOverLimit", c => c.Get<decimal>("Amount") > c.U.Features.DepositLimit);
+			On("D", "IsOverLimit", c => PendingTotal(c.U) + c.Get<decimal>("Amount") > c.U.Features.DepositLimit);
 			On("D", "VerifyCheckImages", VerifyCheck);
 			On("D", "Finalize", c =>
 			{
@@ -114,7 +114,7 @@ namespace BankServer
 				if (deposits.Count == 0 || deposits.Any(d => !c.S.Deposits.ContainsKey(d.ImageKey)))
 					throw new BankException("The deposit was not verified.");
 				if (PendingTotal(c.U) + deposits.Sum(d => d.AmountInCents) / 100m > c.U.Features.DepositLimit)
-					throw new BankException("The deposit is over your limit.");
+					return 2012;
 				foreach (var d in deposits)
 				{
 					var v = c.S.Deposits[d.ImageKey];

@@ -53,7 +53,7 @@ namespace BankServer
 			On("C", "CancelP2PPayment", c =>
 			{
 				var p = c.U.P2PPayments.FirstOrDefault(x => x.ID == c.Long("PaymentID"));
-				if (p == null || p.Status != "Pending")
+				if (p == null || !p.Status.ToLower().Contains("waiting"))
 					return false;
 				p.Status = "Cancelled";
 				var a = c.U.Account(p.WithdrawalTransaction.AccountNumber);
@@ -79,7 +79,7 @@ namespace BankServer
 					return No("Enter a secret code for the recipient.");
 				p.ID = St.NewId();
 				p.DraftedDate = DateTime.Now;
-				p.Status = "Pending";
+				p.Status = "Waiting for Recipient";
 				w.FormattedAccountNumber = a.MaskedNumber;
 				w.FormattedAccountType = a.Type.ToString();
 				w.Name = c.U.FullName;
