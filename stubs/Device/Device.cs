@@ -281,8 +281,9 @@ namespace Phone
 			long stableSince = 0;
 			while (clock.ElapsedMilliseconds < timeoutMillis)
 			{
-				var now = looper.Invoke(Render);
-				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0;
+				// a top activity with no view yet (the theme-only launcher) is still working on its own thread
+				var (now, blank) = looper.Invoke(() => (Render(), system.Top != null && system.Top.ContentView == null));
+				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0 && !blank;
 				if (!idle || now != last)
 				{
 					last = now;
@@ -516,9 +517,20 @@ namespace Phone
 			return matches[n];
 		}
 
-		/// <summary>A finger on a view: its own click listener, else the list row it sits in, else the nearest clickable parent.</summary>
+		/// <summary>A finger on a view: its own click listener, a clickable view laid over it, else the list row it sits in, else the nearest clickable parent.</summary>
 		static void Click(View view)
 		{
+			if (!view.HasOnClickListeners && view.Parent is RelativeLayout layout)
+			{
+				// a later sibling aligned from one view's top to another's bottom covers the views added between them
+				var siblings = Children(layout).ToList();
+				int at = siblings.IndexOf(view);
+				var cover = siblings.Skip(at + 1).LastOrDefault(s => s.HasOnClickListeners && s.LayoutParameters is RelativeLayout.LayoutParams p
+					&& p.Rules.TryGetValue(LayoutRules.AlignTop, out int top) && p.Rules.TryGetValue(LayoutRules.AlignBottom, out int bottom)
+					&& siblings.FindIndex(c => c.Id == top) <= at && at <= siblings.FindIndex(c => c.Id == bottom));
+				if (cover != null)
+					view = cover;
+			}
 			for (View v = view, child = null; v != null; child = v, v = v.Parent as View)
 			{
 				if (child != null && v is AdapterView list && !(v is ExpandableListView))
