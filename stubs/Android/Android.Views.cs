@@ -177,6 +177,7 @@ namespace Android.Views
 		public event EventHandler<KeyEventArgs> KeyPress;
 
 		public bool HasOnClickListeners => Click != null;
+		public bool HasOnKeyListeners => KeyPress != null;
 
 		public bool PerformClick()
 		{

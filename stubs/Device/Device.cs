@@ -58,6 +58,9 @@ namespace Phone
 				res.Load(app.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant"), Path.Combine(baseDir, "Resources"));
 				Application.Context = new PhoneApplication(PackageName);
 				Android.Gms.Common.GoogleApiAvailabilityLight.ServicesInstalled = true;
+				// the phone's own apps: a dialer, a browser and a map app
+				Android.Content.PM.PackageManager.Resolver = intent => new[] { "tel", "http", "https", "geo" }.Contains(intent.Data?.Scheme)
+					? new List<Android.Content.PM.ResolveInfo> { new Android.Content.PM.ResolveInfo() } : new List<Android.Content.PM.ResolveInfo>();
 				Looper.UncaughtException = e => { lock (crashes) crashes.Add(e.GetType().Name + ": " + e.Message); Console.WriteLine(e); };
 				DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
 				looper = Looper.PrepareMainLooper();
@@ -154,7 +157,16 @@ namespace Phone
 		{
 			var view = Find(key, 0, out _, v => v is EditText) as TextView ?? throw new ArgumentException(key + " is no text field");
 			view.RequestFocus();
-			view.Text = text;
+			if (!view.HasOnKeyListeners)
+				view.Text = text;
+			else
+				// a field that listens to keys gets them one by one from the keyboard; a key no listener takes is typed in
+				foreach (char ch in text)
+				{
+					if (!view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, 0, ch)))
+						view.Text += ch;
+					view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, 0, ch));
+				}
 		});
 
 		public string Check(string key, bool on) => Act(() =>
