@@ -1526,7 +1526,7 @@ namespace AndroidMobileBanking
             if (!doingStuff)
             {
                 doingStuff = true;
-                if (this.FragmentManager.FindFragmentByTag("menu") == null)
+                if (this.SupportFragmentManager.FindFragmentByTag("menu") == null)
                 {
                     FragmentTransaction ft = this.SupportFragmentManager.BeginTransaction();
                     ft.SetCustomAnimations(Resource.Animation.to_right_entr_anim, Resource.Animation.to_right_exit_anim);

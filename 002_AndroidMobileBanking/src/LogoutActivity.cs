@@ -323,9 +323,7 @@ namespace AndroidMobileBanking {
         public async void ShowMenu() {
             if (!doingStuff) {
                 doingStuff = true;
-                // This lookup goes through FragmentManager, but the add is done through
-                // SupportFragmentManager.
-                if (FragmentManager.FindFragmentByTag("menu") == null) {
+                if (SupportFragmentManager.FindFragmentByTag("menu") == null) {
                     FragmentTransaction ft = SupportFragmentManager.BeginTransaction();
                     ft.SetCustomAnimations(Resource.Animation.slide_in_from_left, Resource.Animation.slide_out_from_left);
                     ft.Add(relativeLayout.Id, menuBeforeLoginFragment, "menu");

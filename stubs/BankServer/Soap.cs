@@ -85,7 +85,7 @@ namespace BankServer
 				case "FP3":
 					sb.Append("<SETTINGS>");
 					foreach (var s in St.Settings)
-						sb.Append("<SETTING>").Append(fwk.addToken("<SETTING_NM>", s.Key)).Append(fwk.addToken("<SETTING_TX>", s.Value.Replace("@base/", baseUrl).Replace("<", "&#58;"))).Append("</SETTING>");
+						sb.Append("<SETTING>").Append(fwk.addToken("<SETTING_NM>", s.Key)).Append(fwk.addToken("<SETTING_TX>", s.Value.Replace("@base/", baseUrl))).Append("</SETTING>");
 					sb.Append("</SETTINGS>");
 					break;
 				default:

@@ -395,6 +395,14 @@ namespace Phone
 
 		string Name(View v) => v.Id == -1 ? null : res.GetResourceEntryName(v.Id) ?? "#" + v.Id;
 
+		/// <summary>The text a page shows: its markup without tags, scripts and styles, spaces collapsed, at most 300 characters.</summary>
+		static string PageText(string html)
+		{
+			var text = System.Text.RegularExpressions.Regex.Replace(html, "<(script|style)[^>]*>.*?</\\1>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			text = System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(text), "\\s+", " ").Trim();
+			return text.Length > 300 ? text.Substring(0, 300) + "..." : text;
+		}
+
 		static IEnumerable<View> Children(ViewGroup g)
 		{
 			for (int i = 0; i < g.ChildCount; i++)
@@ -452,7 +460,7 @@ namespace Phone
 					return null;
 			}
 			else if (v is Android.Webkit.WebView web)
-				parts.Add("url " + web.Url + (web.LoadedData != null ? " (" + web.LoadedData.Length + " chars)" : ""));
+				parts.Add("url " + web.Url + (web.LoadedData != null ? " (" + web.LoadedData.Length + " chars) \"" + PageText(web.LoadedData) + "\"" : ""));
 			else if (v is Com.Github.Barteksc.Pdfviewer.PDFView pdf)
 				parts.Add("pdf " + (pdf.Document?.Length ?? 0) + " bytes");
 			else if (v is Spinner spinner)
