@@ -1491,6 +1491,7 @@ namespace DataAccess
                 ResetExpiration();
                 var request = new StopPaymentRequest(payment);
                 var response = BillPayService.StopPaymentAsync(request).Result;
+                payment = response.payment;
                 
                 if (payment is not null)
                 {
@@ -1643,6 +1644,7 @@ namespace DataAccess
                 ResetExpiration();
                 var request = new SubmitPaymentRequest(payment);
                 var response = BillPayService.SubmitPaymentAsync(request).Result;
+                payment = response.payment;
                 if (payment is not null)
                 {
                     BillPayResult = response.payment.Response;
@@ -1664,6 +1666,7 @@ namespace DataAccess
                 ResetExpiration();
                 var request = new EditPaymentRequest(payment);
                 var response = BillPayService.EditPaymentAsync(request).Result;
+                payment = response.payment;
                 if (payment is not null)
                 {
                     BillPayResult = response.payment.Response;
@@ -1685,6 +1688,7 @@ namespace DataAccess
                 ResetExpiration();
                 var request = new SubmitTransferRequest(transfer);
                 var response = BillPayService.SubmitTransferAsync(request).Result;
+                transfer = response.payment;
                 if (transfer is not null)
                 {
                     BillPayResult = response.payment.Response;

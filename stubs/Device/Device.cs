@@ -502,6 +502,8 @@ namespace Phone
 			roots.ForEach(Walk);
 			if (matches.Count == 0)
 				throw new ArgumentException("no view " + key + " on screen");
+			if (matches.Any(v => Name(v) == key))
+				matches = matches.Where(v => Name(v) == key).ToList();
 			if (prefer != null && matches.Any(prefer))
 				matches = matches.Where(prefer).ToList();
 			if (matches.Count == 1 && IsList(matches[0]))
