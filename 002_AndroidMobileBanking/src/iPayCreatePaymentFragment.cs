@@ -413,9 +413,9 @@ namespace AndroidMobileBanking
 				payeeButton.Enabled = false;
 				addButton.Text = "Save";
 				radioGroup.Visibility = ViewStates.Invisible;
-				// An Account2Account payment is loaded as a payee. Any other type is loaded as a
+				// A payee payment (type Payment) is loaded as a payee. Any other type is loaded as a
 				// destination account.
-				if (payment.Type == PaymentType.Account2Account)
+				if (payment.Type == PaymentType.Payment)
 				{
 					headerTextView.Text = "Edit Payment";
 				}
@@ -426,7 +426,7 @@ namespace AndroidMobileBanking
 
 				BillPayManager.Instance.CurrentPayment = payment;
 
-				if (payment.Type == PaymentType.Account2Account)
+				if (payment.Type == PaymentType.Payment)
 				{
 					payee = new Payee();
 					payee.Id = payment.To;

@@ -255,9 +255,10 @@ namespace BankServer
 					var from = u.Account(payment.From);
 					var toPayee = u.Payees.FirstOrDefault(p => p.Id == payment.To);
 					var toAcct = u.Account(payment.To);
+					bool transfer = name == "SubmitTransfer" || existing != null && existing.IsTransfer;
 					string error = name == "EditPayment" && existing == null ? "The payment was not found or can no longer be changed."
 						: from == null || !from.AllowWithdraw ? "Choose an account to pay from."
-						: name == "SubmitTransfer" ? (toAcct == null ? "Choose an account to transfer to." : null)
+						: transfer ? (toAcct == null ? "Choose an account to transfer to." : null)
 						: toPayee == null ? "Choose a payee." : null;
 					if (error == null && payment.Amount <= 0)
 						error = "Enter an amount greater than zero.";
@@ -274,7 +275,7 @@ namespace BankServer
 					bp.Amount = payment.Amount;
 					bp.Date = payment.Date.Date;
 					bp.Rush = payment.Rush != BP.RushOption.Standard;
-					bp.IsTransfer = name == "SubmitTransfer";
+					bp.IsTransfer = transfer;
 					bp.Confirmation = "BP" + bp.Id;
 					if (existing == null)
 						u.BillPayments.Add(bp);
@@ -312,7 +313,7 @@ namespace BankServer
 		static BP.Payment ToPayment(UserData u, BillPayment p)
 		{
 			var from = u.Account(p.FromAccountId);
-			var payee = u.Payees.FirstOrDefault(x => x.Id == p.PayeeId);
+			var payee = p.IsTransfer ? null : u.Payees.FirstOrDefault(x => x.Id == p.PayeeId);
 			var toAcct = p.IsTransfer ? u.Account(p.PayeeId) : null;
 			return new BP.Payment
 			{
