@@ -194,7 +194,8 @@ namespace BankServer
 				case "SubscriberValidation":
 					return u.UserName == user.Login;
 				case "GetDisclosures":
-					return St.BillPayDisclosures.ToArray();
+					// Only a user who has not accepted them yet has disclosures to read.
+					return u.BillPayAccepted == DateTime.MinValue ? St.BillPayDisclosures.ToArray() : new string[0];
 				case "ActivateUser":
 					if (u.BillPayAccepted == DateTime.MinValue)
 						u.BillPayAccepted = DateTime.Now;
