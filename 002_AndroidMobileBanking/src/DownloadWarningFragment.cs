@@ -70,10 +70,10 @@ namespace AndroidMobileBanking
             {
                 if (Context.CheckSelfPermission(Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Denied)
                 {
-                    // Request code 6 goes to the activity's permission result; this call returns
-                    // without saving, so the user taps Download again after granting.
+                    // Request code 5 (statements) or 6 (documents) goes to the activity's permission
+                    // result, which downloads again through the screen that asked.
                     Activity.RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage },
-                                          6);
+                                          isFromStatement ? 5 : 6);
                     return;
                 }
             }

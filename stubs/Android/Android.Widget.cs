@@ -581,17 +581,37 @@ namespace Android.Widget
 		/// <summary>The row views: each group, followed by its children when it is expanded; the tag says which is which.</summary>
 		public readonly List<(int Group, int Child)> RowPositions = new List<(int, int)>();
 
+		bool binding, bindAgain;
+
+		/// <summary>A group expanded while the rows are being bound (from GetGroupView) binds them again once this pass ends.</summary>
 		void BindGroups()
 		{
-			RemoveAllViews();
-			RowPositions.Clear();
-			var a = ExpandableListAdapter;
-			for (int g = 0; a != null && g < a.GroupCount; g++)
+			if (binding)
 			{
-				AddRow(a.GetGroupView(g, expanded.Contains(g), null, this), g, -1);
-				if (expanded.Contains(g))
-					for (int c = 0, n = a.GetChildrenCount(g); c < n; c++)
-						AddRow(a.GetChildView(g, c, c == n - 1, null, this), g, c);
+				bindAgain = true;
+				return;
+			}
+			binding = true;
+			try
+			{
+				do
+				{
+					bindAgain = false;
+					RemoveAllViews();
+					RowPositions.Clear();
+					var a = ExpandableListAdapter;
+					for (int g = 0; a != null && g < a.GroupCount; g++)
+					{
+						AddRow(a.GetGroupView(g, expanded.Contains(g), null, this), g, -1);
+						if (expanded.Contains(g))
+							for (int c = 0, n = a.GetChildrenCount(g); c < n; c++)
+								AddRow(a.GetChildView(g, c, c == n - 1, null, this), g, c);
+					}
+				} while (bindAgain);
+			}
+			finally
+			{
+				binding = false;
 			}
 		}
 

@@ -460,10 +460,13 @@ namespace Phone
 		static string RowText(View row)
 		{
 			var texts = new List<string>();
+			var colours = new List<string>();
 			void Collect(View v)
 			{
 				if (v.Visibility != ViewStates.Visible)
 					return;
+				if (v.Background is Android.Graphics.Drawables.GradientDrawable shape && shape.Color != 0)
+					colours.Add("colour #" + (shape.Color & 0xffffff).ToString("x6"));
 				if (v is CompoundButton c)
 					texts.Add((c.Text.Length > 0 ? c.Text + " " : "") + (c.Checked ? "on" : "off"));
 				else if (v is TextView t && t.Text.Length > 0)
@@ -473,7 +476,7 @@ namespace Phone
 						Collect(child);
 			}
 			Collect(row);
-			return string.Join(" | ", texts);
+			return string.Join(" | ", texts.Concat(colours));
 		}
 
 		/// <summary>The visible views a key names (id name, #id, text or hint), the top dialog's first; for a list and N, the list and its row.</summary>

@@ -1,4 +1,4 @@
-// Stand-in phone, console side: `Device https://127.0.0.1:PORT/ [--data DIR]` starts the app against that bank server,
+// Stand-in phone, console side: `Device https://127.0.0.1:PORT/ [--data DIR] [--sdk API]` starts the app against that bank server,
 // then reads one command a line from stdin and prints the screen after each (see Device.Run for the commands).
 using System;
 using System.IO;
@@ -13,11 +13,13 @@ namespace Phone
 			for (int i = 0; i < args.Length; i++)
 				if (args[i] == "--data" && i + 1 < args.Length)
 					data = args[++i];
+				else if (args[i] == "--sdk" && i + 1 < args.Length)
+					Android.OS.Build.VERSION.SdkInt = (Android.OS.BuildVersionCodes)int.Parse(args[++i]);
 				else
 					server = args[i];
 			if (server == null)
 			{
-				Console.Error.WriteLine("usage: Device https://127.0.0.1:PORT/ [--data DIR]");
+				Console.Error.WriteLine("usage: Device https://127.0.0.1:PORT/ [--data DIR] [--sdk API]");
 				return 2;
 			}
 			var screen = Console.Out;
