@@ -94,8 +94,8 @@ namespace BankServer
 			return SendRequestReply(op, sb.Append("</SETTINGRS>").ToString());
 		}
 
-		/// <summary>When the settings were last changed: when this server loaded them.</summary>
-		readonly DateTime Started = DateTime.UtcNow;
+		/// <summary>When the settings were last changed: the server's start.</summary>
+		static readonly DateTime Started = DateTime.UtcNow;
 
 		// ---- Bill pay (MobileService.asmx), XmlSerializer types of DataAccess.wrBillPayService ----
 
