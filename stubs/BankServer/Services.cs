@@ -268,10 +268,17 @@ namespace BankServer
 				var card = Card(c);
 				string id = c.Str("AlertID");
 				var s = c.Get<CardControlAlertSettings>("AlertSettings");
+				// the saved pairs and a "message" pair: "Success", or why nothing was saved
+				var message = new Dictionary<string, object> { { "Key", "message" }, { "Value", "Success" } };
 				if (!AlertIds.Contains(id) || s == null || s.highDollarThreshold < 0)
-					throw new BankException("The alert setting is not valid.");
+				{
+					message["Value"] = "The alert setting is not valid.";
+					return new List<Dictionary<string, object>> { message };
+				}
 				card.Alerts[id] = s;
-				return AlertPairs(card, id);
+				var pairs = AlertPairs(card, id);
+				pairs.Add(message);
+				return pairs;
 			});
 			On("C", "GetTravelMemos", c => Card(c).Memos);
 			On("C", "GetTravelMemoDestinations", c => St.Destinations);

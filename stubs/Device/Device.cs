@@ -101,7 +101,10 @@ namespace Phone
 				switch (args[0].ToLowerInvariant())
 				{
 					case "screen": return Screen();
-					case "wait": return Wait();
+					case "wait":
+						if (Index(1) is int seconds)
+							Thread.Sleep(seconds * 1000); // a person waits out a timer the app set (Task.Delay) before looking
+						return Wait();
 					case "tap":
 						int? row = args.Count > 2 ? Index(args.Count - 1) : null;
 						return Tap(string.Join(" ", args.Skip(1).Take(args.Count - (row == null ? 1 : 2))), row ?? 0);
