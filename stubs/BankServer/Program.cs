@@ -15,6 +15,8 @@ namespace BankServer
 		public static void Main(string[] args)
 		{
 			int port = args.Length > 0 ? int.Parse(args[0]) : 5443;
+			// amounts in messages and detail rows are dollars, whatever the machine's locale
+			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
 			var bank = new Bank(State.Load(args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "seed.json")));
 			var app = BankHost.Build(port, bank);
 			Console.WriteLine("Bank server listening on https://127.0.0.1:" + port + "/");

@@ -1,0 +1,183 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BankServer;
+using Phone;
+using Xunit;
+
+namespace MobileBanking.Tests
+{
+	/// <summary>
+	/// Jobs of issue 13 on the stand-in phone, logged in once as jsmith against one in-process bank server:
+	/// card control (J27), card alerts (J28), travel memos (J29), authorize (J32) and user admin (J33).
+	/// Each test starts from the app's menu and checks what the screen shows after the server kept its input.
+	/// </summary>
+	public class Jobs13Tests : IClassFixture<Jobs13Tests.LoggedIn>
+	{
+		public class LoggedIn : IDisposable
+		{
+			public readonly Device Device = new Device();
+			public readonly Bank Bank = new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+			readonly Microsoft.AspNetCore.Builder.WebApplication app;
+
+			public LoggedIn()
+			{
+				var listener = new TcpListener(IPAddress.Loopback, 0);
+				listener.Start();
+				int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+				listener.Stop();
+				app = BankHost.Build(port, Bank);
+				app.StartAsync().Wait();
+				Device.Start("https://127.0.0.1:" + port + "/");
+				Device.Run("wait");
+				Device.Run("type \"User ID\" jsmith");
+				Device.Run("tap Submit");
+				Device.Run("type Password Password1!");
+				var screen = Device.Run("tap Submit");
+				if (screen.Contains("first pet") || screen.Contains("born"))
+				{
+					Device.Run("type Answer " + (screen.Contains("first pet") ? "Rex" : "Springfield"));
+					screen = Device.Run("tap Submit");
+				}
+				if (screen.Contains("newsfeedAcceptButton"))
+					screen = Device.Run("tap newsfeedAcceptButton");
+				while (screen.Contains("-- dialog"))
+					screen = Device.Run(screen.Contains("[No]") ? "dialog No" : "dialog Dismiss");
+				Assert.Contains("headerTitle \"Accounts\"", screen);
+			}
+
+			public void Dispose()
+			{
+				Device.Quit();
+				app.StopAsync().Wait();
+			}
+		}
+
+		readonly Device device;
+
+		public Jobs13Tests(LoggedIn fixture)
+		{
+			device = fixture.Device;
+		}
+
+		/// <summary>Opens the menu from whichever screen is up and picks an item.</summary>
+		string Open(string item)
+		{
+			foreach (var button in new[] { "headerMenuImageButton", "hamburgerButton", "menuButton", "userAdminBackButton" })
+				if (device.Run("tap " + button).Contains(item))
+					break;
+			return device.Run("tap " + item);
+		}
+
+		[Fact]
+		public void J27_CardControlSavesNicknameBlocksAndLimit()
+		{
+			Open("btnCardControl");
+			device.Run("tap listView 1");
+			device.Run("type NicknameEditText \"Spare ATM\"");
+			device.Run("check FreezeInternationalSwitch on");
+			device.Run("check InPersonOnlySwitch on");
+			device.Run("type TransactionLimitEditText 350");
+			var screen = device.Run("tap backButton");
+			Assert.Contains("You have changes that have not been saved.", screen);
+			device.Run("dialog No");
+			Assert.Contains("toast: Your card has been successfully updated!", device.Run("tap updateButton"));
+			screen = device.Run("wait 9");
+			Assert.Contains("[1] Spare ATM | 5559 | MasterCard ATM", screen);
+			Assert.DoesNotContain("cardcontrol_root", screen);
+			screen = device.Run("tap listView 1");
+			Assert.Contains("TransactionLimitEditText \"$350\"", screen);
+			Assert.Contains("FreezeInternationalSwitch on", screen);
+			Assert.Contains("InPersonOnlySwitch on", screen);
+		}
+
+		[Fact]
+		public void J28_CardAlertsAndContactsAreKeptAndAnAmountAlertNeedsAChannel()
+		{
+			Open("btnCardControl");
+			device.Run("tap listView 0");
+			device.Run("tap cardAlertButton");
+			device.Run("check internationalSmsChk on");
+			device.Run("type highThresholdAmtTxt 900");
+			device.Run("type card_addr_value2 \"jsmith.alt@example.com\"");
+			var screen = device.Run("tap Save");
+			Assert.Contains("toast: Alerts have been updated!", screen);
+			Assert.Contains("toast: Contact Info has been updated!", screen);
+			device.Run("tap custom_header_back");
+			screen = device.Run("tap cardAlertButton");
+			Assert.Contains("internationalSmsChk on", screen);
+			Assert.Contains("highThresholdAmtTxt \"900\"", screen);
+			Assert.Contains("card_addr_value2 \"jsmith.alt@example.com\"", screen);
+
+			device.Run("check transAmtPrimaryChk off");
+			device.Run("check transAmtSmsChk off");
+			screen = device.Run("tap Save");
+			Assert.Contains("toast: To enable the transaction amount alert, at least one notification type must be checked", screen);
+			device.Run("tap custom_header_back");
+		}
+
+		[Fact]
+		public void J29_TravelMemoIsCreatedListedAndCancelled()
+		{
+			Open("btnCardControl");
+			device.Run("tap listView 0");
+			var screen = device.Run("tap travelMemosButton");
+			Assert.Contains("travelMemoListView 2 rows", screen);
+			device.Run("tap createTravelMemoBtn");
+			Assert.Contains("toast: You must fill out all fields except memo.", device.Run("tap fragment_edit_button_cardcontrols_travel_memo_create"));
+			device.Run("type email_edit_text_cardcontrols_travel_memo_create john.smith@example.com");
+			device.Run("type phone_edit_text_cardcontrols_travel_memo_create 555-123-4567");
+			device.Run("type trip_name_edit_text_cardcontrols_travel_memo_create Lisbon");
+			var start = DateTime.Today.AddDays(20);
+			device.Run("tap start_date_button_cardcontrols_travel_memo_create");
+			device.Run("date " + start.ToString("yyyy-MM-dd"));
+			device.Run("tap end_date_button_cardcontrols_travel_memo_create");
+			device.Run("date " + start.AddDays(6).ToString("yyyy-MM-dd"));
+			device.Run("tap change_locations_button_cardcontrols_travel_memo_create");
+			device.Run("tap LayoutList 8");
+			device.Run("tap doneButton");
+			screen = device.Run("tap fragment_edit_button_cardcontrols_travel_memo_create");
+			Assert.Contains("toast: Travel memo successfully created!", screen);
+			Assert.Contains("[2] " + start.ToString("MMM | dd | yyyy") + " | Lisbon | Status: Active", screen);
+			device.Run("tap travelMemoListView 2");
+			device.Run("tap buttonRemove");
+			screen = device.Run("dialog Yes");
+			Assert.Contains("Lisbon | Status: Cancelled", screen);
+			device.Run("back");
+			device.Run("back");
+		}
+
+		[Fact]
+		public void J32_AuthorizeOneItemAndDenyTheOther()
+		{
+			var screen = Open("btnAuthorize");
+			Assert.Contains("itemsListView 2 rows", screen);
+			screen = device.Run("tap itemsListView 0");
+			Assert.Contains("ACH Review", screen);
+			device.Run("tap authorizeButton");
+			screen = device.Run("dialog Yes");
+			Assert.Contains("toast: Payroll Dec for $18,250.00 was authorized.", screen);
+			Assert.Contains("itemsListView 1 rows", screen);
+			device.Run("tap itemsListView 0");
+			device.Run("tap denyButton");
+			screen = device.Run("dialog Yes");
+			Assert.Contains("toast: Your wire transfer has been rejected.", screen);
+			Assert.Contains("There are no items waiting for authorization.", screen);
+		}
+
+		[Fact]
+		public void J33_LockAndUnlockASubUser()
+		{
+			var screen = Open("btnUserAdmin");
+			Assert.Contains("listView 2 rows", screen);
+			screen = device.Run("tap theSwitch 1");
+			Assert.Contains("toast: You locked Mary Jones!", screen);
+			screen = Open("btnUserAdmin");
+			Assert.Contains("Switch theSwitch off", screen);
+			screen = device.Run("tap theSwitch 1");
+			Assert.Contains("toast: You unlocked Mary Jones!", screen);
+		}
+	}
+}
