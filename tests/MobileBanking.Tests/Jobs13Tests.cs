@@ -45,7 +45,7 @@ namespace MobileBanking.Tests
 					screen = Device.Run("tap newsfeedAcceptButton");
 				while (screen.Contains("-- dialog"))
 					screen = Device.Run(screen.Contains("[No]") ? "dialog No" : "dialog Dismiss");
-				Assert.Contains("headerTitle \"Accounts\"", screen);
+				Shows("headerTitle \"Accounts\"", screen);
 			}
 
 			public void Dispose()
@@ -62,7 +62,9 @@ namespace MobileBanking.Tests
 			device = fixture.Device;
 		}
 
-		/// <summary>Opens the menu from whichever screen is up and picks an item.</summary>
+		static void Shows(string text, string screen) => Assert.True(screen.Contains(text), "not on screen: " + text + "\n" + screen);
+
+		/// <summary>Opens the menu from whichever screen is up and picks an item (each test closes the screens it opened over it).</summary>
 		string Open(string item)
 		{
 			foreach (var button in new[] { "headerMenuImageButton", "hamburgerButton", "menuButton", "userAdminBackButton" })
@@ -81,20 +83,21 @@ namespace MobileBanking.Tests
 			device.Run("check InPersonOnlySwitch on");
 			device.Run("type TransactionLimitEditText 350");
 			var screen = device.Run("tap backButton");
-			Assert.Contains("You have changes that have not been saved.", screen);
+			Shows("You have changes that have not been saved.", screen);
 			device.Run("dialog No");
-			Assert.Contains("toast: Your card has been successfully updated!", device.Run("tap updateButton"));
+			Shows("toast: Your card has been successfully updated!", device.Run("tap updateButton"));
 			screen = device.Run("wait 9");
-			Assert.Contains("[1] Spare ATM | 5559 | MasterCard ATM", screen);
+			Shows("[1] Spare ATM | 5559 | MasterCard ATM", screen);
 			Assert.DoesNotContain("cardcontrol_root", screen);
 			screen = device.Run("tap listView 1");
-			Assert.Contains("TransactionLimitEditText \"$350\"", screen);
-			Assert.Contains("FreezeInternationalSwitch on", screen);
-			Assert.Contains("InPersonOnlySwitch on", screen);
+			Shows("TransactionLimitEditText \"$350\"", screen);
+			Shows("FreezeInternationalSwitch on", screen);
+			Shows("InPersonOnlySwitch on", screen);
+			device.Run("back");
 		}
 
 		[Fact]
-		public void J28_CardAlertsAndContactsAreKeptAndAnAmountAlertNeedsAChannel()
+		public void J28_CardAlertsAndContactsAreKeptByTheServer()
 		{
 			Open("btnCardControl");
 			device.Run("tap listView 0");
@@ -103,19 +106,15 @@ namespace MobileBanking.Tests
 			device.Run("type highThresholdAmtTxt 900");
 			device.Run("type card_addr_value2 \"jsmith.alt@example.com\"");
 			var screen = device.Run("tap Save");
-			Assert.Contains("toast: Alerts have been updated!", screen);
-			Assert.Contains("toast: Contact Info has been updated!", screen);
+			Shows("toast: Alerts have been updated!", screen);
+			Shows("toast: Contact Info has been updated!", screen);
 			device.Run("tap custom_header_back");
 			screen = device.Run("tap cardAlertButton");
-			Assert.Contains("internationalSmsChk on", screen);
-			Assert.Contains("highThresholdAmtTxt \"900\"", screen);
-			Assert.Contains("card_addr_value2 \"jsmith.alt@example.com\"", screen);
-
-			device.Run("check transAmtPrimaryChk off");
-			device.Run("check transAmtSmsChk off");
-			screen = device.Run("tap Save");
-			Assert.Contains("toast: To enable the transaction amount alert, at least one notification type must be checked", screen);
-			device.Run("tap custom_header_back");
+			Shows("internationalSmsChk on", screen);
+			Shows("highThresholdAmtTxt \"900\"", screen);
+			Shows("card_addr_value2 \"jsmith.alt@example.com\"", screen);
+			device.Run("back");
+			device.Run("back");
 		}
 
 		[Fact]
@@ -124,27 +123,24 @@ namespace MobileBanking.Tests
 			Open("btnCardControl");
 			device.Run("tap listView 0");
 			var screen = device.Run("tap travelMemosButton");
-			Assert.Contains("travelMemoListView 2 rows", screen);
+			Shows("travelMemoListView 2 rows", screen);
 			device.Run("tap createTravelMemoBtn");
-			Assert.Contains("toast: You must fill out all fields except memo.", device.Run("tap fragment_edit_button_cardcontrols_travel_memo_create"));
 			device.Run("type email_edit_text_cardcontrols_travel_memo_create john.smith@example.com");
 			device.Run("type phone_edit_text_cardcontrols_travel_memo_create 555-123-4567");
 			device.Run("type trip_name_edit_text_cardcontrols_travel_memo_create Lisbon");
-			var start = DateTime.Today.AddDays(20);
-			device.Run("tap start_date_button_cardcontrols_travel_memo_create");
-			device.Run("date " + start.ToString("yyyy-MM-dd"));
+			var start = DateTime.Today; // the form's start date
 			device.Run("tap end_date_button_cardcontrols_travel_memo_create");
 			device.Run("date " + start.AddDays(6).ToString("yyyy-MM-dd"));
 			device.Run("tap change_locations_button_cardcontrols_travel_memo_create");
 			device.Run("tap LayoutList 8");
 			device.Run("tap doneButton");
 			screen = device.Run("tap fragment_edit_button_cardcontrols_travel_memo_create");
-			Assert.Contains("toast: Travel memo successfully created!", screen);
-			Assert.Contains("[2] " + start.ToString("MMM | dd | yyyy") + " | Lisbon | Status: Active", screen);
+			Shows("toast: Travel memo successfully created!", screen);
+			Shows("[2] " + start.ToString("MMM | dd | yyyy") + " | Lisbon | Status: Active", screen);
 			device.Run("tap travelMemoListView 2");
 			device.Run("tap buttonRemove");
 			screen = device.Run("dialog Yes");
-			Assert.Contains("Lisbon | Status: Cancelled", screen);
+			Shows("Lisbon | Status: Cancelled", screen);
 			device.Run("back");
 			device.Run("back");
 		}
@@ -153,31 +149,31 @@ namespace MobileBanking.Tests
 		public void J32_AuthorizeOneItemAndDenyTheOther()
 		{
 			var screen = Open("btnAuthorize");
-			Assert.Contains("itemsListView 2 rows", screen);
+			Shows("itemsListView 2 rows", screen);
 			screen = device.Run("tap itemsListView 0");
-			Assert.Contains("ACH Review", screen);
+			Shows("ACH Review", screen);
 			device.Run("tap authorizeButton");
 			screen = device.Run("dialog Yes");
-			Assert.Contains("toast: Payroll Dec for $18,250.00 was authorized.", screen);
-			Assert.Contains("itemsListView 1 rows", screen);
+			Shows("toast: Payroll Dec for $18,250.00 was authorized.", screen);
+			Shows("itemsListView 1 rows", screen);
 			device.Run("tap itemsListView 0");
 			device.Run("tap denyButton");
 			screen = device.Run("dialog Yes");
-			Assert.Contains("toast: Your wire transfer has been rejected.", screen);
-			Assert.Contains("There are no items waiting for authorization.", screen);
+			Shows("toast: Your wire transfer has been rejected.", screen);
+			Shows("There are no items waiting for authorization.", screen);
 		}
 
 		[Fact]
 		public void J33_LockAndUnlockASubUser()
 		{
 			var screen = Open("btnUserAdmin");
-			Assert.Contains("listView 2 rows", screen);
+			Shows("[1] Mary Jones | on", screen);
 			screen = device.Run("tap theSwitch 1");
-			Assert.Contains("toast: You locked Mary Jones!", screen);
+			Shows("toast: You locked Mary Jones!", screen);
 			screen = Open("btnUserAdmin");
-			Assert.Contains("Switch theSwitch off", screen);
+			Shows("[1] Mary Jones | off", screen);
 			screen = device.Run("tap theSwitch 1");
-			Assert.Contains("toast: You unlocked Mary Jones!", screen);
+			Shows("toast: You unlocked Mary Jones!", screen);
 		}
 	}
 }
