@@ -58,6 +58,9 @@ namespace Phone
 				res.Load(app.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant"), Path.Combine(baseDir, "Resources"));
 				Application.Context = new PhoneApplication(PackageName);
 				Android.Gms.Common.GoogleApiAvailabilityLight.ServicesInstalled = true;
+				// the phone's own apps: a dialer, a browser and a map app
+				Android.Content.PM.PackageManager.Resolver = intent => new[] { "tel", "http", "https", "geo" }.Contains(intent.Data?.Scheme)
+					? new List<Android.Content.PM.ResolveInfo> { new Android.Content.PM.ResolveInfo() } : new List<Android.Content.PM.ResolveInfo>();
 				Looper.UncaughtException = e => { lock (crashes) crashes.Add(e.GetType().Name + ": " + e.Message); Console.WriteLine(e); };
 				DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
 				looper = Looper.PrepareMainLooper();
@@ -101,7 +104,10 @@ namespace Phone
 				switch (args[0].ToLowerInvariant())
 				{
 					case "screen": return Screen();
-					case "wait": return Wait();
+					case "wait":
+						if (Index(1) is int seconds)
+							Thread.Sleep(seconds * 1000); // a person waits out a timer the app set (Task.Delay) before looking
+						return Wait();
 					case "tap":
 						int? row = args.Count > 2 ? Index(args.Count - 1) : null;
 						return Tap(string.Join(" ", args.Skip(1).Take(args.Count - (row == null ? 1 : 2))), row ?? 0);
@@ -154,7 +160,16 @@ namespace Phone
 		{
 			var view = Find(key, 0, out _, v => v is EditText) as TextView ?? throw new ArgumentException(key + " is no text field");
 			view.RequestFocus();
-			view.Text = text;
+			if (!view.HasOnKeyListeners)
+				view.Text = text;
+			else
+				// a field that listens to keys gets them one by one from the keyboard; a key no listener takes is typed in
+				foreach (char ch in text)
+				{
+					if (!view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, 0, ch)))
+						view.Text += ch;
+					view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, 0, ch));
+				}
 		});
 
 		public string Check(string key, bool on) => Act(() =>
@@ -281,8 +296,9 @@ namespace Phone
 			long stableSince = 0;
 			while (clock.ElapsedMilliseconds < timeoutMillis)
 			{
-				var now = looper.Invoke(Render);
-				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0;
+				// a top activity with no view yet (the theme-only launcher) is still working on its own thread
+				var (now, blank) = looper.Invoke(() => (Render(), system.Top != null && system.Top.ContentView == null));
+				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0 && !blank;
 				if (!idle || now != last)
 				{
 					last = now;
@@ -382,6 +398,14 @@ namespace Phone
 
 		string Name(View v) => v.Id == -1 ? null : res.GetResourceEntryName(v.Id) ?? "#" + v.Id;
 
+		/// <summary>The text a page shows: its markup without tags, scripts and styles, spaces collapsed, at most 300 characters.</summary>
+		static string PageText(string html)
+		{
+			var text = System.Text.RegularExpressions.Regex.Replace(html, "<(script|style)[^>]*>.*?</\\1>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			text = System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(text), "\\s+", " ").Trim();
+			return text.Length > 300 ? text.Substring(0, 300) + "..." : text;
+		}
+
 		static IEnumerable<View> Children(ViewGroup g)
 		{
 			for (int i = 0; i < g.ChildCount; i++)
@@ -439,7 +463,7 @@ namespace Phone
 					return null;
 			}
 			else if (v is Android.Webkit.WebView web)
-				parts.Add("url " + web.Url + (web.LoadedData != null ? " (" + web.LoadedData.Length + " chars)" : ""));
+				parts.Add("url " + web.Url + (web.LoadedData != null ? " (" + web.LoadedData.Length + " chars) \"" + PageText(web.LoadedData) + "\"" : ""));
 			else if (v is Com.Github.Barteksc.Pdfviewer.PDFView pdf)
 				parts.Add("pdf " + (pdf.Document?.Length ?? 0) + " bytes");
 			else if (v is Spinner spinner)
@@ -460,10 +484,13 @@ namespace Phone
 		static string RowText(View row)
 		{
 			var texts = new List<string>();
+			var colours = new List<string>();
 			void Collect(View v)
 			{
 				if (v.Visibility != ViewStates.Visible)
 					return;
+				if (v.Background is Android.Graphics.Drawables.GradientDrawable shape && shape.Color != 0)
+					colours.Add("colour #" + (shape.Color & 0xffffff).ToString("x6"));
 				if (v is CompoundButton c)
 					texts.Add((c.Text.Length > 0 ? c.Text + " " : "") + (c.Checked ? "on" : "off"));
 				else if (v is TextView t && t.Text.Length > 0)
@@ -473,7 +500,7 @@ namespace Phone
 						Collect(child);
 			}
 			Collect(row);
-			return string.Join(" | ", texts);
+			return string.Join(" | ", texts.Concat(colours));
 		}
 
 		/// <summary>The visible views a key names (id name, #id, text or hint), the top dialog's first; for a list and N, the list and its row.</summary>
@@ -502,6 +529,8 @@ namespace Phone
 			roots.ForEach(Walk);
 			if (matches.Count == 0)
 				throw new ArgumentException("no view " + key + " on screen");
+			if (matches.Any(v => Name(v) == key))
+				matches = matches.Where(v => Name(v) == key).ToList();
 			if (prefer != null && matches.Any(prefer))
 				matches = matches.Where(prefer).ToList();
 			if (matches.Count == 1 && IsList(matches[0]))
@@ -516,9 +545,20 @@ namespace Phone
 			return matches[n];
 		}
 
-		/// <summary>A finger on a view: its own click listener, else the list row it sits in, else the nearest clickable parent.</summary>
+		/// <summary>A finger on a view: its own click listener, a clickable view laid over it, else the list row it sits in, else the nearest clickable parent.</summary>
 		static void Click(View view)
 		{
+			if (!view.HasOnClickListeners && view.Parent is RelativeLayout layout)
+			{
+				// a later sibling aligned from one view's top to another's bottom covers the views added between them
+				var siblings = Children(layout).ToList();
+				int at = siblings.IndexOf(view);
+				var cover = siblings.Skip(at + 1).LastOrDefault(s => s.HasOnClickListeners && s.LayoutParameters is RelativeLayout.LayoutParams p
+					&& p.Rules.TryGetValue(LayoutRules.AlignTop, out int top) && p.Rules.TryGetValue(LayoutRules.AlignBottom, out int bottom)
+					&& siblings.FindIndex(c => c.Id == top) <= at && at <= siblings.FindIndex(c => c.Id == bottom));
+				if (cover != null)
+					view = cover;
+			}
 			for (View v = view, child = null; v != null; child = v, v = v.Parent as View)
 			{
 				if (child != null && v is AdapterView list && !(v is ExpandableListView))
