@@ -43,6 +43,9 @@ namespace MobileBanking.Tests
                 if (screen.Contains(seen))
                     screen = Do(line);
             Assert.Contains("TextView headerTitle \"Accounts\"", screen);
+            // The phone keeps the settings of the test process's first bank server (every in-process server shares its
+            // settings timestamp), so the image-processing address it holds may be that server's: point it at this one.
+            DataAccess.TransactionManager.ImgProcURI = "https://127.0.0.1:" + port + "/ImageProcessing.svc/";
         }
 
         public async Task DisposeAsync()
@@ -69,7 +72,8 @@ namespace MobileBanking.Tests
         {
             var screen = Phone.Run("screen");
             Assert.DoesNotContain("-- dialog", screen);
-            var button = new[] { "headerMenuImageButton", "menuButton", "headerMenuButton", "menu" }.First(b => Regex.IsMatch(screen, "ImageButton " + b + " .*\\(tap\\)"));
+            var button = new[] { "headerMenuImageButton", "menuButton", "headerMenuButton", "menu" }.FirstOrDefault(b => Regex.IsMatch(screen, "ImageButton " + b + " .*\\(tap\\)"));
+            Assert.True(button != null, "no menu button on " + screen);
             return Do("tap " + button, "tap " + item);
         }
 
@@ -155,7 +159,10 @@ namespace MobileBanking.Tests
         {
             string photo = Path.Combine(AppContext.BaseDirectory, "Resources", "drawable", "settings.png");
             var screen = f.Menu("btnDeposits");
-            Assert.Contains(f.Bank.St.DepositHelpText, screen);
+            // the help opens on entry until it is switched off (the phone's settings outlive a test class), else by its button
+            if (!screen.Contains("deposits_help_text"))
+                screen = f.Do("tap helpButton");
+            Assert.True(screen.Contains("deposits_help_text \"" + f.Bank.St.DepositHelpText), screen);
             screen = f.Do("tap ok_button", "tap chooseAccountButton");
             f.Do("tap chooseaccount_recyclerview " + Jobs10Fixture.Row(screen, "chooseaccount_recyclerview", "Everyday Checking"), "type amountEditText 310.40",
                 "camera " + photo, "tap frontTakePix", "camera " + photo, "tap backTakePix", "type descriptionEditText \"Birthday check\"");
