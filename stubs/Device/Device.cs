@@ -282,7 +282,9 @@ namespace Phone
 			while (clock.ElapsedMilliseconds < timeoutMillis)
 			{
 				var now = looper.Invoke(Render);
-				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0;
+				// the launcher shows only its theme while its own thread asks the bank: a person waits for the next screen
+				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0
+					&& looper.Invoke(() => system.Top?.GetType().GetCustomAttribute<ActivityAttribute>()?.MainLauncher != true);
 				if (!idle || now != last)
 				{
 					last = now;
