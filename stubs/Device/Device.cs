@@ -58,6 +58,8 @@ namespace Phone
 				res.Load(app.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant"), Path.Combine(baseDir, "Resources"));
 				Application.Context = new PhoneApplication(PackageName);
 				Android.Gms.Common.GoogleApiAvailabilityLight.ServicesInstalled = true;
+				// a phone with a fingerprint reader and a finger enrolled
+				AndroidX.Biometric.BiometricManager.HasHardware = AndroidX.Biometric.BiometricManager.HasEnrolled = true;
 				Looper.UncaughtException = e => { lock (crashes) crashes.Add(e.GetType().Name + ": " + e.Message); Console.WriteLine(e); };
 				DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
 				looper = Looper.PrepareMainLooper();
@@ -114,8 +116,9 @@ namespace Phone
 					case "back": return Back();
 					case "camera": return Camera(Arg(1));
 					case "fingerprint": return Fingerprint(Arg(1) == "ok");
+					case "swipe": return Swipe(args.Skip(1).ToArray());
 					case "quit": Quit(); return "";
-					default: return "commands: screen, tap ID [N], type ID TEXT, check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, wait, quit";
+					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, wait, quit";
 				}
 			}
 			catch (ArgumentException e)
@@ -254,6 +257,58 @@ namespace Phone
 			else
 				throw new ArgumentException("nothing is asking for a fingerprint");
 		});
+
+		/// <summary>A finger drawn over the views named, in order: down on the first, through each, up on the last.</summary>
+		public string Swipe(params string[] keys) => Act(() =>
+		{
+			if (keys.Length == 0)
+				throw new ArgumentException("swipe ID ID...");
+			var views = keys.Select(k => Find(k, 0, out _)).ToList();
+			foreach (var root in new[] { TopDialog()?.ContentView, system.Top?.ContentView }.Where(r => r != null))
+				Place(root, 0, 0);
+			MotionEvent At(MotionEventActions action, View v)
+			{
+				var p = new int[2];
+				v.GetLocationOnScreen(p);
+				return new MotionEvent(action, p[0] + v.Width / 2f, p[1] + v.Height / 2f);
+			}
+			// as on the phone, the touch goes to the view under the finger and up its parents until one takes the gesture
+			var handler = views[0];
+			while (handler != null && !handler.OnTouchEvent(At(MotionEventActions.Down, views[0])))
+				handler = handler.Parent as View;
+			if (handler == null)
+				throw new ArgumentException("nothing takes a swipe on " + keys[0]);
+			foreach (var v in views)
+				handler.OnTouchEvent(At(MotionEventActions.Move, v));
+			handler.OnTouchEvent(At(MotionEventActions.Up, views[^1]));
+		});
+
+		/// <summary>
+		/// A plain layout pass for touches: views without a size get their layout size (48 px when it is not fixed),
+		/// a linear layout stacks its children along its orientation and other groups put them at their top left.
+		/// </summary>
+		static (int, int) Place(View v, int left, int top)
+		{
+			v.Left = left;
+			v.Top = top;
+			int w = 0, h = 0;
+			if (v is ViewGroup g)
+			{
+				bool across = g is LinearLayout l && l.Orientation == Orientation.Horizontal;
+				foreach (var c in Children(g).Where(c => c.Visibility != ViewStates.Gone))
+				{
+					var (cw, ch) = Place(c, across ? w : 0, across ? 0 : h);
+					w = across ? w + cw : Math.Max(w, cw);
+					h = across ? Math.Max(h, ch) : h + ch;
+				}
+			}
+			if (v.Width == 0 && v.Height == 0)
+			{
+				v.Width = v.LayoutParameters?.Width > 0 ? v.LayoutParameters.Width : Math.Max(w, 48);
+				v.Height = v.LayoutParameters?.Height > 0 ? v.LayoutParameters.Height : Math.Max(h, 48);
+			}
+			return (v.Width, v.Height);
+		}
 
 		/// <summary>Closes the app: every activity finishes.</summary>
 		public void Quit()
