@@ -15,7 +15,15 @@ namespace BankServer
 			On("A", "IsLoginDisabled", c => St.Settings.TryGetValue("LoginDisabled", out var d) && d == "True", Anon);
 			On("A", "InitLogOn", InitLogOn, Anon);
 			On("A", "GetMultiKeyChallenge", MultiKeyChallenge, Pending);
-			On("A", "GetMultiKeyChallengeForScreen", c => new List<MultiKeyInput>());
+			On("A", "GetMultiKeyChallengeForScreen", c =>
+			{
+				var screen = Enum.Parse<Screen>(c.Str("Screen") ?? "0");
+				var guard = c.U.ScreenChallenges.FirstOrDefault(g => Enum.Parse<Screen>(g.Key) == screen).Value;
+				if (guard == null || c.S.Codes.ContainsKey("passed" + (int)screen))
+					return new List<MultiKeyInput>();
+				c.S.Codes["screen"] = ((int)screen).ToString();
+				return new List<MultiKeyInput> { Input("ScreenChallenge", MultiKeyAnswerType.Response, guard.Question) };
+			});
 			On("A", "GetMultiKeyCookie", c => c.U.MultiKeyCookie ??= Guid.NewGuid().ToString("N"));
 			On("A", "LogOff", c => { St.Sessions.Remove(c.S.Id); return null; }, Pending);
 			On("A", "RegisterPhone", c =>
@@ -126,6 +134,8 @@ namespace BankServer
 			var inputs = c.Get<List<MultiKeyInput>>("Inputs") ?? new List<MultiKeyInput>();
 			if (u != null && u.Locked)
 				return Fail(s, "Your account is locked. Please contact your bank.");
+			if (s.LoggedIn)
+				return ScreenChallenge(s, inputs);
 			bool pinAllowed = u?.Pin != null && u.Devices.Contains(s.DeviceId);
 			if (!s.PasswordDone)
 			{
@@ -161,6 +171,19 @@ namespace BankServer
 				u.Failures = 0;
 			}
 			s.LoggedIn = true;
+			return new List<MultiKeyInput>();
+		}
+
+		/// <summary>The answer to a screen's question: right opens the screen for the session, wrong gets a message (NoAnswer: the challenge screen reads that as message-only).</summary>
+		List<MultiKeyInput> ScreenChallenge(Session s, List<MultiKeyInput> inputs)
+		{
+			if (!s.Codes.Remove("screen", out var screen))
+				return new List<MultiKeyInput>();
+			var guard = s.User.ScreenChallenges.First(g => (int)Enum.Parse<Screen>(g.Key) == int.Parse(screen)).Value;
+			var answer = inputs.FirstOrDefault(i => i.Name == "ScreenChallenge")?.Answer;
+			if (!string.Equals(answer?.Trim(), guard.Answer, StringComparison.OrdinalIgnoreCase))
+				return new List<MultiKeyInput> { Input("Message", MultiKeyAnswerType.NoAnswer, "The answer to your security question is incorrect.") };
+			s.Codes["passed" + screen] = "yes";
 			return new List<MultiKeyInput>();
 		}
 

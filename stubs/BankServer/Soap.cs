@@ -64,7 +64,7 @@ namespace BankServer
 			switch (fwk.readXml("<ACTION>"))
 			{
 				case "FT":
-					sb.Append(fwk.addToken("<TIMESTAMP>", fwk.dateTime2XmlTs(Started)));
+					sb.Append(fwk.addToken("<TIMESTAMP>", fwk.dateTime2XmlTs(SettingsChanged)));
 					break;
 				case "FS":
 					sb.Append(fwk.addToken("<SPLASH>", Files.Png()));
@@ -94,8 +94,8 @@ namespace BankServer
 			return SendRequestReply(op, sb.Append("</SETTINGRS>").ToString());
 		}
 
-		/// <summary>When the settings were last changed: the server's start.</summary>
-		static readonly DateTime Started = DateTime.UtcNow;
+		/// <summary>When the settings were last changed: the server's start, or later when they are changed.</summary>
+		public DateTime SettingsChanged = DateTime.UtcNow;
 
 		// ---- Bill pay (MobileService.asmx), XmlSerializer types of DataAccess.wrBillPayService ----
 

@@ -126,6 +126,8 @@ namespace BankServer
 		public int Failures;
 		public bool IsAdmin;
 		public List<Challenge> Challenges = new List<Challenge>();
+		/// <summary>Screens (Screen enum names) that ask a question before they open, once a session.</summary>
+		public Dictionary<string, Challenge> ScreenChallenges = new Dictionary<string, Challenge>();
 		public SessionData Features = new SessionData();
 		public List<string> Devices = new List<string>();
 		public Dictionary<string, string> FirebaseTokens = new Dictionary<string, string>();
