@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
@@ -131,10 +132,34 @@ namespace Firebase.Messaging
 		public Android.Gms.Tasks.Task GetToken()
 		{
 			var source = new Android.Gms.Tasks.TaskCompletionSource();
+			string made = null;
 			lock (this)
-				token ??= Convert.ToBase64String(System.Security.Cryptography.RandomNumberGenerator.GetBytes(24)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+				if (token == null)
+					token = made = NewToken();
+			if (made != null)
+				HandOn(made);
 			source.SetResult(token);
 			return source.Task;
+		}
+
+		/// <summary>Firebase renews the device's token (the host decides when) and tells the app.</summary>
+		public void RenewToken()
+		{
+			string made;
+			lock (this)
+				token = made = NewToken();
+			HandOn(made);
+		}
+
+		static string NewToken() => Convert.ToBase64String(System.Security.Cryptography.RandomNumberGenerator.GetBytes(24)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+
+		/// <summary>A new token goes to the app's messaging services (OnNewToken), as Firebase hands it on.</summary>
+		static void HandOn(string token)
+		{
+			var services = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException) { return new Type[0]; } })
+				.Where(t => !t.IsAbstract && typeof(FirebaseMessagingService).IsAssignableFrom(t)).ToList();
+			foreach (var t in services)
+				((FirebaseMessagingService)Activator.CreateInstance(t)).OnNewToken(token);
 		}
 	}
 }

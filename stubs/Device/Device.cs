@@ -103,7 +103,7 @@ namespace Phone
 				switch (args[0].ToLowerInvariant())
 				{
 					case "screen": return Screen();
-					case "wait": return Wait();
+					case "wait": return Index(1) is int seconds ? Wait(seconds) : Wait();
 					case "tap":
 						int? row = args.Count > 2 ? Index(args.Count - 1) : null;
 						return Tap(string.Join(" ", args.Skip(1).Take(args.Count - (row == null ? 1 : 2))), row ?? 0);
@@ -117,8 +117,9 @@ namespace Phone
 					case "camera": return Camera(Arg(1));
 					case "fingerprint": return Fingerprint(Arg(1) == "ok");
 					case "swipe": return Swipe(args.Skip(1).ToArray());
+					case "newtoken": Firebase.Messaging.FirebaseMessaging.Instance.RenewToken(); return Wait();
 					case "quit": Quit(); return "";
-					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, wait, quit";
+					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, newtoken, wait [SECONDS], quit";
 				}
 			}
 			catch (ArgumentException e)
@@ -326,6 +327,13 @@ namespace Phone
 		{
 			WaitIdle();
 			return Screen();
+		}
+
+		/// <summary>The person puts the phone down for some seconds (the app's timers run on), then looks again.</summary>
+		public string Wait(int seconds)
+		{
+			Thread.Sleep(seconds * 1000);
+			return Wait();
 		}
 
 		/// <summary>Waits until the UI thread has nothing to do, no request is on the wire and the screen has stopped changing.</summary>
