@@ -117,9 +117,10 @@ namespace Phone
 					case "camera": return Camera(Arg(1));
 					case "fingerprint": return Fingerprint(Arg(1) == "ok");
 					case "swipe": return Swipe(args.Skip(1).ToArray());
+					case "focus": return Act(() => system.Top?.OnWindowFocusChanged(Arg(1) == "on"));
 					case "newtoken": Firebase.Messaging.FirebaseMessaging.Instance.RenewToken(); return Wait();
 					case "quit": Quit(); return "";
-					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, newtoken, wait [SECONDS], quit";
+					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, focus on|off, newtoken, wait [SECONDS], quit";
 				}
 			}
 			catch (ArgumentException e)
