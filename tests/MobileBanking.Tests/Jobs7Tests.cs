@@ -1,0 +1,309 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using BankServer;
+using Phone;
+using Xunit;
+
+namespace MobileBanking.Tests
+{
+    /// <summary>One bank server and the phone for the start-up, login, quick-login, session and logout jobs.</summary>
+    public sealed class Jobs7Fixture : IAsyncLifetime
+    {
+        public Bank Bank;
+        public string Url;
+        public readonly Device Phone = new Device();
+        Microsoft.AspNetCore.Builder.WebApplication app;
+
+        public async Task InitializeAsync()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Bank = new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            app = BankHost.Build(port, Bank);
+            await app.StartAsync();
+            Url = "https://127.0.0.1:" + port + "/";
+            Phone.Start(Url);
+        }
+
+        public async Task DisposeAsync()
+        {
+            Phone.Quit();
+            await app.StopAsync();
+        }
+    }
+
+    /// <summary>
+    /// Jobs of issue 7 driven through the phone from the launcher: version enforcement, log in with the server's
+    /// challenges, quick-login methods, agreement and post-login prompts, forgot password, a screen's challenge,
+    /// log out, session timeout and push notifications. The start-up itself (with and without the server) is
+    /// DeviceTests.
+    /// </summary>
+    public class Jobs7Tests : IClassFixture<Jobs7Fixture>
+    {
+        readonly Jobs7Fixture f;
+        Device Phone => f.Phone;
+
+        public Jobs7Tests(Jobs7Fixture fixture)
+        {
+            f = fixture;
+            // each job starts from the user-ID form with no session; a user ID the app saved (a quick-login method,
+            // a changed user ID) would be sent at once, so it is cleared as the phone's app data would be
+            bool saved = AppSetting("Username") != "";
+            if (saved)
+                AppSetting("Username", "");
+            if (saved || !Phone.Screen().Contains("EditText hint \"User ID\""))
+                Phone.Start(f.Url);
+        }
+
+        string Do(params string[] lines)
+        {
+            string screen = null;
+            foreach (var line in lines)
+                screen = Phone.Run(line);
+            return screen;
+        }
+
+        /// <summary>Answers the nags that follow a login (once per install) with their "not now" buttons.</summary>
+        string Nags(string screen)
+        {
+            foreach (var (title, button) in new[] { ("Push Notifications", "No"), ("Your Login Options", "Dismiss"), ("Password Expiration", "Later") })
+                if (screen.Contains("-- dialog: " + title))
+                    screen = Phone.Dialog(button);
+            return screen;
+        }
+
+        string Login(string user, string password) => Nags(Do("type \"User ID\" " + user, "tap Submit", "type Password " + password, "tap Submit"));
+
+        UserData User(string name) => f.Bank.St.FindUser(name);
+
+        /// <summary>A value of the app's own settings store on the phone (read, or written when a value is given).</summary>
+        static string AppSetting(string name, string value = null)
+        {
+            var settings = typeof(AndroidMobileBanking.LoadingSplashActivity).Assembly.GetType("AndroidMobileBanking.Settings");
+            var instance = settings.GetProperty("Instance").GetValue(null);
+            var property = settings.GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic);
+            if (value != null)
+                property.SetValue(instance, value);
+            return (string)property.GetValue(instance);
+        }
+
+        /// <summary>A phone registered with another bank server (an earlier test class) is made known to this one.</summary>
+        void PhoneKnownTo(UserData user)
+        {
+            var id = AppSetting("DeviceID");
+            if (id != "" && !user.Devices.Contains(id))
+                user.Devices.Add(id);
+        }
+
+        [Fact]
+        public void J2_ASupportedVersionAboveTheAppsPromptsOrBlocks()
+        {
+            var settings = f.Bank.St.Settings;
+            try
+            {
+                settings["CurrentSupportedVersion"] = "2.0";
+                settings["EnforceSupportedVersion"] = "Prompt";
+                f.Bank.SettingsChanged = DateTime.UtcNow;
+                var screen = Phone.Start(f.Url);
+                Assert.Contains("-- dialog: Update Available --", screen);
+                Assert.Contains("Current Supported Version: 2.0", screen);
+                Assert.Contains("EditText hint \"User ID\"", Phone.Dialog("Later"));
+
+                settings["EnforceSupportedVersion"] = "Force";
+                f.Bank.SettingsChanged = DateTime.UtcNow;
+                screen = Phone.Start(f.Url);
+                Assert.Contains("== DeadendActivity ==", screen);
+                Assert.Contains("deadend_header \"Update Required\"", screen);
+            }
+            finally
+            {
+                settings["CurrentSupportedVersion"] = "1.0";
+                settings["EnforceSupportedVersion"] = "Ignore";
+                f.Bank.SettingsChanged = DateTime.UtcNow;
+                Phone.Start(f.Url);
+            }
+        }
+
+        [Fact]
+        public void J3_PasswordThenTheServersQuestionOpenTheAccounts()
+        {
+            var screen = Do("type \"User ID\" jsmith", "tap Submit", "type Password Wrong1!", "tap Submit");
+            Assert.Contains("toast: Authentication Failed: The user ID or password is incorrect.", screen);
+            Assert.Contains("EditText hint \"User ID\"", screen);
+
+            screen = Do("type \"User ID\" jsmith", "tap Submit", "type Password Password1!", "tap Submit");
+            var question = User("jsmith").Challenges.Single(c => screen.Contains("TextView \"" + c.Question + "\""));
+            screen = Nags(Do("type Answer " + question.Answer, "tap Submit"));
+            if (screen.Contains("newsfeedAcceptButton"))
+                screen = Phone.Tap("newsfeedAcceptButton");
+            Assert.Contains("== LoggedInActivity ==", screen);
+            Assert.Contains("[0] Everyday Checking | x5678 | Available: $2,500.00", screen);
+            Assert.Contains("[3] 12 Month CD 2222", screen);
+            Do("back", "dialog Yes");
+        }
+
+        [Fact]
+        public void J4_PinSwipeAndFingerprintSetUpInSettingsLogInAgain()
+        {
+            PhoneKnownTo(User("mjones"));
+            Login("mjones", "Welcome2!");
+            var methods = new[]
+            {
+                ("PinSwitch", new[] { "type pinView_editText 1357", "type pinView_editText 1357" }, "type pinView_editText 9999", "type pinView_editText 1357"),
+                ("swipeSwitch", new[] { "swipe swipe_node1 swipe_node5 swipe_node9", "swipe swipe_node1 swipe_node5 swipe_node9" }, "swipe swipe_node3 swipe_node5", "swipe swipe_node1 swipe_node5 swipe_node9"),
+                ("biometricSwitch", new string[0], null, "fingerprint ok")
+            };
+            try
+            {
+                foreach (var (sw, setUp, wrong, right) in methods)
+                {
+                    Do("tap headerMenuImageButton", "tap btnSettings", "check " + sw + " on");
+                    Do(setUp);
+                    Assert.NotNull(User("mjones").Pin);
+                    var screen = Do("tap menuButton", "tap btnLogout", "dialog Yes", "tap home");
+                    Assert.Contains("== LoginActivity ==", screen);
+                    if (wrong != null)
+                        Assert.Contains("toast: Authentication Failed: The user ID or password is incorrect.", Do(wrong));
+                    screen = Nags(Do(right));
+                    Assert.Contains("== LoggedInActivity ==", screen);
+                    Assert.Contains("[0] Checking 3333 | x3333 | Available: $820.75", screen);
+                }
+            }
+            finally
+            {
+                // back to the full password, as the next jobs expect
+                Do("tap headerMenuImageButton", "tap btnSettings", "check FullSwitch on", "tap menuButton", "tap btnLogout", "dialog Yes");
+            }
+            Assert.Null(User("mjones").Pin);
+        }
+
+        [Fact]
+        public void J5_J48_RequiredAgreementTakesTheUserIDThenEnrolsAndBackLogsOff()
+        {
+            var screen = Do("type \"User ID\" lwhite", "tap Submit", "type Password Change4!", "tap Submit");
+            Assert.Contains("headerTextView \"Mobile Banking Agreement\"", screen);
+            Assert.Contains("toast: You must enter your User ID in the text field to accept the agreement.", Do("type editText someone", "tap \"I Agree\""));
+            screen = Do("type editText lwhite", "tap \"I Agree\"");
+            Assert.Contains("== LoggedInActivity ==", screen);
+            Assert.Contains("[1] Savings 9999 | x9999 | Available: $12,000.00", screen);
+            Assert.True(User("lwhite").Agreements.Single().Enrolled);
+            Assert.NotNull(User("lwhite").MultiKeyCookie);
+            // J6: the password changed 85 days ago expires in 5
+            Assert.Contains("Your password will expire in 5 days.", screen);
+            Nags(screen);
+            // J48: Back on the last screen, confirmed, logs off at the server; Home leads to the login screen
+            Assert.Contains(f.Bank.St.Sessions.Values, s => s.UserName == "lwhite" && s.LoggedIn);
+            Assert.Contains("Are you sure you want to logout?", Do("back"));
+            Assert.Contains("TextView \"Your session has ended.\"", Phone.Dialog("Yes"));
+            Assert.DoesNotContain(f.Bank.St.Sessions.Values, s => s.UserName == "lwhite");
+            Assert.Contains("EditText hint \"User ID\"", Phone.Tap("home"));
+        }
+
+        [Fact]
+        public void J6_ForcedPasswordAndUserIDChangesBeforeTheAccounts()
+        {
+            var screen = Login("rgray", "Expired5!");
+            Assert.Contains("currentPasswordEditText", screen);
+            screen = Do("type currentPasswordEditText Expired5!", "type newPasswordEditText Renewed77", "type confirmPasswordEditText Renewed77", "tap Update");
+            Assert.Equal("Renewed77", User("rgray").Password);
+            screen = Nags(screen);
+            Assert.Contains("Your current User ID is : rgray", screen);
+            Assert.Contains("toast: The user ID must be at least 6 letters or digits.", Do("type changelogin_new_edittext rg", "tap changelogin_change_button"));
+            screen = Do("type changelogin_new_edittext robgray1", "tap changelogin_change_button");
+            Assert.Contains("toast: User ID sucessfully updated!", screen);
+            Assert.Contains("[0] Checking 2222 | x2222 | Available: $300.00", screen);
+            Assert.Equal("robgray1", f.Bank.St.Users.Single(u => u.FullName == "Robert Gray").UserName);
+            Do("back", "dialog Yes");
+        }
+
+        [Fact]
+        public void J7_ForgotPasswordSendsTheServersTemporaryPassword()
+        {
+            var user = User("kbrown");
+            var (password, changed) = (user.Password, user.PasswordChanged);
+            try
+            {
+                Do("tap \"Forgot your password?\"", "type uName_editText kbrown", "type subject_editText Blue kite");
+                Assert.Contains("toast: Email is invalid", Do("type email_editText kevin.brown@example", "tap Submit"));
+                var screen = Do("type email_editText someone@example.com", "tap Submit");
+                Assert.Contains("The user ID and e-mail address do not match our records.", screen);
+                screen = Do("dialog Close", "type uName_editText kbrown", "type email_editText kevin.brown@example.com", "type subject_editText Blue kite", "tap Submit");
+                Assert.Contains("-- dialog: Password Reset --", screen);
+                var mail = user.Messages.Last().Message;
+                Assert.Equal("Blue kite", mail.Subject);
+                Assert.Equal("Your temporary password is " + user.Password, mail.Body);
+                Assert.Contains("EditText hint \"User ID\"", Phone.Dialog("Close"));
+            }
+            finally
+            {
+                (user.Password, user.PasswordChanged) = (password, changed);
+            }
+        }
+
+        [Fact]
+        public void J11_TransfersAskTheSeedsQuestionFirst()
+        {
+            Nags(Do("type \"User ID\" kbrown", "tap Submit", "type Password Secret3!", "tap Submit", "type Answer Blue", "tap Submit"));
+            var screen = Do("tap headerMenuImageButton", "tap btnTransfers");
+            Assert.Contains("TextView \"What street did you grow up on?\"", screen);
+            screen = Do("type Answer Oak", "tap Submit");
+            Assert.Contains("toast: The answer to your security question is incorrect.", screen);
+            Assert.Contains("transfers_button", screen);
+            screen = Do("tap transfers_button", "type Answer maple", "tap Submit");
+            Assert.Contains("noTransfersTextView \"No Transfers\"", screen);
+            Do("tap menuButton", "tap btnLogout", "dialog Yes");
+        }
+
+        [Fact]
+        public void J49_ASessionPastTheServersTimeoutCountsDown()
+        {
+            var settings = f.Bank.St.Settings;
+            try
+            {
+                settings["TimeoutMinutes"] = "0.05";
+                f.Bank.SettingsChanged = DateTime.UtcNow;
+                Phone.Start(f.Url);
+                Login("mjones", "Welcome2!");
+                Assert.Contains("RelativeLayout rl_Secure", Do("focus off"));
+                Assert.Contains("RelativeLayout rl_Main", Do("focus on"));
+                var screen = Phone.Wait(4);
+                Assert.Contains("-- dialog: Session Expiring --", screen);
+                Assert.Matches("Logging out in [0-9]+ seconds", screen);
+                Assert.DoesNotContain("Session Expiring", Phone.Dialog("Continue"));
+                Assert.Contains("Session Expiring", Phone.Wait(4));
+                Assert.Contains("TextView \"Your session has ended.\"", Phone.Dialog("Log Out"));
+            }
+            finally
+            {
+                settings["TimeoutMinutes"] = "5";
+                f.Bank.SettingsChanged = DateTime.UtcNow;
+                Phone.Start(f.Url);
+            }
+        }
+
+        [Fact]
+        public void J50_PushSwitchRegistersTheTokenAndARenewedOneFollows()
+        {
+            var user = User("mjones");
+            Login("mjones", "Welcome2!");
+            var screen = Do("tap headerMenuImageButton", "tap btnSettings", "check pushNotificationsSwitch on");
+            var token = Assert.Single(user.FirebaseTokens).Value;
+            // the bank renews the token: the messaging service hands it to the app, which sends it after the next login
+            Do("newtoken", "tap menuButton", "tap btnLogout", "dialog Yes", "tap home");
+            Login("mjones", "Welcome2!");
+            Assert.NotEqual(token, Assert.Single(user.FirebaseTokens).Value);
+            screen = Do("tap headerMenuImageButton", "tap btnSettings");
+            Assert.Contains("Switch pushNotificationsSwitch on", screen);
+            Do("check pushNotificationsSwitch off");
+            Assert.Empty(user.FirebaseTokens);
+            Do("tap menuButton", "tap btnLogout", "dialog Yes");
+        }
+    }
+}
