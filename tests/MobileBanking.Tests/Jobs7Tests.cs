@@ -187,22 +187,22 @@ namespace MobileBanking.Tests
         [Fact]
         public void J5_J48_RequiredAgreementTakesTheUserIDThenEnrolsAndBackLogsOff()
         {
-            var screen = Do("type \"User ID\" lwhite", "tap Submit", "type Password Change4!", "tap Submit");
+            var screen = Do("type \"User ID\" lgreen", "tap Submit", "type Password Change4!", "tap Submit");
             Assert.Contains("headerTextView \"Mobile Banking Agreement\"", screen);
             Assert.Contains("toast: You must enter your User ID in the text field to accept the agreement.", Do("type editText someone", "tap \"I Agree\""));
-            screen = Do("type editText lwhite", "tap \"I Agree\"");
+            screen = Do("type editText lgreen", "tap \"I Agree\"");
             Assert.Contains("== LoggedInActivity ==", screen);
             Assert.Contains("[1] Savings 9999 | x9999 | Available: $12,000.00", screen);
-            Assert.True(User("lwhite").Agreements.Single().Enrolled);
-            Assert.NotNull(User("lwhite").MultiKeyCookie);
+            Assert.True(User("lgreen").Agreements.Single().Enrolled);
+            Assert.NotNull(User("lgreen").MultiKeyCookie);
             // J6: the password changed 85 days ago expires in 5
             Assert.Contains("Your password will expire in 5 days.", screen);
             Nags(screen);
             // J48: Back on the last screen, confirmed, logs off at the server; Home leads to the login screen
-            Assert.Contains(f.Bank.St.Sessions.Values, s => s.UserName == "lwhite" && s.LoggedIn);
+            Assert.Contains(f.Bank.St.Sessions.Values, s => s.UserName == "lgreen" && s.LoggedIn);
             Assert.Contains("Are you sure you want to logout?", Do("back"));
             Assert.Contains("TextView \"Your session has ended.\"", Phone.Dialog("Yes"));
-            Assert.DoesNotContain(f.Bank.St.Sessions.Values, s => s.UserName == "lwhite");
+            Assert.DoesNotContain(f.Bank.St.Sessions.Values, s => s.UserName == "lgreen");
             Assert.Contains("EditText hint \"User ID\"", Phone.Tap("home"));
         }
 
@@ -273,11 +273,11 @@ namespace MobileBanking.Tests
                 Login("mjones", "Welcome2!");
                 Assert.Contains("RelativeLayout rl_Secure", Do("focus off"));
                 Assert.Contains("RelativeLayout rl_Main", Do("focus on"));
-                var screen = Phone.Wait(4);
+                var screen = Phone.Run("wait 4");
                 Assert.Contains("-- dialog: Session Expiring --", screen);
                 Assert.Matches("Logging out in [0-9]+ seconds", screen);
                 Assert.DoesNotContain("Session Expiring", Phone.Dialog("Continue"));
-                Assert.Contains("Session Expiring", Phone.Wait(4));
+                Assert.Contains("Session Expiring", Phone.Run("wait 4"));
                 Assert.Contains("TextView \"Your session has ended.\"", Phone.Dialog("Log Out"));
             }
             finally
