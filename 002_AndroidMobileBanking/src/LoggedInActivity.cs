@@ -1242,9 +1242,10 @@ namespace AndroidMobileBanking
             }
             if (timeoutConnection != null)
                 timeoutConnection.Clean();
-            // Releases the wake lock in case the activity is destroyed while a countdown is still
-            // running.
+            // Releases the wake lock and stops the countdown in case the activity is destroyed while
+            // it is still running (its end would log off a later session).
             ReleaseWakeLock();
+            timer?.Stop();
             base.OnDestroy();
         }
 
