@@ -55,9 +55,9 @@ namespace MobileBanking.Tests
             f = fixture;
             // each job starts from the user-ID form with no session; a user ID the app saved (a quick-login method,
             // a changed user ID) would be sent at once, so it is cleared as the phone's app data would be
-            bool saved = AppSetting("Username") != "";
+            bool saved = AppData.Setting("Username") != "";
             if (saved)
-                AppSetting("Username", "");
+                AppData.Setting("Username", "");
             if (saved || !Phone.Screen().Contains("EditText hint \"User ID\""))
                 Phone.Start(f.Url);
         }
@@ -82,25 +82,6 @@ namespace MobileBanking.Tests
         string Login(string user, string password) => Nags(Do("type \"User ID\" " + user, "tap Submit", "type Password " + password, "tap Submit"));
 
         UserData User(string name) => f.Bank.St.FindUser(name);
-
-        /// <summary>A value of the app's own settings store on the phone (read, or written when a value is given).</summary>
-        static string AppSetting(string name, string value = null)
-        {
-            var settings = typeof(AndroidMobileBanking.LoadingSplashActivity).Assembly.GetType("AndroidMobileBanking.Settings");
-            var instance = settings.GetProperty("Instance").GetValue(null);
-            var property = settings.GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic);
-            if (value != null)
-                property.SetValue(instance, value);
-            return (string)property.GetValue(instance);
-        }
-
-        /// <summary>A phone registered with another bank server (an earlier test class) is made known to this one.</summary>
-        void PhoneKnownTo(UserData user)
-        {
-            var id = AppSetting("DeviceID");
-            if (id != "" && !user.Devices.Contains(id))
-                user.Devices.Add(id);
-        }
 
         [Fact]
         public void J2_ASupportedVersionAboveTheAppsPromptsOrBlocks()
@@ -152,7 +133,7 @@ namespace MobileBanking.Tests
         [Fact]
         public void J4_PinSwipeAndFingerprintSetUpInSettingsLogInAgain()
         {
-            PhoneKnownTo(User("mjones"));
+            AppData.PhoneKnownTo(User("mjones"));
             Login("mjones", "Welcome2!");
             var methods = new[]
             {

@@ -117,6 +117,7 @@ namespace MobileBanking.Tests
         [Fact]
         public void J8QuickBalanceListsTheDevicesAccountsOnceTurnedOn()
         {
+            AppData.PhoneKnownTo(fx.Bank.St.FindUser("mjones"));
             LogIn("mjones", "Welcome2!");
             OpenMenu(device);
             device.Tap("btnSettings");
