@@ -262,6 +262,9 @@ namespace Phone
 		public string Camera(string file)
 		{
 			nextPhoto = Path.GetFullPath(file);
+			// the camera is this phone's, also when another Device was made since (one test process, several phones)
+			Plugin.Media.CrossMedia.Camera = options => TakePhoto();
+			Android.Hardware.Camera.Shoot = () => { var f = TakePhoto(); return f == null ? null : File.ReadAllBytes(f); };
 			return Screen();
 		}
 
