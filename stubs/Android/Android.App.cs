@@ -815,7 +815,7 @@ namespace Android.OS
 		public static string DirectoryDownloads => "Download";
 		/// <summary>The device's shared storage root.</summary>
 		public static string ExternalStorageDirectory { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-storage");
-		public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(System.IO.Path.Combine(ExternalStorageDirectory, type));
+		public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(ExternalStorageDirectory, type)).FullName);
 	}
 
 

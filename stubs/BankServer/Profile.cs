@@ -225,7 +225,8 @@ namespace BankServer
 			// Misc
 			On("C", "IsEOD", c => St.Settings.GetValueOrDefault("EodProcessing") == "True");
 			On("C", "GetNewsfeedResponse", c => c.U.Newsfeed);
-			On("C", "GetMoneyDesktopUrl", c => c.U.Features.MoneyDesktopEnabled ? c.BaseUrl + "sso/moneydesktop?user=" + Uri.EscapeDataString(c.U.UserName) : "");
+			On("C", "GetMoneyDesktopUrl", c => !c.U.Features.MoneyDesktopEnabled ? "" : c.U.MoneyDesktopEnrolled ? c.BaseUrl + "sso/moneydesktop?user=" + Uri.EscapeDataString(c.U.UserName)
+				: throw new BankException(c.U.Features.MoneyDesktopDisplayName + " has no profile for " + c.U.UserName + "."));
 		}
 
 		public static string StatementPdf(UserData u, int accountId, string statementId)

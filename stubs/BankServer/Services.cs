@@ -104,10 +104,10 @@ namespace BankServer
 			{
 				var m = FindMessage(c);
 				string folder = m.Folder;
-				if (folder == "Deleted")
+				if (folder == "Trash")
 					c.U.Messages.Remove(m);
 				else
-					m.Folder = "Deleted";
+					m.Folder = "Trash";
 				return MessageState(c, folder, null, null);
 			});
 			On("C", "SecureMessagesSend", c =>
@@ -126,7 +126,8 @@ namespace BankServer
 					Folder = "Sent",
 					Message = new SecureMessage
 					{
-						ID = St.NewId(), From = c.U.FullName, To = contact.Value, SentDate = DateTime.Now, Opened = true, Subject = given.EditorSubject, Body = given.EditorText,
+						// a sent message names the other party in From (the app shows it under To, and the sender as "You")
+						ID = St.NewId(), From = contact.Value, To = c.U.FullName, SentDate = DateTime.Now, Opened = true, Subject = given.EditorSubject, Body = given.EditorText,
 						Attachments = c.U.Attachments.Where(a => c.S.EditorAttachments.Contains(a.ID)).Select(a => new KeyValuePair<long, string>(a.ID, a.Name)).ToList()
 					}
 				});
@@ -353,7 +354,7 @@ namespace BankServer
 
 		SecureMessageState MessageState(Call c, string folder, DateTime? min, DateTime? max)
 		{
-			var folders = new[] { "Inbox", "Sent", "Deleted" };
+			var folders = new[] { "Inbox", "Sent", "Trash" };
 			if (!folders.Contains(folder))
 				throw new BankException("Unknown folder " + folder + ".");
 			var list = c.U.Messages.Where(m => m.Folder == folder && (min == null || m.Message.SentDate >= min) && (max == null || m.Message.SentDate <= max))

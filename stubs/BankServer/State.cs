@@ -144,6 +144,8 @@ namespace BankServer
 		public int DepositSeq;
 
 		public bool BillPayEnrolled;
+		/// <summary>Known to the personal finance (Money Desktop) provider; its SSO link is refused otherwise.</summary>
+		public bool MoneyDesktopEnrolled;
 		public bool BillPayEnrollPending;
 		public DateTime BillPayAccepted;
 		public BillPayLogin BillPayLogin;

@@ -32,7 +32,7 @@ namespace Phone
 
 		readonly Assembly app;
 		int toastsSeen, intentsSeen, launchedSeen;
-		string nextPhoto;
+		string nextPhoto, nextFile;
 
 		/// <summary>The phone with the app installed; its private data lives in dataDir (a fresh temp folder when null).</summary>
 		public Device(string dataDir = null)
@@ -66,6 +66,7 @@ namespace Phone
 			system.ExternalResult = AnswerExternal;
 			Plugin.Media.CrossMedia.Camera = options => TakePhoto();
 			Android.Hardware.Camera.Shoot = () => { var f = TakePhoto(); return f == null ? null : File.ReadAllBytes(f); };
+			Microsoft.Maui.Storage.FilePicker.Picker = options => { var f = nextFile; nextFile = null; return f; };
 		}
 
 		public string PackageName { get; }
@@ -113,9 +114,10 @@ namespace Phone
 					case "dialog": return Dialog(string.Join(" ", args.Skip(1)));
 					case "back": return Back();
 					case "camera": return Camera(Arg(1));
+					case "file": return PickFile(Arg(1));
 					case "fingerprint": return Fingerprint(Arg(1) == "ok");
 					case "quit": Quit(); return "";
-					default: return "commands: screen, tap ID [N], type ID TEXT, check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, wait, quit";
+					default: return "commands: screen, tap ID [N], type ID TEXT, check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, file FILE, fingerprint ok|fail, wait, quit";
 				}
 			}
 			catch (ArgumentException e)
@@ -242,6 +244,13 @@ namespace Phone
 		public string Camera(string file)
 		{
 			nextPhoto = Path.GetFullPath(file);
+			return Screen();
+		}
+
+		/// <summary>The file the file picker returns next.</summary>
+		public string PickFile(string file)
+		{
+			nextFile = Path.GetFullPath(file);
 			return Screen();
 		}
 
