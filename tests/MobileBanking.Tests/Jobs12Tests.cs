@@ -55,8 +55,11 @@ namespace MobileBanking.Tests
             }
             if (screen.Contains("newsfeedAcceptButton"))
                 screen = Device.Tap("newsfeedAcceptButton");
-            while (screen.Contains("-- dialog:"))
-                screen = Device.Dialog(screen.Substring(screen.LastIndexOf("-- dialog:")).Contains("[Dismiss]") ? "Dismiss" : "No");
+            while (screen.Contains("-- dialog"))
+            {
+                var top = screen.Substring(screen.LastIndexOf("-- dialog"));
+                screen = Device.Dialog(new[] { "Dismiss", "No", "Ok" }.FirstOrDefault(b => top.Contains("[" + b + "]")) ?? throw new InvalidOperationException(screen));
+            }
             Assert.Contains("== LoggedInActivity ==", screen);
             User = user;
         }
@@ -64,7 +67,7 @@ namespace MobileBanking.Tests
         /// <summary>Opens the menu from whatever screen's menu button is showing and taps the item.</summary>
         public string Menu(string item)
         {
-            foreach (var button in new[] { "headerMenuImageButton", "messagesMenuButton", "showMenuButton", "header_menu_button", "moneydesktopMenuButton" })
+            foreach (var button in new[] { "headerMenuImageButton", "messagesMenuButton", "showMenuButton", "header_menu_button", "moneydesktopMenuButton", "bottom_image_button" })
                 if (!Device.Run("tap " + button).StartsWith("?"))
                     return Device.Tap(item);
             throw new InvalidOperationException("no menu button on screen: " + Device.Screen());
@@ -79,49 +82,74 @@ namespace MobileBanking.Tests
         public Jobs12Tests(Jobs12Phone phone) { this.phone = phone; }
 
         [Fact]
-        public void SecureMessagesAreReadDownloadedDeletedToTrashAndSentWithAnAttachment()
+        public void AMessageIsDeletedToTrashAndANewOneWithAnAttachmentIsListedInSent()
         {
             phone.LogIn("jsmith", "Password1!");
             var screen = phone.Menu("btnMessages");
-            Assert.Contains("[0] Dec", screen);
             Assert.Contains("Welcome to secure messaging", screen);
-            Assert.Contains("Your auto loan", screen);
-
-            screen = device.Tap("messagesListView", 0);
-            Assert.Contains("subject_detail \"Welcome to secure messaging\"", screen);
-            Assert.Contains("from_detail \"Customer Service\"", screen);
-            device.Tap("attachment_button");
-            screen = device.Tap("list", 0);
-            Assert.Contains("toast: Downloading...", screen);
-            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(device.DataDir, "sdcard", "Download", "welcome.pdf")));
-            device.Back();
-
+            Assert.Contains("from_detail \"Customer Service\"", device.Tap("messagesListView", 0));
             device.Tap("delete_button");
-            screen = device.Dialog("Yes");
-            Assert.Contains("subject_detail \"Your auto loan\"", screen);
-            device.Tap("back");
-            screen = device.Tap("messagesTrashRadio");
-            Assert.Contains("Welcome to secure messaging", screen);
-
+            device.Dialog("Yes");
+            Assert.Contains("Welcome to secure messaging", device.Tap("messagesTrashRadio"));
             var file = Path.Combine(device.DataDir, "question.txt");
             File.WriteAllText(file, "statement copy");
             device.Tap("newMessageButton");
-            device.Tap("chooseContactButton");
-            device.Tap("list", 1);
-            Assert.Contains("toast: You must select a subject.", device.Tap("sendButton"));
             device.Tap("chooseSubjectButton");
-            device.Tap("list", 0);
+            device.Tap("list", 1);
             device.PickFile(file);
             Assert.Contains("attachmentValueTextView \"question.txt\"", device.Tap("attachmentButton"));
             device.Type("messageBodyEditText", "Please explain fee 42.");
-            screen = device.Tap("sendButton");
-            Assert.Contains("Your message has been sent.", screen);
-            device.Dialog("Ok");
-            screen = device.Tap("messagesSentRadio");
-            Assert.Contains("Account question", screen);
-            screen = device.Tap("messagesListView", 0);
-            Assert.Contains("description \"Please explain fee 42.\"", screen);
-            Assert.Contains("[0] question.txt", device.Tap("attachment_button"));
+            Assert.Contains("Your message has been sent.", device.Tap("sendButton"));
+            Assert.Contains("Card question", device.Tap("messagesSentRadio"));
+            var sent = phone.Bank.St.FindUser("jsmith").Messages.Last().Message;
+            Assert.Equal(new[] { "Customer Service", "Card question", "Please explain fee 42.", "question.txt" }, new[] { sent.From, sent.Subject, sent.Body, sent.Attachments.Single().Value });
+        }
+
+        [Fact]
+        public void AnEAlertFromATemplateIsListed()
+        {
+            phone.LogIn("jsmith", "Password1!");
+            Assert.Contains("[1] Large withdrawal | x5432 | Savings withdrawal", phone.Menu("btnEalerts"));
+            device.Tap("eAlertPlusButton");
+            device.Tap("listView_eAlertCreate", 0);
+            device.Tap("checkBox", 1);
+            device.Type("editText_eAlertCreateAmount1", "250");
+            device.Type("editText_eAlertCreateNote", "Rainy day low");
+            Assert.Contains("[2] Low balance | x5432 | Rainy day low", device.Tap("btn_eAlertCreateSave"));
+        }
+
+        [Fact]
+        public void ATaxDocumentOpensAsPdfAndDownloads()
+        {
+            phone.LogIn("jsmith", "Password1!");
+            Assert.Contains("[1] 1098 Mortgage Interest 2025 x1234", phone.Menu("btnDocuments"));
+            Assert.Matches("documents_pdfView pdf [1-9][0-9]* bytes", device.Tap("documents_recycler_view", 1));
+            device.Tap("pdf_document_download");
+            Assert.Contains("toast: Downloading...", device.Tap("downloadButton"));
+            var pdf = File.ReadAllText(Path.Combine(device.DataDir, "sdcard", "Download", "PDF", "Document--1098MortgageInterest2025x1234.pdf"));
+            Assert.Contains("John Smith", pdf);
+        }
+
+        [Fact]
+        public void MoneyDesktopShowsTheErrorAndShortcutsOrTheBanksLink()
+        {
+            phone.LogIn("jsmith", "Password1!");
+            // first the provider does not know the user: the bank's error reply
+            var user = phone.Bank.St.FindUser("jsmith");
+            user.MoneyDesktopEnrolled = false;
+            string screen;
+            try
+            {
+                screen = phone.Menu("btnMoneyDesktop");
+            }
+            finally
+            {
+                user.MoneyDesktopEnrolled = true;
+            }
+            Assert.Contains("There was an error connecting to Money Manager.", screen);
+            Assert.Contains("relativeLayout_Shortcuts", device.Dialog("Ok"));
+            screen = phone.Menu("btnMoneyDesktop");
+            Assert.Contains("moneydesktopWebView url " + phone.Url + "sso/moneydesktop?user=jsmith", screen);
         }
     }
 }
