@@ -102,7 +102,10 @@ namespace Phone
 				switch (args[0].ToLowerInvariant())
 				{
 					case "screen": return Screen();
-					case "wait": return Wait();
+					case "wait":
+						if (Index(1) is int seconds)
+							Thread.Sleep(seconds * 1000); // a person waits out a timer the app set (Task.Delay) before looking
+						return Wait();
 					case "tap":
 						int? row = args.Count > 2 ? Index(args.Count - 1) : null;
 						return Tap(string.Join(" ", args.Skip(1).Take(args.Count - (row == null ? 1 : 2))), row ?? 0);
@@ -469,10 +472,13 @@ namespace Phone
 		static string RowText(View row)
 		{
 			var texts = new List<string>();
+			var colours = new List<string>();
 			void Collect(View v)
 			{
 				if (v.Visibility != ViewStates.Visible)
 					return;
+				if (v.Background is Android.Graphics.Drawables.GradientDrawable shape && shape.Color != 0)
+					colours.Add("colour #" + (shape.Color & 0xffffff).ToString("x6"));
 				if (v is CompoundButton c)
 					texts.Add((c.Text.Length > 0 ? c.Text + " " : "") + (c.Checked ? "on" : "off"));
 				else if (v is TextView t && t.Text.Length > 0)
@@ -482,7 +488,7 @@ namespace Phone
 						Collect(child);
 			}
 			Collect(row);
-			return string.Join(" | ", texts);
+			return string.Join(" | ", texts.Concat(colours));
 		}
 
 		/// <summary>The visible views a key names (id name, #id, text or hint), the top dialog's first; for a list and N, the list and its row.</summary>
@@ -511,6 +517,8 @@ namespace Phone
 			roots.ForEach(Walk);
 			if (matches.Count == 0)
 				throw new ArgumentException("no view " + key + " on screen");
+			if (matches.Any(v => Name(v) == key))
+				matches = matches.Where(v => Name(v) == key).ToList();
 			if (prefer != null && matches.Any(prefer))
 				matches = matches.Where(prefer).ToList();
 			if (matches.Count == 1 && IsList(matches[0]))
