@@ -32,7 +32,8 @@ namespace Phone
 
 		readonly Assembly app;
 		int toastsSeen, intentsSeen, launchedSeen;
-		string nextPhoto, nextFile;
+		string nextPhoto;
+		static string nextFile; // the file picker is process-wide, as the phone is
 
 		/// <summary>The phone with the app installed; its private data lives in dataDir (a fresh temp folder when null).</summary>
 		public Device(string dataDir = null)

@@ -91,7 +91,7 @@ namespace MobileBanking.Tests
             device.Tap("delete_button");
             device.Dialog("Yes");
             Assert.Contains("Welcome to secure messaging", device.Tap("messagesTrashRadio"));
-            var file = Path.Combine(device.DataDir, "question.txt");
+            var file = Path.Combine(Path.GetTempPath(), "question.txt");
             File.WriteAllText(file, "statement copy");
             device.Tap("newMessageButton");
             device.Tap("chooseSubjectButton");
@@ -126,7 +126,7 @@ namespace MobileBanking.Tests
             Assert.Matches("documents_pdfView pdf [1-9][0-9]* bytes", device.Tap("documents_recycler_view", 1));
             device.Tap("pdf_document_download");
             Assert.Contains("toast: Downloading...", device.Tap("downloadButton"));
-            var pdf = File.ReadAllText(Path.Combine(device.DataDir, "sdcard", "Download", "PDF", "Document--1098MortgageInterest2025x1234.pdf"));
+            var pdf = File.ReadAllText(Path.Combine(Android.OS.Environment.ExternalStorageDirectory, "Download", "PDF", "Document--1098MortgageInterest2025x1234.pdf"));
             Assert.Contains("John Smith", pdf);
         }
 
