@@ -106,7 +106,7 @@ namespace Phone
 						int? row = args.Count > 2 ? Index(args.Count - 1) : null;
 						return Tap(string.Join(" ", args.Skip(1).Take(args.Count - (row == null ? 1 : 2))), row ?? 0);
 					case "type": return Type(Arg(1), string.Join(" ", args.Skip(2)));
-					case "check": return Check(Arg(1), Arg(2) == "on");
+					case "check": return Check(Arg(1), args[args.Count - 1] == "on", args.Count > 3 ? Index(2) ?? 0 : 0);
 					case "pick": return Pick(Arg(1), Index(2) ?? throw new ArgumentException("pick ID N"));
 					case "date": return Date(DateTime.ParseExact(Arg(1), "yyyy-MM-dd", null));
 					case "time": return Time(TimeSpan.Parse(Arg(1)));
@@ -115,7 +115,7 @@ namespace Phone
 					case "camera": return Camera(Arg(1));
 					case "fingerprint": return Fingerprint(Arg(1) == "ok");
 					case "quit": Quit(); return "";
-					default: return "commands: screen, tap ID [N], type ID TEXT, check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, wait, quit";
+					default: return "commands: screen, tap ID [N], type ID TEXT, check ID [N] on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, wait, quit";
 				}
 			}
 			catch (ArgumentException e)
@@ -157,9 +157,9 @@ namespace Phone
 			view.Text = text;
 		});
 
-		public string Check(string key, bool on) => Act(() =>
+		public string Check(string key, bool on, int n = 0) => Act(() =>
 		{
-			var view = Find(key, 0, out _, v => v is CompoundButton) as CompoundButton ?? throw new ArgumentException(key + " is no check box or switch");
+			var view = Find(key, n, out _, v => v is CompoundButton) as CompoundButton ?? throw new ArgumentException(key + " is no check box or switch");
 			if (view.Checked != on && view.Enabled)
 				view.PerformClick();
 		});
@@ -491,7 +491,7 @@ namespace Phone
 			{
 				if (v.Visibility != ViewStates.Visible)
 					return;
-				if (string.Equals(Name(v), key, StringComparison.OrdinalIgnoreCase) || key == "#" + v.Id
+				if (string.Equals(Name(v), key, StringComparison.OrdinalIgnoreCase) || key == "#" + v.Id || v.Id == -1 && v.GetType().Name == key
 					|| v is ImageView i && i.Drawable is Android.Graphics.Drawables.ResourceDrawable r && string.Equals(res.GetResourceEntryName(r.ResourceId), key, StringComparison.OrdinalIgnoreCase)
 					|| v is TextView t && (string.Equals(t.Text, key, StringComparison.OrdinalIgnoreCase) || t.Text.Length == 0 && string.Equals(t.Hint, key, StringComparison.OrdinalIgnoreCase)))
 					matches.Add(v);
