@@ -152,7 +152,7 @@ namespace BankServer
 					return false;
 				string email = sent.Split(' ')[1];
 				if (c.U.Emails.All(e => e.EmailAddress != email))
-					c.U.Emails.Add(new EmailAddressPairing { EmailAddress = email, Alerts = new List<string>() });
+					c.U.Emails.Add(new EmailAddressPairing { EmailAddress = email, Alerts = new List<string> { "Statements" } });
 				foreach (var e in step.EmailAddresses ?? new List<BouncingEmailAddress>())
 					if (e.EmailAddress == email)
 						e.IsValidated = true;
