@@ -177,6 +177,8 @@ namespace Android.Views
 		public event EventHandler<KeyEventArgs> KeyPress;
 
 		public bool HasOnClickListeners => Click != null;
+		/// <summary>Stand-in only: a key listener is set, so the phone types into the view key by key.</summary>
+		public bool HasOnKeyListeners => KeyPress != null;
 
 		public bool PerformClick()
 		{

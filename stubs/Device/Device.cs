@@ -154,8 +154,25 @@ namespace Phone
 		{
 			var view = Find(key, 0, out _, v => v is EditText) as TextView ?? throw new ArgumentException(key + " is no text field");
 			view.RequestFocus();
-			view.Text = text;
+			if (!view.HasOnKeyListeners)
+			{
+				view.Text = text;
+				return;
+			}
+			// A field that listens to keys gets them one by one: deletes for the old text, then each character.
+			for (int i = view.Text.Length; i > 0; i--)
+				Key(view, Keycode.Del, '\0');
+			foreach (char ch in text)
+				Key(view, 0, ch);
 		});
+
+		static void Key(TextView view, Keycode code, char ch)
+		{
+			bool handled = view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, code, ch));
+			view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, code, ch));
+			if (!handled)
+				view.Text = ch == '\0' ? view.Text.Substring(0, Math.Max(0, view.Text.Length - 1)) : view.Text + ch;
+		}
 
 		public string Check(string key, bool on, int n = 0) => Act(() =>
 		{
