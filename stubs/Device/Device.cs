@@ -152,7 +152,7 @@ namespace Phone
 
 		public string Type(string key, string text) => Act(() =>
 		{
-			var view = Find(key, 0, out _, v => v is EditText) as TextView ?? throw new ArgumentException(key + " is no text field");
+			var view = Find(key, 0, out _, v => v is EditText && v.Enabled) as TextView ?? throw new ArgumentException(key + " is no text field");
 			view.RequestFocus();
 			if (!view.HasOnKeyListeners)
 			{
