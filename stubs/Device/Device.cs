@@ -290,6 +290,9 @@ namespace Phone
 			return Screen();
 		}
 
+		/// <summary>How long the screen must stay unchanged to count as idle (tests of quick screens may shorten it).</summary>
+		public int QuietMillis { get; set; } = 700;
+
 		/// <summary>Waits until the UI thread has nothing to do, no request is on the wire and the screen has stopped changing.</summary>
 		public void WaitIdle(int timeoutMillis = 60000)
 		{
@@ -305,7 +308,7 @@ namespace Phone
 					last = now;
 					stableSince = clock.ElapsedMilliseconds;
 				}
-				else if (clock.ElapsedMilliseconds - stableSince >= 700)
+				else if (clock.ElapsedMilliseconds - stableSince >= QuietMillis)
 					return;
 				Thread.Sleep(50);
 			}
