@@ -26,6 +26,8 @@ namespace MobileBanking.Tests
 			listener.Start();
 			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
+			// The phone may have registered with an earlier test's server, so this server is told its name.
+			Bank.St.FindUser(User).DeviceNickname = "Test phone";
 			app = BankHost.Build(port, Bank);
 			app.StartAsync().Wait();
 			Phone.QuietMillis = 250;
