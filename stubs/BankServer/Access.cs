@@ -47,7 +47,8 @@ namespace BankServer
 			});
 			On("A", "HasFirebaseToken", c => c.Str("DeviceID") != null && c.U.FirebaseTokens.ContainsKey(c.Str("DeviceID")));
 			On("A", "DeletePushDevice", c => c.Str("DeviceID") != null && c.U.FirebaseTokens.Remove(c.Str("DeviceID")));
-			On("A", "GetTwoStepVerificationKey", c => c.S.Codes["2sv"] = Base32(RandomNumberGenerator.GetBytes(10)));
+			// A user who has set up two-step verification gets "REGISTERED" (the app then shows it as done).
+			On("A", "GetTwoStepVerificationKey", c => c.U.TwoStepKey != null ? "REGISTERED" : c.S.Codes["2sv"] = Base32(RandomNumberGenerator.GetBytes(10)));
 			On("A", "CheckOTPWithKey", c =>
 			{
 				string key = c.Str("KeyString");
