@@ -58,6 +58,9 @@ namespace Phone
 				res.Load(app.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant"), Path.Combine(baseDir, "Resources"));
 				Application.Context = new PhoneApplication(PackageName);
 				Android.Gms.Common.GoogleApiAvailabilityLight.ServicesInstalled = true;
+				// the phone's own apps: a dialer, a browser and a map app
+				Android.Content.PM.PackageManager.Resolver = intent => new[] { "tel", "http", "https", "geo" }.Contains(intent.Data?.Scheme)
+					? new List<Android.Content.PM.ResolveInfo> { new Android.Content.PM.ResolveInfo() } : new List<Android.Content.PM.ResolveInfo>();
 				Looper.UncaughtException = e => { lock (crashes) crashes.Add(e.GetType().Name + ": " + e.Message); Console.WriteLine(e); };
 				DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
 				looper = Looper.PrepareMainLooper();
@@ -304,8 +307,9 @@ namespace Phone
 			long stableSince = 0;
 			while (clock.ElapsedMilliseconds < timeoutMillis)
 			{
-				var now = looper.Invoke(Render);
-				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0;
+				// a top activity with no view yet (the theme-only launcher) is still working on its own thread
+				var (now, blank) = looper.Invoke(() => (Render(), system.Top != null && system.Top.ContentView == null));
+				bool idle = looper.IsIdle(1000) && Volatile.Read(ref httpInFlight) == 0 && !blank;
 				if (!idle || now != last)
 				{
 					last = now;
@@ -405,6 +409,14 @@ namespace Phone
 
 		string Name(View v) => v.Id == -1 ? null : res.GetResourceEntryName(v.Id) ?? "#" + v.Id;
 
+		/// <summary>The text a page shows: its markup without tags, scripts and styles, spaces collapsed, at most 300 characters.</summary>
+		static string PageText(string html)
+		{
+			var text = System.Text.RegularExpressions.Regex.Replace(html, "<(script|style)[^>]*>.*?</\\1>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			text = System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(text), "\\s+", " ").Trim();
+			return text.Length > 300 ? text.Substring(0, 300) + "..." : text;
+		}
+
 		static IEnumerable<View> Children(ViewGroup g)
 		{
 			for (int i = 0; i < g.ChildCount; i++)
@@ -462,7 +474,7 @@ namespace Phone
 					return null;
 			}
 			else if (v is Android.Webkit.WebView web)
-				parts.Add("url " + web.Url + (web.LoadedData != null ? " (" + web.LoadedData.Length + " chars)" : ""));
+				parts.Add("url " + web.Url + (web.LoadedData != null ? " (" + web.LoadedData.Length + " chars) \"" + PageText(web.LoadedData) + "\"" : ""));
 			else if (v is Com.Github.Barteksc.Pdfviewer.PDFView pdf)
 				parts.Add("pdf " + (pdf.Document?.Length ?? 0) + " bytes");
 			else if (v is Spinner spinner)
@@ -544,9 +556,20 @@ namespace Phone
 			return matches[n];
 		}
 
-		/// <summary>A finger on a view: its own click listener, else the list row it sits in, else the nearest clickable parent.</summary>
+		/// <summary>A finger on a view: its own click listener, a clickable view laid over it, else the list row it sits in, else the nearest clickable parent.</summary>
 		static void Click(View view)
 		{
+			if (!view.HasOnClickListeners && view.Parent is RelativeLayout layout)
+			{
+				// a later sibling aligned from one view's top to another's bottom covers the views added between them
+				var siblings = Children(layout).ToList();
+				int at = siblings.IndexOf(view);
+				var cover = siblings.Skip(at + 1).LastOrDefault(s => s.HasOnClickListeners && s.LayoutParameters is RelativeLayout.LayoutParams p
+					&& p.Rules.TryGetValue(LayoutRules.AlignTop, out int top) && p.Rules.TryGetValue(LayoutRules.AlignBottom, out int bottom)
+					&& siblings.FindIndex(c => c.Id == top) <= at && at <= siblings.FindIndex(c => c.Id == bottom));
+				if (cover != null)
+					view = cover;
+			}
 			for (View v = view, child = null; v != null; child = v, v = v.Parent as View)
 			{
 				if (child != null && v is AdapterView list && !(v is ExpandableListView))
