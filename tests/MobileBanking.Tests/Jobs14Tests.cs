@@ -87,6 +87,10 @@ namespace MobileBanking.Tests
 		public void Dispose()
 		{
 			Phone.Quit();
+			// The phone's app data outlives this class: forget the changed user ID the app remembered (J38).
+			var settings = typeof(AndroidMobileBanking.LoadingSplashActivity).Assembly.GetType("AndroidMobileBanking.Settings");
+			var instance = settings.GetProperty("Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+			settings.GetProperty("Username").SetValue(instance, "");
 			app.StopAsync().Wait();
 		}
 	}
