@@ -88,9 +88,7 @@ namespace MobileBanking.Tests
 		{
 			Phone.Quit();
 			// The phone's app data outlives this class: forget the changed user ID the app remembered (J38).
-			var settings = typeof(AndroidMobileBanking.LoadingSplashActivity).Assembly.GetType("AndroidMobileBanking.Settings");
-			var instance = settings.GetProperty("Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(null);
-			settings.GetProperty("Username").SetValue(instance, "");
+			AppData.Setting("Username", "");
 			app.StopAsync().Wait();
 		}
 	}
@@ -204,7 +202,7 @@ namespace MobileBanking.Tests
 			phone.Type("editTextCode", f.LastCode());
 			screen = phone.Tap("buttonSubmit");
 			Assert.Contains("toast: Your e-mail address has been changed.", screen);
-			Assert.Contains("[1] jq@example.org | Used for: Statements", screen);
+			Assert.Contains("[1] jq@example.org | Used for: Large withdrawal", screen);
 		}
 
 		[Fact]
