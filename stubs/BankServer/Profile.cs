@@ -152,7 +152,7 @@ namespace BankServer
 					return false;
 				string email = sent.Split(' ')[1];
 				if (c.U.Emails.All(e => e.EmailAddress != email))
-					c.U.Emails.Add(new EmailAddressPairing { EmailAddress = email, Alerts = new List<string>() });
+					c.U.Emails.Add(new EmailAddressPairing { EmailAddress = email, Alerts = new List<string> { "Statements" } });
 				foreach (var e in step.EmailAddresses ?? new List<BouncingEmailAddress>())
 					if (e.EmailAddress == email)
 						e.IsValidated = true;
@@ -225,7 +225,8 @@ namespace BankServer
 			// Misc
 			On("C", "IsEOD", c => St.Settings.GetValueOrDefault("EodProcessing") == "True");
 			On("C", "GetNewsfeedResponse", c => c.U.Newsfeed);
-			On("C", "GetMoneyDesktopUrl", c => c.U.Features.MoneyDesktopEnabled ? c.BaseUrl + "sso/moneydesktop?user=" + Uri.EscapeDataString(c.U.UserName) : "");
+			On("C", "GetMoneyDesktopUrl", c => !c.U.Features.MoneyDesktopEnabled ? "" : c.U.MoneyDesktopEnrolled ? c.BaseUrl + "sso/moneydesktop?user=" + Uri.EscapeDataString(c.U.UserName)
+				: throw new BankException(c.U.Features.MoneyDesktopDisplayName + " has no profile for " + c.U.UserName + "."));
 		}
 
 		public static string StatementPdf(UserData u, int accountId, string statementId)

@@ -33,6 +33,7 @@ namespace Phone
 		readonly Assembly app;
 		int toastsSeen, intentsSeen, launchedSeen;
 		string nextPhoto;
+		static string nextFile; // the file picker is process-wide, as the phone is
 
 		/// <summary>The phone with the app installed; its private data lives in dataDir (a fresh temp folder when null).</summary>
 		public Device(string dataDir = null)
@@ -71,6 +72,7 @@ namespace Phone
 			system.ExternalResult = AnswerExternal;
 			Plugin.Media.CrossMedia.Camera = options => TakePhoto();
 			Android.Hardware.Camera.Shoot = () => { var f = TakePhoto(); return f == null ? null : File.ReadAllBytes(f); };
+			Microsoft.Maui.Storage.FilePicker.Picker = options => { var f = nextFile; nextFile = null; return f; };
 		}
 
 		public string PackageName { get; }
@@ -114,19 +116,20 @@ namespace Phone
 						int? row = args.Count > 2 ? Index(args.Count - 1) : null;
 						return Tap(string.Join(" ", args.Skip(1).Take(args.Count - (row == null ? 1 : 2))), row ?? 0);
 					case "type": return Type(Arg(1), string.Join(" ", args.Skip(2)));
-					case "check": return Check(Arg(1), Arg(2) == "on");
+					case "check": return Check(Arg(1), args[args.Count - 1] == "on", args.Count > 3 ? Index(2) ?? 0 : 0);
 					case "pick": return Pick(Arg(1), Index(2) ?? throw new ArgumentException("pick ID N"));
 					case "date": return Date(DateTime.ParseExact(Arg(1), "yyyy-MM-dd", null));
 					case "time": return Time(TimeSpan.Parse(Arg(1)));
 					case "dialog": return Dialog(string.Join(" ", args.Skip(1)));
 					case "back": return Back();
 					case "camera": return Camera(Arg(1));
+					case "file": return PickFile(Arg(1));
 					case "fingerprint": return Fingerprint(Arg(1) == "ok");
 					case "swipe": return Swipe(args.Skip(1).ToArray());
 					case "focus": return Act(() => system.Top?.OnWindowFocusChanged(Arg(1) == "on"));
 					case "newtoken": Firebase.Messaging.FirebaseMessaging.Instance.RenewToken(); return Wait();
 					case "quit": Quit(); return "";
-					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, fingerprint ok|fail, focus on|off, newtoken, wait [SECONDS], quit";
+					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID [N] on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, file FILE, fingerprint ok|fail, focus on|off, newtoken, wait [SECONDS], quit";
 				}
 			}
 			catch (ArgumentException e)
@@ -163,23 +166,31 @@ namespace Phone
 
 		public string Type(string key, string text) => Act(() =>
 		{
-			var view = Find(key, 0, out _, v => v is EditText) as TextView ?? throw new ArgumentException(key + " is no text field");
+			var view = Find(key, 0, out _, v => v is EditText && v.Enabled) as TextView ?? throw new ArgumentException(key + " is no text field");
 			view.RequestFocus();
 			if (!view.HasOnKeyListeners)
+			{
 				view.Text = text;
-			else
-				// a field that listens to keys gets them one by one from the keyboard; a key no listener takes is typed in
-				foreach (char ch in text)
-				{
-					if (!view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, 0, ch)))
-						view.Text += ch;
-					view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, 0, ch));
-				}
+				return;
+			}
+			// A field that listens to keys gets them one by one: deletes for the old text, then each character.
+			for (int i = view.Text.Length; i > 0; i--)
+				Key(view, Keycode.Del, '\0');
+			foreach (char ch in text)
+				Key(view, 0, ch);
 		});
 
-		public string Check(string key, bool on) => Act(() =>
+		static void Key(TextView view, Keycode code, char ch)
 		{
-			var view = Find(key, 0, out _, v => v is CompoundButton) as CompoundButton ?? throw new ArgumentException(key + " is no check box or switch");
+			bool handled = view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, code, ch));
+			view.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, code, ch));
+			if (!handled)
+				view.Text = ch == '\0' ? view.Text.Substring(0, Math.Max(0, view.Text.Length - 1)) : view.Text + ch;
+		}
+
+		public string Check(string key, bool on, int n = 0) => Act(() =>
+		{
+			var view = Find(key, n, out _, v => v is CompoundButton) as CompoundButton ?? throw new ArgumentException(key + " is no check box or switch");
 			if (view.Checked != on && view.Enabled)
 				view.PerformClick();
 		});
@@ -268,6 +279,13 @@ namespace Phone
 			return Screen();
 		}
 
+		/// <summary>The file the file picker returns next.</summary>
+		public string PickFile(string file)
+		{
+			nextFile = Path.GetFullPath(file);
+			return Screen();
+		}
+
 		public string Fingerprint(bool match) => Act(() =>
 		{
 			if (Android.Hardware.Biometrics.BiometricPrompt.Showing != null)
@@ -348,6 +366,9 @@ namespace Phone
 			return Screen();
 		}
 
+		/// <summary>How long the screen must stay unchanged to count as idle (tests of quick screens may shorten it).</summary>
+		public int QuietMillis { get; set; } = 700;
+
 		/// <summary>Waits until the UI thread has nothing to do, no request is on the wire and the screen has stopped changing.</summary>
 		public void WaitIdle(int timeoutMillis = 60000)
 		{
@@ -364,7 +385,7 @@ namespace Phone
 					last = now;
 					stableSince = clock.ElapsedMilliseconds;
 				}
-				else if (clock.ElapsedMilliseconds - stableSince >= 700)
+				else if (clock.ElapsedMilliseconds - stableSince >= QuietMillis)
 					return;
 				Thread.Sleep(50);
 			}
@@ -578,7 +599,7 @@ namespace Phone
 			{
 				if (v.Visibility != ViewStates.Visible)
 					return;
-				if (string.Equals(Name(v), key, StringComparison.OrdinalIgnoreCase) || key == "#" + v.Id
+				if (string.Equals(Name(v), key, StringComparison.OrdinalIgnoreCase) || key == "#" + v.Id || v.Id == -1 && v.GetType().Name == key
 					|| v is ImageView i && i.Drawable is Android.Graphics.Drawables.ResourceDrawable r && string.Equals(res.GetResourceEntryName(r.ResourceId), key, StringComparison.OrdinalIgnoreCase)
 					|| v is TextView t && (string.Equals(t.Text, key, StringComparison.OrdinalIgnoreCase) || t.Text.Length == 0 && string.Equals(t.Hint, key, StringComparison.OrdinalIgnoreCase)))
 					matches.Add(v);
