@@ -355,6 +355,9 @@ namespace Phone
 			{
 				foreach (var a in system.Stack.Reverse())
 					a.Finish();
+				// a closed app leaves no dialog on the screen
+				lock (Android.App.Dialog.Showing)
+					Android.App.Dialog.Showing.Clear();
 				return 0;
 			});
 			WaitIdle();
