@@ -70,7 +70,7 @@ namespace MobileBanking.Tests
 			}
 			if (screen.Contains("newsfeedAcceptButton"))
 				screen = device.Run("tap newsfeedAcceptButton");
-			while (screen.Contains("-- dialog"))
+			for (int i = 0; i < 3 && screen.Contains("-- dialog"); i++)
 				screen = device.Run(screen.Contains("[No]") ? "dialog No" : "dialog Dismiss");
 			Assert.Contains("headerTitle \"Accounts\"", screen);
 			phone.User = user;

@@ -43,7 +43,7 @@ namespace MobileBanking.Tests
 				}
 				if (screen.Contains("newsfeedAcceptButton"))
 					screen = Device.Run("tap newsfeedAcceptButton");
-				while (screen.Contains("-- dialog"))
+				for (int i = 0; i < 3 && screen.Contains("-- dialog"); i++)
 					screen = Device.Run(screen.Contains("[No]") ? "dialog No" : "dialog Dismiss");
 				Shows("headerTitle \"Accounts\"", screen);
 			}

@@ -89,7 +89,7 @@ namespace MobileBanking.Tests
         /// <summary>Answers the prompts after login from the top one down: No to push notifications, Dismiss to the login options.</summary>
         string CloseDialogs(string s)
         {
-            while (s.Contains("-- dialog"))
+            for (int i = 0; i < 3 && s.Contains("-- dialog"); i++)
                 s = device.Dialog(s.Substring(s.LastIndexOf("-- dialog")).Contains("[Dismiss]") ? "Dismiss" : "No");
             return s;
         }
