@@ -23,6 +23,7 @@ namespace Android.OS
 		readonly List<Message> queue = new List<Message>();
 		readonly Thread thread;
 		long seq;
+		int asyncVoids;
 		bool running, quit;
 
 		/// <summary>The app's UI thread; the host prepares it before the app starts.</summary>
@@ -107,11 +108,11 @@ namespace Android.OS
 				queue.RemoveAll(m => m.Action == action);
 		}
 
-		/// <summary>True when the thread runs nothing and nothing is due within the given time.</summary>
+		/// <summary>True when the thread runs nothing, no async void method it started is still awaiting, and nothing is due within the given time.</summary>
 		public bool IsIdle(long withinMillis)
 		{
 			lock (gate)
-				return !running && (queue.Count == 0 || queue[0].When > Now + withinMillis);
+				return !running && Volatile.Read(ref asyncVoids) == 0 && (queue.Count == 0 || queue[0].When > Now + withinMillis);
 		}
 
 		/// <summary>Runs a function on this looper's thread and waits for its result (inline when already there).</summary>
@@ -152,6 +153,9 @@ namespace Android.OS
 			public override void Post(SendOrPostCallback d, object state) => looper.Post(() => d(state));
 			public override void Send(SendOrPostCallback d, object state) => looper.Invoke(() => { d(state); return 0; });
 			public override SynchronizationContext CreateCopy() => this;
+			// an async void method (a click handler awaiting its worker) tells its start and end here
+			public override void OperationStarted() => Interlocked.Increment(ref looper.asyncVoids);
+			public override void OperationCompleted() => Interlocked.Decrement(ref looper.asyncVoids);
 		}
 	}
 
