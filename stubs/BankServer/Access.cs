@@ -124,9 +124,9 @@ namespace BankServer
 		}
 
 		/// <summary>
-		/// One round of the login challenge. The inputs come back with their answers; a wrong answer
-		/// ends the session with a message-only (NoCall) reply, and the third wrong answer in a row
-		/// locks the user.
+		/// One round of the login challenge: password (or PIN), a security question, a picture. The
+		/// inputs come back with their answers; a wrong answer gets the same challenge again with the
+		/// server's message, and the third wrong answer in a row locks the user.
 		/// </summary>
 		object MultiKeyChallenge(Call c)
 		{
@@ -151,9 +151,10 @@ namespace BankServer
 						ask.Add(Input("Pin", MultiKeyAnswerType.NoAnswer, "Enter your PIN"));
 					return ask;
 				}
-				bool ok = u != null && (!string.IsNullOrEmpty(pin?.Answer) ? pinAllowed && pin.Answer == u.Pin : password.Answer == u.Password);
+				bool byPin = !string.IsNullOrEmpty(pin?.Answer);
+				bool ok = u != null && (byPin ? pinAllowed && pin.Answer == u.Pin : password.Answer == u.Password);
 				if (!ok)
-					return WrongAnswer(s, "The user ID or password is incorrect.");
+					return WrongAnswer(s, "The user ID or password is incorrect.", inputs, byPin ? "Pin" : "Password");
 				s.PasswordDone = true;
 				u.Failures = 0;
 			}
@@ -167,8 +168,26 @@ namespace BankServer
 				if (string.IsNullOrEmpty(answer?.Answer))
 					return new List<MultiKeyInput> { Input("Challenge", MultiKeyAnswerType.Response, q.Question) };
 				if (!string.Equals(answer.Answer.Trim(), q.Answer, StringComparison.OrdinalIgnoreCase))
-					return WrongAnswer(s, "The answer to your security question is incorrect.");
+					return WrongAnswer(s, "The answer to your security question is incorrect.", inputs, "Challenge");
 				s.Codes["challenged"] = "yes";
+				u.Failures = 0;
+			}
+			if (u.Picture > 0 && !trusted && !s.Codes.ContainsKey("pictured"))
+			{
+				// six pictures told apart by their size, the user's among them, in an order kept for the session
+				if (!s.Codes.TryGetValue("pictures", out var order))
+					s.Codes["pictures"] = order = string.Join(",", new[] { 8, 12, 16, 20, 24, 28 }.Where(p => p != u.Picture).Take(5).Append(u.Picture).OrderBy(_ => Random.Shared.Next()));
+				var sides = order.Split(',').Select(int.Parse).ToList();
+				var answer = inputs.FirstOrDefault(i => i.Name == "Picture")?.Answer;
+				if (string.IsNullOrEmpty(answer))
+					return new List<MultiKeyInput>
+					{
+						Input("PictureText", MultiKeyAnswerType.NoCall, "Choose your picture."),
+						new MultiKeyInput { Name = "Picture", QuestionType = MultiKeyQuestionType.Image, AnswerType = MultiKeyAnswerType.MultipleChoice, Required = true, Questions = sides.Select(p => Files.Png(p, p)).ToList() }
+					};
+				if (!int.TryParse(answer, out var chosen) || chosen < 0 || chosen >= sides.Count || sides[chosen] != u.Picture)
+					return WrongAnswer(s, "That is not your picture.", inputs, "Picture");
+				s.Codes["pictured"] = "yes";
 				u.Failures = 0;
 			}
 			s.LoggedIn = true;
@@ -193,14 +212,17 @@ namespace BankServer
 			return new MultiKeyInput { Name = name, QuestionType = MultiKeyQuestionType.Text, AnswerType = answer, Required = true, Questions = new List<string> { question } };
 		}
 
-		List<MultiKeyInput> WrongAnswer(Session s, string message)
+		/// <summary>The same inputs back with the message as the wrong one's validation error, to answer again; the third wrong answer in a row locks the user and ends the session.</summary>
+		List<MultiKeyInput> WrongAnswer(Session s, string message, List<MultiKeyInput> inputs, string wrong)
 		{
 			if (s.User != null && ++s.User.Failures >= MaxFailures)
 			{
 				s.User.Locked = true;
 				return Fail(s, "Too many failed attempts. Your account is locked. Please contact your bank.");
 			}
-			return Fail(s, message);
+			foreach (var input in inputs)
+				input.ValidationError = input.Name == wrong ? message : null;
+			return inputs;
 		}
 
 		List<MultiKeyInput> Fail(Session s, string message)

@@ -45,9 +45,9 @@ namespace BankServer
 			return ++NextId;
 		}
 
-		public int TimeoutMinutes
+		public double TimeoutMinutes
 		{
-			get { return Settings.TryGetValue("TimeoutMinutes", out var t) && int.TryParse(t, out var m) ? m : 5; }
+			get { return Settings.TryGetValue("TimeoutMinutes", out var t) && double.TryParse(t, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var m) ? m : 5; }
 		}
 	}
 
@@ -126,6 +126,8 @@ namespace BankServer
 		public int Failures;
 		public bool IsAdmin;
 		public List<Challenge> Challenges = new List<Challenge>();
+		/// <summary>The side in pixels of the user's own picture in the image challenge (the phone tells pictures by their size); 0 for none.</summary>
+		public int Picture;
 		/// <summary>Screens (Screen enum names) that ask a question before they open, once a session.</summary>
 		public Dictionary<string, Challenge> ScreenChallenges = new Dictionary<string, Challenge>();
 		public SessionData Features = new SessionData();
@@ -287,14 +289,14 @@ namespace BankServer
 			return Convert.ToBase64String(Encoding.ASCII.GetBytes(sb.ToString()));
 		}
 
-		/// <summary>An 8x4 grey PNG (a blank check image).</summary>
-		public static string Png()
+		/// <summary>A grey PNG, 8x4 by default (a blank check image).</summary>
+		public static string Png(int width = 8, int height = 4)
 		{
 			var raw = new List<byte>();
-			for (int y = 0; y < 4; y++)
+			for (int y = 0; y < height; y++)
 			{
 				raw.Add(0);
-				for (int x = 0; x < 8; x++)
+				for (int x = 0; x < width; x++)
 					raw.Add(0xC0);
 			}
 			var z = new MemoryStream();
@@ -302,7 +304,7 @@ namespace BankServer
 				zs.Write(raw.ToArray());
 			var png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-			Chunk(png, "IHDR", new byte[] { 0, 0, 0, 8, 0, 0, 0, 4, 8, 0, 0, 0, 0 });
+			Chunk(png, "IHDR", new byte[] { 0, 0, 0, (byte)width, 0, 0, 0, (byte)height, 8, 0, 0, 0, 0 });
 			Chunk(png, "IDAT", z.ToArray());
 			Chunk(png, "IEND", new byte[0]);
 			return Convert.ToBase64String(png.ToArray());

@@ -128,21 +128,21 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public async Task WrongPasswordFailsWithTheServersMessageAndLocksOnTheThirdTry()
+        public async Task WrongPasswordIsAskedAgainWithTheServersMessageAndLocksOnTheThirdTry()
         {
             await StartUp();
             var user = bank.St.FindUser("mjones");
-            for (int attempt = 1; attempt <= 3; attempt++)
+            Assert.True(TransactionManager.BeginSession("mjones", "", ClientType.Android, 1, ""));
+            var inputs = TransactionManager.GetMultiKeyChallenge(new List<MultiKeyInput>());
+            for (int attempt = 1; attempt < 3; attempt++)
             {
-                Assert.True(TransactionManager.BeginSession("mjones", "", ClientType.Android, 1, ""));
-                var inputs = TransactionManager.GetMultiKeyChallenge(new List<MultiKeyInput>());
                 inputs.Single(i => i.Name == "Password").Answer = "not-" + user.Password;
                 inputs = TransactionManager.GetMultiKeyChallenge(inputs);
-                var message = Assert.Single(inputs);
-                Assert.Equal(MultiKeyAnswerType.NoCall, message.AnswerType);
-                Assert.Equal(attempt < 3 ? "The user ID or password is incorrect." : "Too many failed attempts. Your account is locked. Please contact your bank.", message.Questions[0]);
+                Assert.Equal("The user ID or password is incorrect.", inputs.Single(i => i.Name == "Password").ValidationError);
                 Assert.False(TransactionManager.LoggedIn);
             }
+            inputs.Single(i => i.Name == "Password").Answer = "not-" + user.Password;
+            Assert.Equal("Too many failed attempts. Your account is locked. Please contact your bank.", Assert.Single(TransactionManager.GetMultiKeyChallenge(inputs)).Questions[0]);
             Assert.True(user.Locked);
 
             // Locked: even the right password is refused until the user is unlocked.

@@ -114,6 +114,18 @@ namespace MobileBanking.Tests
 			phone.Tap("btnSettings");
 			phone.Tap("startScreenButton");
 			Assert.Contains("startScreenValue \"Shortcuts Screen\"", phone.Run("tap LayoutList 1"));
+			try
+			{
+				// J6: the next login opens on the shortcuts
+				Assert.Contains("Transfers_shortcut_light", f.LogOutAndIn());
+			}
+			finally
+			{
+				// the app data is shared with the other test classes
+				AppData.Setting("StartScreen", "Accounts Screen");
+			}
+			phone.Tap("bottom_image_button");
+			phone.Tap("btnSettings");
 			phone.Tap("startScreenButton");
 			Assert.Contains("startScreenValue \"Accounts Screen\"", phone.Run("tap LayoutList 0"));
 			Assert.Contains("darkModeSwitch on", phone.Check("darkModeSwitch", true));
@@ -267,6 +279,31 @@ namespace MobileBanking.Tests
 			Assert.Contains("We will remind you later.", phone.Tap("postpone_button"));
 			Assert.Equal("Postponed", f.Bank.St.FindUser(f.User).Projects[1].Project.Status);
 			phone.Dialog("Ok");
+
+			// a project the server marks required opens after login; its two-step step, for a user without two-step, takes the authenticator's code
+			var user = f.Bank.St.FindUser(f.User);
+			var (project, key) = (user.Projects[1].Project, user.TwoStepKey);
+			(project.Status, user.TwoStepKey) = ("Required", null);
+			try
+			{
+				screen = f.LogOutAndIn();
+				Assert.Contains("header_text \"Security check-up\"", screen);
+				phone.Type("Confirm Passcode", Totp(Regex.Match(screen, "Key: ([A-Z2-7]+)").Groups[1].Value));
+				screen = phone.Tap("Submit");
+				Assert.DoesNotContain("Key: ", screen);
+				Assert.NotNull(user.TwoStepKey);
+				phone.Tap("decline_button");
+				Assert.Contains("You declined.", phone.Dialog("Yes"));
+				Assert.Equal("Declined", project.Status);
+				Assert.Contains("headerTitle \"Accounts\"", phone.Dialog("Ok"));
+			}
+			finally
+			{
+				// the other jobs find the two-step and the project as they were
+				user.TwoStepKey = key;
+				if (project.Status == "Required")
+					project.Status = "New";
+			}
 		}
 
 		static string Totp(string key)

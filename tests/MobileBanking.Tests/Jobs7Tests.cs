@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using BankServer;
 using Phone;
@@ -116,10 +117,10 @@ namespace MobileBanking.Tests
         public void J3_PasswordThenTheServersQuestionOpenTheAccounts()
         {
             var screen = Do("type \"User ID\" jsmith", "tap Submit", "type Password Wrong1!", "tap Submit");
-            Assert.Contains("toast: Authentication Failed: The user ID or password is incorrect.", screen);
-            Assert.Contains("EditText hint \"User ID\"", screen);
-
-            screen = Do("type \"User ID\" jsmith", "tap Submit", "type Password Password1!", "tap Submit");
+            Assert.Contains("toast: Error: The user ID or password is incorrect.", screen);
+            // the field keeps the wrong answer (its hint is gone): typed into by its id
+            var field = Regex.Match(screen, "EditText (#\\d+) \"•••••••\" password").Groups[1].Value;
+            screen = Do("type " + field + " Password1!", "tap Submit");
             var question = User("jsmith").Challenges.Single(c => screen.Contains("TextView \"" + c.Question + "\""));
             screen = Nags(Do("type Answer " + question.Answer, "tap Submit"));
             if (screen.Contains("newsfeedAcceptButton"))
@@ -127,6 +128,21 @@ namespace MobileBanking.Tests
             Assert.Contains("== LoggedInActivity ==", screen);
             Assert.Contains("[0] Everyday Checking | x5678 | Available: $2,500.00", screen);
             Assert.Contains("[3] 12 Month CD 2222", screen);
+            Do("back", "dialog Yes");
+        }
+
+        [Fact]
+        public void J3_ThePictureTheSeedGaveIsChosenAmongOthers()
+        {
+            var screen = Do("type \"User ID\" lwhite", "tap Submit", "type Password Empty4!", "tap Submit");
+            Assert.Contains("TextView \"Choose your picture.\"", screen);
+            string Picture(int side) => "tap " + Regex.Match(screen, @"ImageButton (#\d+) image " + side + "x" + side).Groups[1].Value;
+            screen = Do(Picture(8), "tap Submit");
+            Assert.Contains("toast: Error: That is not your picture.", screen);
+            screen = Nags(Do(Picture(User("lwhite").Picture), "tap Submit"));
+            if (screen.Contains("newsfeedAcceptButton"))
+                screen = Phone.Tap("newsfeedAcceptButton");
+            Assert.Contains("== LoggedInActivity ==", screen);
             Do("back", "dialog Yes");
         }
 
@@ -151,7 +167,7 @@ namespace MobileBanking.Tests
                     var screen = Do("tap menuButton", "tap btnLogout", "dialog Yes", "tap home");
                     Assert.Contains("== LoginActivity ==", screen);
                     if (wrong != null)
-                        Assert.Contains("toast: Authentication Failed: The user ID or password is incorrect.", Do(wrong));
+                        Assert.Contains("toast: Error: The user ID or password is incorrect.", Do(wrong));
                     screen = Nags(Do(right));
                     Assert.Contains("== LoggedInActivity ==", screen);
                     Assert.Contains("[0] Checking 3333 | x3333 | Available: $820.75", screen);
@@ -248,18 +264,27 @@ namespace MobileBanking.Tests
             var settings = f.Bank.St.Settings;
             try
             {
-                settings["TimeoutMinutes"] = "0.05";
-                f.Bank.SettingsChanged = DateTime.UtcNow;
-                Phone.Start(f.Url);
                 Login("mjones", "Welcome2!");
                 Assert.Contains("RelativeLayout rl_Secure", Do("focus off"));
                 Assert.Contains("RelativeLayout rl_Main", Do("focus on"));
-                var screen = Phone.Run("wait 4");
+                Do("back", "dialog Yes");
+                settings["TimeoutMinutes"] = "0.1";
+                f.Bank.SettingsChanged = DateTime.UtcNow;
+                Phone.Start(f.Url);
+                Login("mjones", "Welcome2!");
+                var screen = Phone.Run("wait 7");
                 Assert.Contains("-- dialog: Session Expiring --", screen);
                 Assert.Matches("Logging out in [0-9]+ seconds", screen);
                 Assert.DoesNotContain("Session Expiring", Phone.Dialog("Continue"));
-                Assert.Contains("Session Expiring", Phone.Run("wait 4"));
+                Assert.Contains("Session Expiring", Phone.Run("wait 7"));
                 Assert.Contains("TextView \"Your session has ended.\"", Phone.Dialog("Log Out"));
+                // the end of the 30-second countdown logs off as well
+                Phone.Tap("home");
+                Login("mjones", "Welcome2!");
+                Assert.Contains("Session Expiring", Phone.Run("wait 7"));
+                Assert.Contains("TextView \"Your session has ended.\"", Phone.Run("wait 31"));
+                // the app's session ended with the server's, which no call renewed
+                Assert.DoesNotContain(f.Bank.St.Sessions.Values, s => s.UserName == "mjones" && DateTime.Now - s.LastUse < TimeSpan.FromMinutes(f.Bank.St.TimeoutMinutes));
             }
             finally
             {
