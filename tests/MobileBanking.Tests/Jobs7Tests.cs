@@ -139,6 +139,13 @@ namespace MobileBanking.Tests
             string Picture(int side) => "tap " + Regex.Match(screen, @"ImageButton (#\d+) image " + side + "x" + side).Groups[1].Value;
             screen = Do(Picture(8), "tap Submit");
             Assert.Contains("toast: Error: That is not your picture.", screen);
+            // the third wrong answer in a row locks the user: the server's message over the user-ID form
+            screen = Do(Picture(8), "tap Submit");
+            screen = Do(Picture(8), "tap Submit");
+            Assert.Contains("toast: Authentication Failed: Too many failed attempts. Your account is locked. Please contact your bank.", screen);
+            Assert.Contains("EditText hint \"User ID\"", screen);
+            User("lwhite").Locked = false;
+            screen = Do("type \"User ID\" lwhite", "tap Submit", "type Password Empty4!", "tap Submit");
             screen = Nags(Do(Picture(User("lwhite").Picture), "tap Submit"));
             if (screen.Contains("newsfeedAcceptButton"))
                 screen = Phone.Tap("newsfeedAcceptButton");
