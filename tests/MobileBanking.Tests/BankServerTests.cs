@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using BankServer;
@@ -34,14 +32,8 @@ namespace MobileBanking.Tests
             }
             // DataAccess's logger writes under the documents folder, which .NET reports only once it exists.
             Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            bank = new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-            app = BankHost.Build(port, bank);
-            await app.StartAsync();
-            baseUrl = "https://127.0.0.1:" + port + "/";
+            bank = TestBank.Seed();
+            (app, baseUrl) = await TestBank.Start(bank);
             SettingsManager.OptimusAddress = baseUrl + "Optimus/Optimus.svc";
         }
 

@@ -1,6 +1,4 @@
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using BankServer;
 using Phone;
@@ -19,24 +17,13 @@ namespace MobileBanking.Tests
     {
         static readonly Device device = new Device();
 
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [Fact]
         public async Task WithTheBankServerTheSplashLeadsToTheLoginScreen()
         {
-            int port = FreePort();
-            var app = BankHost.Build(port, new Bank(State.Load(Path.Combine(System.AppContext.BaseDirectory, "seed.json"))));
-            await app.StartAsync();
+            var (app, url) = await TestBank.Start(TestBank.Seed());
             try
             {
-                var screen = device.Start("https://127.0.0.1:" + port + "/");
+                var screen = device.Start(url);
                 Assert.Contains("screens: LoadingSplashActivity > SplashActivity > LoginActivity", screen);
                 Assert.Contains("== LoginActivity ==", screen);
                 Assert.Contains("EditText hint \"User ID\"", screen);
@@ -50,7 +37,7 @@ namespace MobileBanking.Tests
         [Fact]
         public void WithNoServerTheDeadEndOffersARetryThatRestartsTheLauncher()
         {
-            var screen = device.Start("https://127.0.0.1:" + FreePort() + "/");
+            var screen = device.Start("https://127.0.0.1:" + TestBank.FreePort() + "/");
             Assert.Contains("screens: LoadingSplashActivity > DeadendActivity", screen);
             Assert.Contains("deadend_header \"Connection Error\"", screen);
             screen = device.Tap("deadend_button");

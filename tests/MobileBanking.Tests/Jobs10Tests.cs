@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using BankServer;
@@ -23,15 +21,10 @@ namespace MobileBanking.Tests
 
         public async Task InitializeAsync()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Bank = new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-            app = BankHost.Build(port, Bank);
-            await app.StartAsync();
+            Bank = TestBank.Seed();
+            (app, var url) = await TestBank.Start(Bank);
             Phone = new Device();
-            var screen = Phone.Start("https://127.0.0.1:" + port + "/");
+            var screen = Phone.Start(url);
             if (!screen.Contains("== LoginActivity =="))
                 screen = Phone.Wait();
             screen = Do("type \"User ID\" jsmith", "tap Submit", "type Password Password1!", "tap Submit");
@@ -45,7 +38,7 @@ namespace MobileBanking.Tests
             Assert.Contains("TextView headerTitle \"Accounts\"", screen);
             // The phone keeps the settings of the test process's first bank server (every in-process server shares its
             // settings timestamp), so the image-processing address it holds may be that server's: point it at this one.
-            DataAccess.TransactionManager.ImgProcURI = "https://127.0.0.1:" + port + "/ImageProcessing.svc/";
+            DataAccess.TransactionManager.ImgProcURI = url + "ImageProcessing.svc/";
         }
 
         public async Task DisposeAsync()

@@ -2,8 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using BankServer;
 using Phone;
@@ -28,13 +26,7 @@ namespace MobileBanking.Tests
 
 			public Server()
 			{
-				var listener = new TcpListener(IPAddress.Loopback, 0);
-				listener.Start();
-				int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-				listener.Stop();
-				app = BankHost.Build(port, new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"))));
-				app.StartAsync().Wait();
-				Url = "https://127.0.0.1:" + port + "/";
+				(app, Url) = TestBank.Start(TestBank.Seed()).Result;
 			}
 
 			public void Dispose()

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using BankServer;
 using Phone;
@@ -19,18 +17,13 @@ namespace MobileBanking.Tests
 		public class LoggedIn : IDisposable
 		{
 			public readonly Device Device = new Device();
-			public readonly Bank Bank = new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+			public readonly Bank Bank = TestBank.Seed();
 			readonly Microsoft.AspNetCore.Builder.WebApplication app;
 
 			public LoggedIn()
 			{
-				var listener = new TcpListener(IPAddress.Loopback, 0);
-				listener.Start();
-				int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-				listener.Stop();
-				app = BankHost.Build(port, Bank);
-				app.StartAsync().Wait();
-				Device.Start("https://127.0.0.1:" + port + "/");
+				(app, var url) = TestBank.Start(Bank).Result;
+				Device.Start(url);
 				Device.Run("wait");
 				Device.Run("type \"User ID\" jsmith");
 				Device.Run("tap Submit");

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -15,23 +13,18 @@ namespace MobileBanking.Tests
 	/// <summary>One bank server and one phone for the settings jobs (J35-J42, J44), logged in as jsmith.</summary>
 	public sealed class Jobs14Fixture : IDisposable
 	{
-		public readonly Bank Bank = new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+		public readonly Bank Bank = TestBank.Seed();
 		public readonly Device Phone = new Device(Path.Combine(Path.GetTempPath(), "jobs14-tests-" + Guid.NewGuid().ToString("N")));
 		readonly Microsoft.AspNetCore.Builder.WebApplication app;
 		public string User = "jsmith", Password = "Password1!";
 
 		public Jobs14Fixture()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
 			// The phone may have registered with an earlier test's server, so this server is told its name.
 			Bank.St.FindUser(User).DeviceNickname = "Test phone";
-			app = BankHost.Build(port, Bank);
-			app.StartAsync().Wait();
+			(app, var url) = TestBank.Start(Bank).Result;
 			Phone.QuietMillis = 250;
-			string screen = Phone.Start("https://127.0.0.1:" + port + "/");
+			string screen = Phone.Start(url);
 			for (int i = 0; i < 20 && !screen.Contains("== LoginActivity =="); i++)
 				screen = Phone.Wait();
 			LogIn(screen);

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using BankServer;
@@ -23,14 +21,8 @@ namespace MobileBanking.Tests
 
         public async Task InitializeAsync()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Bank = new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-            app = BankHost.Build(port, Bank);
-            await app.StartAsync();
-            Url = "https://127.0.0.1:" + port + "/";
+            Bank = TestBank.Seed();
+            (app, Url) = await TestBank.Start(Bank);
             Device.Start(Url);
         }
 

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using BankServer;
 using Microsoft.AspNetCore.Builder;
 using Phone;
@@ -19,13 +17,7 @@ namespace MobileBanking.Tests
 
 		public Jobs9Fixture()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			app = BankHost.Build(port, new Bank(State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"))));
-			app.StartAsync().GetAwaiter().GetResult();
-			url = "https://127.0.0.1:" + port + "/";
+			(app, url) = TestBank.Start(TestBank.Seed()).GetAwaiter().GetResult();
 		}
 
 		/// <summary>jsmith's account list: the app started and logged in the first time, later the back key until the list is on top.</summary>
