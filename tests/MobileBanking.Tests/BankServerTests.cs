@@ -30,8 +30,6 @@ namespace MobileBanking.Tests
                 store.Open(OpenFlags.ReadWrite);
                 store.Add(X509CertificateLoader.LoadCertificateFromFile(Path.Combine(AppContext.BaseDirectory, "bankserver.crt")));
             }
-            // DataAccess's logger writes under the documents folder, which .NET reports only once it exists.
-            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
             bank = TestBank.Seed();
             (app, baseUrl) = await TestBank.Start(bank);
             SettingsManager.OptimusAddress = baseUrl + "Optimus/Optimus.svc";
