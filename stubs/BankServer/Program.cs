@@ -103,6 +103,11 @@ namespace BankServer
 		public async Task Handle(HttpContext ctx)
 		{
 			string path = ctx.Request.Path.Value ?? "";
+			if (path == "/sso/alliedbillpay/photo")
+			{
+				await PhotoPay(ctx);
+				return;
+			}
 			string body = await new StreamReader(ctx.Request.Body, Encoding.UTF8).ReadToEndAsync();
 			string baseUrl = "https://" + ctx.Request.Host + "/";
 			int status = 200;
@@ -177,9 +182,26 @@ namespace BankServer
 			if (st.Success && St.Sessions.TryGetValue(st.Groups[1].Value, out var s) && s.User.Statements.TryGetValue(int.Parse(st.Groups[2].Value), out var list)
 				&& list.Any(x => x.ID == st.Groups[3].Value))
 				return (200, "application/pdf", Encoding.ASCII.GetString(Convert.FromBase64String(StatementPdf(s.User, int.Parse(st.Groups[2].Value), st.Groups[3].Value))));
+			if (path == "/sso/alliedbillpay" && St.FindUser(query["user"]) is UserData u)
+				return (200, "text/html", "<html><body><h1>alliedbillpay</h1><p>" + WebUtility.HtmlEncode(u.UserName) + "</p>"
+					+ (u.PhotoPayments.TryGetValue(query["confirmation"].ToString(), out long size) ? "<p>Photo payment " + query["confirmation"] + " received: " + size + " bytes</p>" : "")
+					+ "<form method=\"post\" enctype=\"multipart/form-data\" action=\"/sso/alliedbillpay/photo?user=" + WebUtility.UrlEncode(u.UserName)
+					+ "\"><input type=\"file\" name=\"photo\" accept=\"image/*\"></form></body></html>");
 			if (path.StartsWith("/sso/"))
 				return (200, "text/html", "<html><body><h1>" + WebUtility.HtmlEncode(path.Substring(5)) + "</h1><p>" + WebUtility.HtmlEncode(query["user"]) + "</p></body></html>");
 			return (404, "text/plain", "Not found");
+		}
+
+		/// <summary>The bill-pay site's photo payment: keeps the uploaded image's size under a confirmation number for the user, then returns to the page that shows it.</summary>
+		async Task PhotoPay(HttpContext ctx)
+		{
+			var form = await ctx.Request.ReadFormAsync();
+			string user = ctx.Request.Query["user"], confirmation = Code();
+			long size = form.Files.Sum(f => f.Length);
+			lock (St)
+				St.FindUser(user).PhotoPayments[confirmation] = size;
+			Console.WriteLine("[bank] photo payment from " + user + ": " + size + " bytes, confirmation " + confirmation);
+			ctx.Response.Redirect("/sso/alliedbillpay?user=" + WebUtility.UrlEncode(user) + "&confirmation=" + confirmation);
 		}
 
 		public static string Mask(string number)

@@ -155,6 +155,8 @@ namespace BankServer
 		public BillPayLogin BillPayLogin;
 		public List<BillPayee> Payees = new List<BillPayee>();
 		public List<BillPayment> BillPayments = new List<BillPayment>();
+		/// <summary>Photo payments uploaded on the bill-pay site: the image's size in bytes by confirmation number.</summary>
+		public Dictionary<string, long> PhotoPayments = new Dictionary<string, long>();
 		public List<P2PPayment> P2PPayments = new List<P2PPayment>();
 
 		public List<MessageData> Messages = new List<MessageData>();
