@@ -593,7 +593,7 @@ namespace Android.Content
 		public virtual Context ApplicationContext => Android.App.Application.Context ?? this;
 		public virtual string PackageName => Android.App.Application.Context is ContextWrapper app && app != this ? app.PackageName : GetType().Namespace;
 		public virtual PackageManager PackageManager { get; } = new PackageManager();
-		public virtual Java.IO.File CacheDir => new Java.IO.File(System.IO.Path.Combine(DataDir, "cache"));
+		public virtual Java.IO.File CacheDir => new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(DataDir, "cache")).FullName);
 		public virtual Java.IO.File FilesDir => new Java.IO.File(System.IO.Path.Combine(DataDir, "files"));
 		/// <summary>The app's private data folder on the device; the host may set it.</summary>
 		public virtual string DataDir => DataDirectory ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-data", PackageName ?? "app");

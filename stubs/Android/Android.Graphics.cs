@@ -1,6 +1,6 @@
 // Stand-in for Android graphics, text, util and web view APIs (Mono.Android: Android.Graphics(.Drawables, .Shapes),
 // Android.Text(.Style), Android.Util, Android.Webkit). Nothing is drawn: bitmaps keep their encoded bytes and size,
-// web views record what they load.
+// web views record what they load and send a page's file input to its form address.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -381,6 +381,41 @@ namespace Android.Webkit
 			LoadedData = data;
 			LoadedMimeType = mimeType;
 			PageLoaded(Url);
+		}
+
+		static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+
+		/// <summary>
+		/// A finger on the file input of the loaded page: the chrome client chooses the files and answers the callback with
+		/// their Uris; they go up to the page's form address and the page that comes back loads.
+		/// </summary>
+		public void PressFileInput()
+		{
+			var form = System.Text.RegularExpressions.Regex.Match(http.GetStringAsync(Url).Result,
+				"<form[^>]*action=\"([^\"]*)\"[^>]*>.*?<input[^>]*type=\"file\"[^>]*name=\"([^\"]*)\"", System.Text.RegularExpressions.RegexOptions.Singleline);
+			if (!form.Success)
+				throw new ArgumentException("the page has no file input");
+			var action = new System.Uri(new System.Uri(Url), System.Net.WebUtility.HtmlDecode(form.Groups[1].Value));
+			WebChromeClient?.OnShowFileChooser(this, new FileCallback(files => Upload(action, form.Groups[2].Value, files)), null);
+		}
+
+		void Upload(System.Uri action, string field, Java.Lang.Object files)
+		{
+			var content = new System.Net.Http.MultipartFormDataContent();
+			foreach (var uri in (Java.Lang.Object[])Java.Lang.Object.Unwrap(files))
+			{
+				var path = new System.Uri(uri.ToString()).LocalPath;
+				content.Add(new System.Net.Http.ByteArrayContent(System.IO.File.ReadAllBytes(path)), field, System.IO.Path.GetFileName(path));
+			}
+			var reply = http.Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, action) { Content = content });
+			LoadUrl(reply.RequestMessage.RequestUri.AbsoluteUri);
+		}
+
+		sealed class FileCallback : Java.Lang.Object, IValueCallback
+		{
+			readonly Action<Java.Lang.Object> answer;
+			public FileCallback(Action<Java.Lang.Object> answer) { this.answer = answer; }
+			public void OnReceiveValue(Java.Lang.Object value) => answer(value);
 		}
 
 		/// <summary>The page loads on the UI thread after the call; the client hears when it starts and finishes.</summary>

@@ -124,12 +124,13 @@ namespace Phone
 					case "back": return Back();
 					case "camera": return Camera(Arg(1));
 					case "file": return PickFile(Arg(1));
+					case "fileinput": return Act(() => (Find(Arg(1), 0, out _) as Android.Webkit.WebView ?? throw new ArgumentException(Arg(1) + " is no web view")).PressFileInput());
 					case "fingerprint": return Fingerprint(Arg(1) == "ok");
 					case "swipe": return Swipe(args.Skip(1).ToArray());
 					case "focus": return Act(() => system.Top?.OnWindowFocusChanged(Arg(1) == "on"));
 					case "newtoken": Firebase.Messaging.FirebaseMessaging.Instance.RenewToken(); return Wait();
 					case "quit": Quit(); return "";
-					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID [N] on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, file FILE, fingerprint ok|fail, focus on|off, newtoken, wait [SECONDS], quit";
+					default: return "commands: screen, tap ID [N], type ID TEXT, swipe ID ID..., check ID [N] on|off, pick ID N, date YYYY-MM-DD, time HH:MM, dialog BUTTON, back, camera FILE, file FILE, fileinput ID, fingerprint ok|fail, focus on|off, newtoken, wait [SECONDS], quit";
 				}
 			}
 			catch (ArgumentException e)
