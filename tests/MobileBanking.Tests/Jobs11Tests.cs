@@ -20,13 +20,14 @@ namespace MobileBanking.Tests
 		public class Server : IDisposable
 		{
 			public readonly Device Device = new Device();
+			public readonly Bank Bank = TestBank.Seed();
 			public readonly string Url;
 			public string User;
 			readonly Microsoft.AspNetCore.Builder.WebApplication app;
 
 			public Server()
 			{
-				(app, Url) = TestBank.Start(TestBank.Seed()).Result;
+				(app, Url) = TestBank.Start(Bank).Result;
 			}
 
 			public void Dispose()
@@ -93,6 +94,27 @@ namespace MobileBanking.Tests
 			var screen = device.Run("tap enrollButton");
 			Assert.DoesNotContain("enrollButton", screen);
 			Assert.Contains("WebView webView url " + phone.Url + "sso/alliedbillpay?user=mjones", screen);
+		}
+
+		[Fact]
+		public void J21_PhotoPayUploadsTheCamerasImageToTheBillPaySite()
+		{
+			// enrolled for this test only, on an app started afresh (as is the next test's): the enrolment test may run before or after it
+			var mjones = phone.Bank.St.FindUser("mjones");
+			bool enrolled = mjones.BillPayEnrolled;
+			mjones.BillPayEnrolled = true;
+			phone.User = null;
+			LoginAs("mjones", "Welcome2!");
+			phone.User = null;
+			Open("btnBillPay");
+			mjones.BillPayEnrolled = enrolled;
+			string photo = Path.Combine(AppContext.BaseDirectory, "Resources", "drawable", "settings.png");
+			device.Run("fileinput webView");
+			device.Run("camera " + photo);
+			var screen = device.Run("tap btnTakepicture");
+			var payment = Assert.Single(mjones.PhotoPayments);
+			Assert.Equal(new FileInfo(photo).Length, payment.Value);
+			Assert.Contains("WebView webView url " + phone.Url + "sso/alliedbillpay?user=mjones&confirmation=" + payment.Key, screen);
 		}
 
 		[Fact]
