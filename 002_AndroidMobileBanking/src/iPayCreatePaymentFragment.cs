@@ -618,6 +618,7 @@ namespace AndroidMobileBanking
 			payee = null;
 			amount = 0;
 			date = DateTime.MinValue;
+			rushOption = RushOption.Standard;
 
 			if (paymentRadio.Checked)
 			{
