@@ -427,12 +427,13 @@ namespace DataAccess
         public bool GetRushOptions()
         {
             bool success = true;
-            // Options are fetched only when the payee has none cached; the ref may update the
-            // payee with returned flags.
+            // Options are fetched only when the payee has none cached; the payee returned
+            // through the ref, with its flags, becomes CurrentPayee.
             if (CurrentPayee.RushOptions == RushOptions.None)
             {
                 var payee = CurrentPayee;
                 success = TransactionManager.GetDeliveryOptions(ref payee);
+                CurrentPayee = payee;
             }
             RushOptionsList.Clear();
             // None always comes first, so the list is never empty even when the fetch fails.

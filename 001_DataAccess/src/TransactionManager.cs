@@ -1623,6 +1623,7 @@ namespace DataAccess
                 ResetExpiration();
                 var request = new GetDeliveryOptionsRequest(payee);
                 var response = BillPayService.GetDeliveryOptionsAsync(request).Result;
+                payee = response.payee;
                 if (payee is not null)
                 {
                     BillPayResult = response.payee.Response;
