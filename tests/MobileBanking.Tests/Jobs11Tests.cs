@@ -141,12 +141,26 @@ namespace MobileBanking.Tests
 			Assert.Contains("Estimated Arrival Date: " + day.AddDays(1).ToString("M/d/yyyy"), screen);
 			Assert.Contains("Visa Card XXX-1881 | " + day.ToString("MM/dd/yyyy") + " | $ | 45 | 50", screen);
 
-			// open it, edit the amount, stop it
+			// the next payment keeps no rush: the standard arrival
+			device.Run("tap addButton");
+			device.Run("tap payee_button");
+			device.Run("tap \"City Water XXX-0042\"");
+			device.Run("tap from_button");
+			device.Run("tap ListView 1");
+			device.Run("tap date_button");
+			device.Run("tap listView1 3");
+			device.Run("type amount_value 20");
+			screen = device.Run("tap add_button");
+			Assert.Contains("Estimated Arrival Date: " + day.AddDays(3).ToString("M/d/yyyy"), screen);
+
+			// open the Visa payment, edit the amount (the edit offers the payee's rush options), stop it
 			int row = int.Parse(Regex.Match(screen, @"\[(\d)\] Visa Card XXX-1881").Groups[1].Value);
 			screen = device.Run("tap listView " + row);
 			Assert.Contains("ipaypaymentdetailfromtextview \"Rainy Day, XXX-5432\"", screen);
 			Assert.Contains("ipaypaymentdetailrushtextview \"NextDay\"", screen);
 			Assert.Contains("header_text \"Edit Payment\"", device.Run("tap ipaypaymentdetaileditbutton"));
+			Assert.Contains("[2] NextDay", device.Run("tap rush_button"));
+			device.Run("tap listView1 2");
 			device.Run("type amount_value 47.25");
 			screen = device.Run("tap add_button");
 			Assert.Contains("Visa Card XXX-1881 | " + day.ToString("MM/dd/yyyy") + " | $ | 47 | 25", screen);
