@@ -13,9 +13,10 @@ device_args=()
 for a in "$@"; do
 	case "$a" in
 		--no-server) server=no ;;
-		[0-9]*) [ -z "$port" ] && port="$a" || device_args+=("$a") ;;
+		[0-9]*) [ -z "$port" ] && [ "$prev" != --sdk ] && port="$a" || device_args+=("$a") ;;
 		*) device_args+=("$a") ;;
 	esac
+	prev="$a"
 done
 
 listening() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }

@@ -217,9 +217,9 @@ namespace Android.App
 			{
 				OnAttach(manager.Activity);
 				OnCreate(null);
-				View = OnCreateView(LayoutInflater.From(manager.Activity), null, null);
-				Dialog = new Dialog(manager.Activity) { ContentView = View };
-				Dialog.SetTitle(tag);
+				// as on Android, the dialog is made before the view, so OnCreateView can set its title
+				Dialog = new Dialog(manager.Activity);
+				Dialog.ContentView = View = OnCreateView(LayoutInflater.From(manager.Activity), null, null);
 				Dialog.Show();
 				OnResume();
 			});

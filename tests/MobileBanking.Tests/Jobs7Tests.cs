@@ -171,9 +171,15 @@ namespace MobileBanking.Tests
                     Assert.Contains("== LoggedInActivity ==", screen);
                     Assert.Contains("[0] Checking 3333 | x3333 | Available: $820.75", screen);
                 }
+                // a phone older than Android 10 asks for the finger in the app's own dialog
+                Android.OS.Build.VERSION.SdkInt = (Android.OS.BuildVersionCodes)28;
+                Assert.Contains("-- dialog: Sign in --", Do("tap headerMenuImageButton", "tap btnLogout", "dialog Yes", "tap home"));
+                Assert.Contains("-- dialog: Sign in --", Do("fingerprint fail"));
+                Assert.Contains("[0] Checking 3333 | x3333", Nags(Do("fingerprint ok")));
             }
             finally
             {
+                Android.OS.Build.VERSION.SdkInt = Android.OS.BuildVersionCodes.Tiramisu;
                 // back to the full password, as the next jobs expect
                 Do("tap headerMenuImageButton", "tap btnSettings", "check FullSwitch on", "tap menuButton", "tap btnLogout", "dialog Yes");
             }
