@@ -143,6 +143,10 @@ namespace Android.App
 		{
 			IsDestroyed = true;
 			OnDestroy();
+			// the dialogs it showed close with it
+			lock (Dialog.Showing)
+				foreach (var dialog in Dialog.Showing.FindAll(d => d.Context == this))
+					dialog.Hide();
 		}
 		internal virtual void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 		internal void PerformRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) => OnRequestPermissionsResult(requestCode, permissions, grantResults);

@@ -587,16 +587,12 @@ namespace Phone
 			return string.Join(" | ", texts.Concat(colours));
 		}
 
-		/// <summary>The visible views a key names (id name, #id, text or hint), the top dialog's first; for a list and N, the list and its row.</summary>
+		/// <summary>The visible views a key names (id name, #id, text or hint), only the top dialog's while one is open; for a list and N, the list and its row.</summary>
 		View Find(string key, int n, out int row, Func<View, bool> prefer = null)
 		{
 			row = -1;
-			var roots = new List<View>();
 			var dialog = TopDialog();
-			if (dialog?.ContentView != null)
-				roots.Add(dialog.ContentView);
-			if (system.Top?.ContentView != null)
-				roots.Add(system.Top.ContentView);
+			var root = dialog == null ? system.Top?.ContentView : dialog.ContentView ?? throw new ArgumentException("a dialog is open: dialog BUTTON or back");
 			var matches = new List<View>();
 			void Walk(View v)
 			{
@@ -610,9 +606,10 @@ namespace Phone
 					foreach (var c in Children(g))
 						Walk(c);
 			}
-			roots.ForEach(Walk);
+			if (root != null)
+				Walk(root);
 			if (matches.Count == 0)
-				throw new ArgumentException("no view " + key + " on screen");
+				throw new ArgumentException("no view " + key + (dialog == null ? " on screen" : " in the open dialog"));
 			if (matches.Any(v => Name(v) == key))
 				matches = matches.Where(v => Name(v) == key).ToList();
 			if (prefer != null && matches.Any(prefer))
