@@ -143,6 +143,7 @@ namespace Android.Views
 	public class View : Java.Lang.Object
 	{
 		static int nextGeneratedId = 1;
+		static View focused;
 
 		public View(Context context) { Context = context; }
 		public View(Context context, IAttributeSet attrs) : this(context) { }
@@ -202,6 +203,9 @@ namespace Android.Views
 		{
 			if (!IsFocused)
 			{
+				// as on a device, the view that had the focus loses it first
+				focused?.ClearFocus();
+				focused = this;
 				IsFocused = true;
 				FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
 			}
@@ -213,6 +217,8 @@ namespace Android.Views
 			if (IsFocused)
 			{
 				IsFocused = false;
+				if (focused == this)
+					focused = null;
 				FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
 			}
 		}
