@@ -202,7 +202,7 @@ namespace Android.Graphics.Pdf
 
 namespace Android.Text
 {
-	public enum InputTypes { Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationPassword = 128 }
+	public enum InputTypes { Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationPassword = 128, NumberFlagDecimal = 8192 }
 
 	[Flags]
 	public enum SpanTypes { ExclusiveExclusive = 33 }

@@ -320,7 +320,9 @@ namespace Android.Views
 				if (input.Contains("Password"))
 					text.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword;
 				else if (input.StartsWith("number"))
-					text.InputType = Android.Text.InputTypes.ClassNumber;
+					text.InputType = Android.Text.InputTypes.ClassNumber | (input.Contains("Decimal") ? Android.Text.InputTypes.NumberFlagDecimal : 0);
+				else if (input == "phone")
+					text.InputType = Android.Text.InputTypes.ClassPhone;
 			}
 			if (view is CompoundButton button && Attr(e, "checked") == "true")
 				button.Checked = true;

@@ -15,6 +15,7 @@ using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Android.Text;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
@@ -166,8 +167,11 @@ namespace Phone
 
 		public string Type(string key, string text) => Act(() =>
 		{
-			var view = Find(key, 0, out _, v => v is EditText && v.Enabled) as TextView ?? throw new ArgumentException(key + " is no text field");
+			var view = Find(key, 0, out _, v => v is EditText && v.Enabled) as EditText;
+			if (view == null || !view.Enabled)
+				throw new ArgumentException(key + " is no text field");
 			view.RequestFocus();
+			text = Keyboard(view.InputType, text);
 			if (!view.HasOnKeyListeners)
 			{
 				view.Text = text;
@@ -179,6 +183,21 @@ namespace Phone
 			foreach (char ch in text)
 				Key(view, 0, ch);
 		});
+
+		/// <summary>What the keyboard of a field's input type can type of a text: a number field digits (and one point when
+		/// decimal), a phone field digits and dial signs, other fields everything.</summary>
+		static string Keyboard(InputTypes type, string text)
+		{
+			var kind = type & (InputTypes)0xF;
+			if (kind != InputTypes.ClassNumber && kind != InputTypes.ClassPhone)
+				return text;
+			var typed = new StringBuilder();
+			foreach (char ch in text)
+				if (char.IsAsciiDigit(ch) || kind == InputTypes.ClassPhone && "#*+-(),/N. ;".Contains(ch)
+					|| ch == '.' && (type & InputTypes.NumberFlagDecimal) != 0 && !typed.ToString().Contains('.'))
+					typed.Append(ch);
+			return typed.ToString();
+		}
 
 		static void Key(TextView view, Keycode code, char ch)
 		{

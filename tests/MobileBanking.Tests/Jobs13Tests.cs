@@ -74,7 +74,7 @@ namespace MobileBanking.Tests
 			device.Run("type NicknameEditText \"Spare ATM\"");
 			device.Run("check FreezeInternationalSwitch on");
 			device.Run("check InPersonOnlySwitch on");
-			device.Run("type TransactionLimitEditText 350");
+			device.Run("type TransactionLimitEditText 35x0"); // the number keyboard has no letters
 			var screen = device.Run("tap backButton");
 			Shows("You have changes that have not been saved.", screen);
 			device.Run("dialog No");
