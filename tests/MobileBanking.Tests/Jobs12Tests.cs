@@ -92,6 +92,7 @@ namespace MobileBanking.Tests
             Assert.Contains("attachmentValueTextView \"question.txt\"", device.Tap("attachmentButton"));
             device.Type("messageBodyEditText", "Please explain fee 42.");
             Assert.Contains("Your message has been sent.", device.Tap("sendButton"));
+            device.Dialog("Ok");
             Assert.Contains("Card question", device.Tap("messagesSentRadio"));
             var sent = phone.Bank.St.FindUser("jsmith").Messages.Last().Message;
             Assert.Equal(new[] { "Customer Service", "Card question", "Please explain fee 42.", "question.txt" }, new[] { sent.From, sent.Subject, sent.Body, sent.Attachments.Single().Value });
