@@ -143,6 +143,10 @@ namespace Android.App
 		{
 			IsDestroyed = true;
 			OnDestroy();
+			// the dialogs it showed close with it
+			lock (Dialog.Showing)
+				foreach (var dialog in Dialog.Showing.FindAll(d => d.Context == this))
+					dialog.Hide();
 		}
 		internal virtual void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 		internal void PerformRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) => OnRequestPermissionsResult(requestCode, permissions, grantResults);
@@ -217,9 +221,9 @@ namespace Android.App
 			{
 				OnAttach(manager.Activity);
 				OnCreate(null);
-				View = OnCreateView(LayoutInflater.From(manager.Activity), null, null);
-				Dialog = new Dialog(manager.Activity) { ContentView = View };
-				Dialog.SetTitle(tag);
+				// as on Android, the dialog is made before the view, so OnCreateView can set its title
+				Dialog = new Dialog(manager.Activity);
+				Dialog.ContentView = View = OnCreateView(LayoutInflater.From(manager.Activity), null, null);
 				Dialog.Show();
 				OnResume();
 			});

@@ -15,6 +15,7 @@ using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Android.Text;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
@@ -167,8 +168,11 @@ namespace Phone
 
 		public string Type(string key, string text) => Act(() =>
 		{
-			var view = Find(key, 0, out _, v => v is EditText && v.Enabled) as TextView ?? throw new ArgumentException(key + " is no text field");
+			var view = Find(key, 0, out _, v => v is EditText && v.Enabled) as EditText;
+			if (view == null || !view.Enabled)
+				throw new ArgumentException(key + " is no text field");
 			view.RequestFocus();
+			text = Keyboard(view.InputType, text);
 			if (!view.HasOnKeyListeners)
 			{
 				view.Text = text;
@@ -180,6 +184,21 @@ namespace Phone
 			foreach (char ch in text)
 				Key(view, 0, ch);
 		});
+
+		/// <summary>What the keyboard of a field's input type can type of a text: a number field digits (and one point when
+		/// decimal), a phone field digits and dial signs, other fields everything.</summary>
+		static string Keyboard(InputTypes type, string text)
+		{
+			var kind = type & (InputTypes)0xF;
+			if (kind != InputTypes.ClassNumber && kind != InputTypes.ClassPhone)
+				return text;
+			var typed = new StringBuilder();
+			foreach (char ch in text)
+				if (char.IsAsciiDigit(ch) || kind == InputTypes.ClassPhone && "#*+-(),/N. ;".Contains(ch)
+					|| ch == '.' && (type & InputTypes.NumberFlagDecimal) != 0 && !typed.ToString().Contains('.'))
+					typed.Append(ch);
+			return typed.ToString();
+		}
 
 		static void Key(TextView view, Keycode code, char ch)
 		{
@@ -588,16 +607,12 @@ namespace Phone
 			return string.Join(" | ", texts.Concat(colours));
 		}
 
-		/// <summary>The visible views a key names (id name, #id, text or hint), the top dialog's first; for a list and N, the list and its row.</summary>
+		/// <summary>The visible views a key names (id name, #id, text or hint), only the top dialog's while one is open; for a list and N, the list and its row.</summary>
 		View Find(string key, int n, out int row, Func<View, bool> prefer = null)
 		{
 			row = -1;
-			var roots = new List<View>();
 			var dialog = TopDialog();
-			if (dialog?.ContentView != null)
-				roots.Add(dialog.ContentView);
-			if (system.Top?.ContentView != null)
-				roots.Add(system.Top.ContentView);
+			var root = dialog == null ? system.Top?.ContentView : dialog.ContentView ?? throw new ArgumentException("a dialog is open: dialog BUTTON or back");
 			var matches = new List<View>();
 			void Walk(View v)
 			{
@@ -611,9 +626,10 @@ namespace Phone
 					foreach (var c in Children(g))
 						Walk(c);
 			}
-			roots.ForEach(Walk);
+			if (root != null)
+				Walk(root);
 			if (matches.Count == 0)
-				throw new ArgumentException("no view " + key + " on screen");
+				throw new ArgumentException("no view " + key + (dialog == null ? " on screen" : " in the open dialog"));
 			if (matches.Any(v => Name(v) == key))
 				matches = matches.Where(v => Name(v) == key).ToList();
 			if (prefer != null && matches.Any(prefer))
