@@ -22,7 +22,7 @@ namespace BankServer
 				if (guard == null || c.S.Codes.ContainsKey("passed" + (int)screen))
 					return new List<MultiKeyInput>();
 				c.S.Codes["screen"] = ((int)screen).ToString();
-				return new List<MultiKeyInput> { Input("ScreenChallenge", MultiKeyAnswerType.Response, guard.Question) };
+				return new List<MultiKeyInput> { Input(guard.Name ?? "ScreenChallenge", MultiKeyAnswerType.Response, guard.Question) };
 			});
 			On("A", "GetMultiKeyCookie", c => c.U.MultiKeyCookie ??= Guid.NewGuid().ToString("N"));
 			On("A", "LogOff", c => { St.Sessions.Remove(c.S.Id); return null; }, Pending);
@@ -134,9 +134,12 @@ namespace BankServer
 			var u = s.User;
 			var inputs = c.Get<List<MultiKeyInput>>("Inputs") ?? new List<MultiKeyInput>();
 			if (u != null && u.Locked)
-				return Fail(s, "Your account is locked. Please contact your bank.");
+				return Fail(s, "Your account is locked after too many failed login attempts. Please contact your bank.");
 			if (s.LoggedIn)
 				return ScreenChallenge(s, inputs);
+			// a session's first call only asks: answers the app still holds from an earlier session are not graded
+			if (s.Codes.TryAdd("asked", "yes"))
+				inputs.Clear();
 			bool pinAllowed = u?.Pin != null && u.Devices.Contains(s.DeviceId);
 			if (!s.PasswordDone)
 			{
@@ -200,9 +203,11 @@ namespace BankServer
 			if (!s.Codes.Remove("screen", out var screen))
 				return new List<MultiKeyInput>();
 			var guard = s.User.ScreenChallenges.First(g => (int)Enum.Parse<Screen>(g.Key) == int.Parse(screen)).Value;
-			var answer = inputs.FirstOrDefault(i => i.Name == "ScreenChallenge")?.Answer;
-			if (!string.Equals(answer?.Trim(), guard.Answer, StringComparison.OrdinalIgnoreCase))
-				return new List<MultiKeyInput> { Input("Message", MultiKeyAnswerType.NoAnswer, "The answer to your security question is incorrect.") };
+			var answer = inputs.FirstOrDefault(i => i.Name == (guard.Name ?? "ScreenChallenge"))?.Answer;
+			// a "Two-Step Verification" item takes the authenticator's code for the key set up in J39
+			bool twoStep = guard.Name == "Two-Step Verification";
+			if (twoStep ? s.User.TwoStepKey == null || !CheckTotp(s.User.TwoStepKey, answer) : !string.Equals(answer?.Trim(), guard.Answer, StringComparison.OrdinalIgnoreCase))
+				return new List<MultiKeyInput> { Input("Message", MultiKeyAnswerType.NoAnswer, twoStep ? "The code is incorrect." : "The answer to your security question is incorrect.") };
 			s.Codes["passed" + screen] = "yes";
 			return new List<MultiKeyInput>();
 		}
@@ -218,7 +223,7 @@ namespace BankServer
 			if (s.User != null && ++s.User.Failures >= MaxFailures)
 			{
 				s.User.Locked = true;
-				return Fail(s, "Too many failed attempts. Your account is locked. Please contact your bank.");
+				return Fail(s, "Too many failed login attempts. Your account is locked. Please contact your bank.");
 			}
 			foreach (var input in inputs)
 				input.ValidationError = input.Name == wrong ? message : null;

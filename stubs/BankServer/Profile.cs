@@ -12,10 +12,11 @@ namespace BankServer
 			On("C", "GetStatements", c =>
 			{
 				var a = c.U.Account(c.Int("AccountID")) ?? throw new BankException("The account was not found.");
+				var list = c.U.Statements.GetValueOrDefault(a.ID) ?? new List<Statement>();
 				return new StatementList
 				{
 					Success = true, Disclaimer = "Statements are available for 18 months.", ExternalLink = "", ExternalLinkText = "",
-					Statements = c.U.Statements.GetValueOrDefault(a.ID) ?? new List<Statement>()
+					Statements = list, Message = list.Count == 0 ? "There are no statements for this account." : null
 				};
 			});
 			On("C", "GetNotices", c =>

@@ -159,7 +159,8 @@ namespace BankServer
 		{
 			if (id == null || !St.Sessions.TryGetValue(id, out var s))
 				throw new BankException("Your session is not valid. Please log in again.", 401);
-			if (DateTime.Now - s.LastUse > TimeSpan.FromMinutes(St.TimeoutMinutes))
+			// as long as the app's session: the timeout and its 30-second countdown (Continue keeps it)
+			if (DateTime.Now - s.LastUse > TimeSpan.FromMinutes(St.TimeoutMinutes).Add(TimeSpan.FromSeconds(30)))
 			{
 				St.Sessions.Remove(id);
 				throw new BankException("Your session has expired. Please log in again.", 401);

@@ -54,6 +54,8 @@ namespace BankServer
 	/// <summary>A question the user answers after the password, with its accepted answer.</summary>
 	public class Challenge
 	{
+		/// <summary>A screen's item name ("Two-Step Verification": the authenticator's code); ScreenChallenge when left out.</summary>
+		public string Name;
 		public string Question;
 		public string Answer;
 	}

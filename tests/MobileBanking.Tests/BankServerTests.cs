@@ -134,7 +134,7 @@ namespace MobileBanking.Tests
                 Assert.False(TransactionManager.LoggedIn);
             }
             inputs.Single(i => i.Name == "Password").Answer = "not-" + user.Password;
-            Assert.Equal("Too many failed attempts. Your account is locked. Please contact your bank.", Assert.Single(TransactionManager.GetMultiKeyChallenge(inputs)).Questions[0]);
+            Assert.Equal("Too many failed login attempts. Your account is locked. Please contact your bank.", Assert.Single(TransactionManager.GetMultiKeyChallenge(inputs)).Questions[0]);
             Assert.True(user.Locked);
 
             // Locked: even the right password is refused until the user is unlocked.

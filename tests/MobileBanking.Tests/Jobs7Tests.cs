@@ -134,7 +134,7 @@ namespace MobileBanking.Tests
             // the third wrong answer in a row locks the user: the server's message over the user-ID form
             screen = Do(Picture(8), "tap Submit");
             screen = Do(Picture(8), "tap Submit");
-            Assert.Contains("toast: Authentication Failed: Too many failed attempts. Your account is locked. Please contact your bank.", screen);
+            Assert.Contains("toast: Authentication Failed: Too many failed login attempts. Your account is locked. Please contact your bank.", screen);
             Assert.Contains("EditText hint \"User ID\"", screen);
             User("lwhite").Locked = false;
             screen = Do("type \"User ID\" lwhite", "tap Submit", "type Password Empty4!", "tap Submit");
