@@ -110,6 +110,9 @@ namespace MobileBanking.Tests
         {
             var screen = Do("type \"User ID\" jsmith", "tap Submit", "type Password Wrong1!", "tap Submit");
             Assert.Contains("toast: Error: The user ID or password is incorrect.", screen);
+            // Home and the user ID again: the new session grades no answer the app still holds from the last one
+            Assert.DoesNotContain("toast:", Do("tap home", "type \"User ID\" jsmith", "tap Submit"));
+            screen = Do("type Password Wrong1!", "tap Submit");
             // the field keeps the wrong answer (its hint is gone): typed into by its id
             var field = Regex.Match(screen, "EditText (#\\d+) \"•••••••\" password").Groups[1].Value;
             screen = Do("type " + field + " Password1!", "tap Submit");
@@ -133,8 +136,10 @@ namespace MobileBanking.Tests
             Assert.Contains("toast: Error: That is not your picture.", screen);
             // the third wrong answer in a row locks the user: the server's message over the user-ID form
             screen = Do(Picture(8), "tap Submit");
+            // a user ID the app saved (a quick-login method) is not sent again after the lock
+            AppData.Setting("Username", "lwhite");
             screen = Do(Picture(8), "tap Submit");
-            Assert.Contains("toast: Authentication Failed: Too many failed login attempts. Your account is locked. Please contact your bank.", screen);
+            Assert.Single(Regex.Matches(screen, "toast: Authentication Failed: Too many failed login attempts. Your account is locked. Please contact your bank."));
             Assert.Contains("EditText hint \"User ID\"", screen);
             User("lwhite").Locked = false;
             screen = Do("type \"User ID\" lwhite", "tap Submit", "type Password Empty4!", "tap Submit");
@@ -258,6 +263,23 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
+        public void J11_TwoStepVerificationIsSetUpFirstThenMessagesAskTheAuthenticatorCode()
+        {
+            string[] login = { "type \"User ID\" kbrown", "tap Submit", "type Password Secret3!", "tap Submit", "type Answer Blue", "tap Submit" };
+            Nags(Do(login));
+            Assert.Contains("-- dialog: Two-Step Verification Required --", Do("tap headerMenuImageButton", "tap btnMessages"));
+            var key = Regex.Match(Phone.Dialog("Setup Now"), "stepTwoKeyCode \"Key: (\\w+)\"").Groups[1].Value;
+            string Code() => Bank.Totp(key, DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 30);
+            Assert.Contains("stepTwoMigrationCodeSuccess", Do("type stepTwoCode " + Code(), "tap saveButton"));
+            Do("back", "tap menuButton", "tap btnLogout", "dialog Yes", "tap home");
+            Nags(Do(login));
+            Assert.Contains("TextView \"Enter the code from your authenticator app.\"", Do("tap headerMenuImageButton", "tap btnMessages"));
+            Assert.Contains("toast: The code is incorrect.", Do("type Answer 12345", "tap Submit"));
+            Assert.Contains("messagesInboxRadio", Do("tap Messages_shortcut_light", "type Answer " + Code(), "tap Submit"));
+            Do("tap messagesMenuButton", "tap btnLogout", "dialog Yes");
+        }
+
+        [Fact]
         public void J49_ASessionPastTheServersTimeoutCountsDown()
         {
             var settings = f.Bank.St.Settings;
@@ -275,6 +297,8 @@ namespace MobileBanking.Tests
                 Assert.Contains("-- dialog: Session Expiring --", screen);
                 Assert.Matches("Logging out in [0-9]+ seconds", screen);
                 Assert.DoesNotContain("Session Expiring", Phone.Dialog("Continue"));
+                // the server's session lasts as long as the app's: Messages still lists the bank's
+                Assert.Contains("| Welcome", Do("tap headerMenuImageButton", "tap btnMessages"));
                 Assert.Contains("Session Expiring", Phone.Run("wait 7"));
                 Assert.Contains("TextView \"Your session has ended.\"", Phone.Dialog("Log Out"));
                 // the end of the 30-second countdown logs off as well

@@ -198,6 +198,10 @@ namespace MobileBanking.Tests
 				screen = Phone.Tap("pdfList", 0);
 				Assert.Contains("titleTextView \"Overdraft Notice\"", screen);
 				Assert.Matches("pdfView pdf [1-9][0-9]* bytes", screen);
+				// an account without statements shows the server's message
+				f.Accounts();
+				Phone.Tap("accounts_recycler_view", 2);
+				Assert.Contains("messageTextView \"There are no statements for this account.\"", Phone.Tap("statementsButton"));
 			}
 			finally
 			{
