@@ -260,6 +260,14 @@ namespace Android.Widget
 
 		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
+		/// <summary>A radio button added without an id gets a generated one, as on a device.</summary>
+		public override void AddView(View child, int index)
+		{
+			if (child is RadioButton && child.Id == -1)
+				child.Id = GenerateViewId();
+			base.AddView(child, index);
+		}
+
 		public void Check(int id)
 		{
 			var button = id == -1 ? null : FindViewById(id) as RadioButton;
