@@ -35,13 +35,13 @@ namespace AndroidMobileBanking
 		}
 
 		/// <summary>
-		/// Shows the text the project gives for a postpone or decline, then leaves the project the
-		/// same way the steps screen's continue button does.
+		/// Shows the text the project gives for a postpone or decline, without its HTML tags, then
+		/// leaves the project the same way the steps screen's continue button does.
 		/// </summary>
 		private void ShowFinishMessage(string message)
 		{
 			((LoggedInActivity)Activity).alertDialog = new AlertDialog.Builder(Activity)
-			 .SetMessage(message)
+			 .SetMessage(TransfersRegulationDFragment.StripHTML(message))
 			 .SetCancelable(false)
 			 .SetNeutralButton("Ok", delegate
 			 {
