@@ -267,6 +267,14 @@ namespace MobileBanking.Tests
 			phone.Type("EditText", Regex.Match(pdf, @"code is (\d+)").Groups[1].Value);
 			screen = phone.Tap("I Agree");
 			Assert.Equal(2, Regex.Matches(screen, "image checkmark").Count);
+			// the e-mail step by SMS: the code goes to the phone's carrier address, which joins the e-mail list (removed again for J40)
+			Assert.Contains("\"Your phone number:\"", phone.Tap("SMS"));
+			phone.Type("EditText", "5551234567");
+			phone.Tap("Send Code");
+			phone.Dialog("Ok");
+			phone.Type("EditText", f.LastCode());
+			Assert.Equal(3, Regex.Matches(phone.Tap("Submit Code"), "image checkmark").Count);
+			Assert.Equal(1, f.Bank.St.FindUser(f.User).Emails.RemoveAll(e => e.EmailAddress == "5551234567@vtext.com"));
 			phone.Tap("back_button");
 			phone.Run("tap ProjectsListView 1");
 			Assert.Contains("We will remind you later.", phone.Tap("postpone_button"));
