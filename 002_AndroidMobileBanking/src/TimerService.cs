@@ -50,10 +50,12 @@ namespace AndroidMobileBanking
         }
 
         /// <summary>
-        /// The callback is stored before ResetTimer, which posts it.
+        /// The previous screen's pending callback is removed, then the new one is stored before
+        /// ResetTimer, which posts it.
         /// </summary>
         public void StartTimer(Action onTimeout)
         {
+            StopTimer();
             OnTimeout = onTimeout;
             ResetTimer();
         }

@@ -324,6 +324,27 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
+        public void J49_ALaterScreenBindingTheTimerKeepsOnlyItsOwnTimeoutQueued()
+        {
+            // a timeout left queued for a closed screen would end a later session in the background
+            var expiration = DataAccess.TransactionManager.Expiration;
+            int first = 0, second = 0;
+            try
+            {
+                DataAccess.TransactionManager.Expiration = DateTime.Now.AddMilliseconds(300);
+                var service = new AndroidMobileBanking.TimerService();
+                service.StartTimer(() => first++);
+                service.StartTimer(() => second++);
+                System.Threading.Thread.Sleep(1000);
+            }
+            finally
+            {
+                DataAccess.TransactionManager.Expiration = expiration;
+            }
+            Assert.Equal((0, 1), (first, second));
+        }
+
+        [Fact]
         public void J50_PushSwitchRegistersTheTokenAndARenewedOneFollows()
         {
             var user = User("mjones");
