@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using BankServer;
@@ -307,22 +306,6 @@ namespace MobileBanking.Tests
 			}
 		}
 
-		static string Totp(string key)
-		{
-			const string abc = "ABCDEFGHIJKLMNOPQRSTUVWXYZ234567";
-			var bytes = new System.Collections.Generic.List<byte>();
-			int buffer = 0, bits = 0;
-			foreach (char ch in key)
-			{
-				buffer = (buffer << 5) | abc.IndexOf(ch);
-				if ((bits += 5) >= 8)
-					bytes.Add((byte)(buffer >> (bits -= 8)));
-			}
-			var counter = BitConverter.GetBytes(DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 30);
-			Array.Reverse(counter);
-			var hash = new HMACSHA1(bytes.ToArray()).ComputeHash(counter);
-			int o = hash[^1] & 0xF;
-			return ((((hash[o] & 0x7F) << 24) | (hash[o + 1] << 16) | (hash[o + 2] << 8) | hash[o + 3]) % 1000000).ToString("D6");
-		}
+		static string Totp(string key) => Bank.Totp(key, DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 30);
 	}
 }
