@@ -404,15 +404,15 @@ namespace DataAccess
         {
             // Set before any fetch, so even with no payee the manager stays in due-date mode.
             IsDueDateInstitution = true;
-            // Dates are fetched only when the payee changes; the previous payee's map is reused
-            // until then.
+            // Dates are fetched when the payee changes or the last fetch returned no table; the
+            // cached map is reused otherwise.
             if (CurrentPayee != null && CurrentPayee != CurrentDueDatePayee)
             {
-                CurrentDueDatePayee = CurrentPayee;
+                DeliverByDates = new Dictionary<DateTime, DateTime>();
                 var dddates = TransactionManager.GetDeliverByDates(User, CurrentPayee);
                 if (dddates != null)
                 {
-                    DeliverByDates = new Dictionary<DateTime, DateTime>();
+                    CurrentDueDatePayee = CurrentPayee;
                     foreach (System.Data.DataRow row in dddates.Rows)
                     {
                         // A duplicate deliver-by date in the rows throws on Add; unparseable text
