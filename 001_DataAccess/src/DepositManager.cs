@@ -15,6 +15,7 @@ namespace DataAccess
         #region Fields
         private static VerificationDelegate OnReadyToVerify;
         private static Action<bool> VerificationCompleteAction;
+        private static readonly object VerifyLock = new object();
         #endregion
 
         #region Properties
@@ -174,8 +175,7 @@ namespace DataAccess
             {
                 // The step counts as done even on failure; the recorded error then makes
                 // verification report false instead of waiting forever.
-                PasswordSent = true;
-                if (ReadyForVerification)
+                if (MarkStepDone(() => PasswordSent = true))
                 {
                     InvokeVerification();
                 }
@@ -206,8 +206,7 @@ namespace DataAccess
             }
             finally
             {
-                UserInfoSent = true;
-                if (ReadyForVerification)
+                if (MarkStepDone(() => UserInfoSent = true))
                 {
                     InvokeVerification();
                 }
@@ -252,8 +251,7 @@ namespace DataAccess
             }
             finally
             {
-                SetSideComplete(side, true);
-                if (ReadyForVerification)
+                if (MarkStepDone(() => SetSideComplete(side, true)))
                 {
                     InvokeVerification();
                 }
@@ -270,10 +268,20 @@ namespace DataAccess
             // Amount must be set, or .Value throws. A limit failure records an error, so the
             // invocation below reports false.
             VerifyDepositLimit(DepositErrorType.Verification, Amount.Value);
-            VerifyBegan = true;
-            if (ReadyForVerification)
+            if (MarkStepDone(() => VerifyBegan = true))
             {
                 InvokeVerification();
+            }
+        }
+
+        private static bool MarkStepDone(Action markDone)
+        {
+            // Setting the flag and reading readiness together lets only the last step start
+            // verification.
+            lock (VerifyLock)
+            {
+                markDone();
+                return ReadyForVerification;
             }
         }
 
