@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace DataAccess.Logging
 {
@@ -89,7 +90,7 @@ namespace DataAccess.Logging
                 Directory.CreateDirectory(directoryPath);
 
             var dirInfo = new DirectoryInfo(directoryPath);
-            return dirInfo.EnumerateFiles().Where(f => f.Name.Contains(fileSuffix));
+            return dirInfo.EnumerateFiles().Where(f => Regex.IsMatch(f.Name, "^\\d{2}_\\d{2}_" + Regex.Escape(fileSuffix) + "$"));
         }
 
         public List<string> GetASILogFiles()
