@@ -306,8 +306,8 @@ namespace DataAccess
                     dic.Add("Password", "Empty");
                 dic.Add("Device Id", deviceID);
                 dic.Add("Cookie", string.IsNullOrEmpty(cookie) ? "Empty" : "Present");
-                LogException(ex, dic);
                 string message = GetErrorMessage(ex as WebException);
+                LogException(ex, dic);
                 if (!string.IsNullOrWhiteSpace(message))
                     throw new Exception(message);
                 else
@@ -742,8 +742,8 @@ namespace DataAccess
             }
             catch (Exception ex)
             {
-                LogException(ex);
                 string message2 = GetErrorMessage(ex as WebException);
+                LogException(ex);
                 if (!string.IsNullOrWhiteSpace(message2))
                     throw new Exception(message2);
                 else
@@ -1275,8 +1275,8 @@ namespace DataAccess
             }
             catch (Exception ex)
             {
-                LogException(ex);
                 string message = GetErrorMessage(ex as WebException);
+                LogException(ex);
                 if (!string.IsNullOrWhiteSpace(message))
                     throw new Exception(message);
                 else
@@ -1557,6 +1557,7 @@ namespace DataAccess
                 var request = new GetLastPaidRequest(pmt);
                 var response = BillPayService.GetLastPaidAsync(request).Result;
                 BillPayResult = response.payment.Response;
+                pmt = response.payment;
                 return response.GetLastPaidResult;
             }
             catch (Exception ex)
