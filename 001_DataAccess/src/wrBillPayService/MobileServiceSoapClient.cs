@@ -148,7 +148,7 @@ namespace DataAccess.wrBillPayService {
         
         private static System.ServiceModel.EndpointAddress GetEndpointAddress(EndpointConfiguration endpointConfiguration) {
             if ((endpointConfiguration == EndpointConfiguration.MobileServiceSoap)) {
-                return new System.ServiceModel.EndpointAddress("http://mocservices.billpaysite.com/MobileWS/MobileService.asmx");
+                return new System.ServiceModel.EndpointAddress("https://mocservices.billpaysite.com/MobileWS/MobileService.asmx");
             }
             if ((endpointConfiguration == EndpointConfiguration.MobileServiceSoap12)) {
                 return new System.ServiceModel.EndpointAddress("http://mocservices.billpaysite.com/MobileWS/MobileService.asmx");
