@@ -14,6 +14,7 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 
@@ -61,7 +62,7 @@ namespace AndroidMobileBanking
 
         /// <summary>
         /// One instance lives for the whole fragment, so values set by earlier searches carry into
-        /// later ones unless overwritten; empty fields leave the previous value in place.
+        /// later ones unless overwritten; empty amount and check fields restore the initial value.
         /// </summary>
         HistorySearchSettings settings = new HistorySearchSettings();
 
@@ -110,19 +111,24 @@ namespace AndroidMobileBanking
                 settings.SelectedView = (HistoryCycle)selectedCycle.Key;
                 if (advancedRadio.Checked)
                     settings.SelectedView = HistoryCycle.Advanced;
+                var initialSettings = new HistorySearchSettings();
                 decimal tempDecimal = new decimal();
                 if (!String.IsNullOrWhiteSpace(fromAmountEditText.Text))
                 {
                     // On parse failure TryParse leaves zero in tempDecimal, so unparsable text
                     // becomes an amount of 0 rather than being skipped.
-                    Decimal.TryParse(fromAmountEditText.Text, out tempDecimal);
+                    Decimal.TryParse(fromAmountEditText.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
                     settings.FromAmount = tempDecimal;
                 }
+                else
+                    settings.FromAmount = initialSettings.FromAmount;
                 if (!String.IsNullOrWhiteSpace(toAmountEditText.Text))
                 {
-                    Decimal.TryParse(toAmountEditText.Text, out tempDecimal);
+                    Decimal.TryParse(toAmountEditText.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
                     settings.ToAmount = tempDecimal;
                 }
+                else
+                    settings.ToAmount = initialSettings.ToAmount;
                 // As with amounts, text that does not parse as an int (including values past Int32
                 // range) yields a check number of 0.
                 int tempInt = 0;
@@ -131,11 +137,15 @@ namespace AndroidMobileBanking
                     Int32.TryParse(fromCheckEditText.Text, out tempInt);
                     settings.FromCheck = tempInt;
                 }
+                else
+                    settings.FromCheck = initialSettings.FromCheck;
                 if (!String.IsNullOrWhiteSpace(toCheckEditText.Text))
                 {
                     Int32.TryParse(toCheckEditText.Text, out tempInt);
                     settings.ToCheck = tempInt;
                 }
+                else
+                    settings.ToCheck = initialSettings.ToCheck;
                 LoadTransactions(settings, searchEditText.Text);
             };
 
