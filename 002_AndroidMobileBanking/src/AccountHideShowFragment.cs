@@ -19,9 +19,8 @@ namespace AndroidMobileBanking
         public Action GoBack { get; set; }
 
         /// <summary>
-        /// switches[i] must match viewAccounts[i] in SaveNicknames. The list is never cleared, so
-        /// rebuilding the rows after the view is recreated appends further switches and shifts this
-        /// alignment.
+        /// switches[i] must match viewAccounts[i] in SaveNicknames. The list is reset in
+        /// LoadAccounts, so rebuilding the rows after the view is recreated keeps this alignment.
         /// </summary>
         private List<Switch> switches = new List<Switch>();
         /// <summary>
@@ -103,6 +102,7 @@ namespace AndroidMobileBanking
         public void LoadAccounts()
         {
             editTexts = new List<EditText>();
+            switches = new List<Switch>();
 
             var largeHeight = Resources.GetDimensionPixelSize(Resource.Dimension.large_item_height);
             var itemSeparatorHeight = Resources.GetDimensionPixelSize(Resource.Dimension.standard_item_separator_height);
@@ -183,7 +183,7 @@ namespace AndroidMobileBanking
 
         /// <summary>
         /// Sends only accounts whose hidden flag changed, and marks the local DTOs as changed
-        /// before the call, so a failed save still leaves them changed locally.
+        /// before the call; a failed save restores their previous flags.
         /// </summary>
         public async void SaveNicknames()
         {
@@ -217,6 +217,18 @@ namespace AndroidMobileBanking
             // Runs the blocking update off the UI thread. It also runs when nothing changed, with
             // an empty list.
             await Task.Run(() => success = DataAccess.TransactionManager.UpdateAccountNicknames(accountsToUpdate));
+            if (!success)
+            {
+                foreach (var changed in accountsToUpdate)
+                {
+                    changed.IsHidden = !changed.IsHidden;
+                }
+            }
+            if (Activity == null)
+            {
+                progressBar.Visibility = ViewStates.Gone;
+                return;
+            }
             if (success)
             {
                 Toast.MakeText(Activity, "Account Options successfully updated!", ToastLength.Long).Show();
