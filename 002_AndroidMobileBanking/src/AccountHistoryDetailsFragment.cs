@@ -140,6 +140,7 @@ namespace AndroidMobileBanking
                         historyDetailsImageFragment.theImages = theImages;
 
                         var trans = this.ChildFragmentManager.BeginTransaction();
+                        ((LoggedInActivity)Activity).BackActions.RemoveAt(((LoggedInActivity)Activity).BackActions.Count - 1);
                         ((LoggedInActivity)Activity).BackActions.Add(HideHistoryDetailsImage);
                         trans.Remove(challengeFragment);
                         trans.Add(mainView.Id, historyDetailsImageFragment, "historyImage");
