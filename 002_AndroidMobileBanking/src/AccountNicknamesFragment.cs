@@ -199,6 +199,7 @@ namespace AndroidMobileBanking
             progressBar.Visibility = ViewStates.Visible;
 
             List<Account> accountsToUpdate = new List<Account>();
+            List<string> previousNicknames = new List<string>();
             List<Account> viewAccounts = AccountManager.GetViewAccounts(false);
 
             // editTexts is matched to viewAccounts by position, so this relies on GetViewAccounts
@@ -211,8 +212,9 @@ namespace AndroidMobileBanking
                 if (acct.NickName != ((TextView)editTexts[index]).Text)
                 {                    
                     needsUpdate = true;
-                    // The nickname is written onto the account object before the server call, so
-                    // if the update fails the edited value stays on the in-memory account.
+                    // The nickname is written onto the account object before the server call; if
+                    // the update fails the previous value is put back on the in-memory account.
+                    previousNicknames.Add(acct.NickName);
                     viewAccounts[index].NickName = ((TextView)editTexts[index]).Text;
                 }
                 
@@ -235,6 +237,10 @@ namespace AndroidMobileBanking
             }
             else
             {
+                for (int i = 0; i < accountsToUpdate.Count; i++)
+                {
+                    accountsToUpdate[i].NickName = previousNicknames[i];
+                }
                 Toast.MakeText(Activity, "There was an error updating your account options. Please try again.", ToastLength.Long).Show();
             }
 
