@@ -29,6 +29,7 @@ namespace AndroidMobileBanking
         AccountStatementsAdapter statementAdapter { get; set; }
         AccountNoticesAdapter noticesAdapter { get; set; }
         TextView messageTextView { get; set; }
+        int loadGeneration;
 
         public override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
@@ -99,6 +100,7 @@ namespace AndroidMobileBanking
         public async void LoadStatements(Account account)
         {
             theAccount = account;
+            int generation = ++loadGeneration;
 
             progressBar.Visibility = Android.Views.ViewStates.Visible;
             StatementList statementList = null;
@@ -108,6 +110,8 @@ namespace AndroidMobileBanking
             {
                 // The fetch runs off the UI thread; everything after the await updates views.
                 await System.Threading.Tasks.Task.Run(() => statementList = TransactionManager.GetStatements(account.ID));
+                if (generation != loadGeneration)
+                    return;
 
                 // An empty list shows the server's message, a non-empty list fills the adapter,
                 // and a null result shows the fixed text.
@@ -148,12 +152,15 @@ namespace AndroidMobileBanking
         public async void LoadNotices(Account account)
         {
             theAccount = account;
+            int generation = ++loadGeneration;
 
             progressBar.Visibility = Android.Views.ViewStates.Visible;
             System.Collections.Generic.List<Notice> notices = null;
             messageTextView.Text = "";
 
             await System.Threading.Tasks.Task.Run(() => notices = TransactionManager.GetNotices(account.ID));
+            if (generation != loadGeneration)
+                return;
 
             if (notices != null && notices.Count > 0)
             {
