@@ -102,6 +102,7 @@ namespace AndroidMobileBanking
                 // The returned url is not used afterwards in this method.
                 await System.Threading.Tasks.Task.Run(() => url = TransactionManager.GetStatementUrl(accountId, statement.ID));
 
+            try {
             await System.Threading.Tasks.Task.Run(() => base64 = TransactionManager.DownloadStatement(accountId, statement.ID));
 
 			progressBar.Visibility = ViewStates.Gone;
@@ -112,6 +113,9 @@ namespace AndroidMobileBanking
             pdfView.FromBytes(pdfAsBytes).EnableAnnotationRendering(true).Load();
 
                 downloadButton.Enabled = true;
+            } catch (System.Exception) {
+                progressBar.Visibility = ViewStates.Gone;
+            }
 			} else {
 				downloadButton.Enabled = false;
 
@@ -119,11 +123,14 @@ namespace AndroidMobileBanking
 
 				progressBar.Visibility = ViewStates.Visible;
 
+            try {
                 await System.Threading.Tasks.Task.Run(() => base64 = TransactionManager.DownloadNotice(notice.GfraCd, notice.BranchNr));
 
                 byte[] pdfAsBytes = Convert.FromBase64String(base64);
 				pdfView.FromBytes(pdfAsBytes).EnableAnnotationRendering(true).Load();
 				downloadButton.Enabled = true;
+            } catch (System.Exception) {
+            }
 
 				progressBar.Visibility = ViewStates.Gone;
 			}
