@@ -374,7 +374,7 @@ namespace AndroidMobileBanking
             }
 
             // This check uses its own list of codes, separate from the one in the focus handler.
-            string stateCode = "|AL|AK|AS|AZ|AR|CA|CO|CT|DE|DC|FM|FL|GA|GU|HI|ID|IL|IN|IA|KS|KY|LA|ME|MH|MD|MA|MI|MN|MS|MO|MT|NE|NV|NH|NJ|NM|NY|NC|ND|MP|OH|OK|OR|PW|PA|PR|RI|SC|SD|TN|TX|UT|VT|VI|VA|WA|WV|WI|WY|";
+            string stateCode = "|AA|AE|AP|AL|AK|AS|AZ|AR|CA|CO|CT|DE|DC|FM|FL|GA|GU|HI|ID|IL|IN|IA|KS|KY|LA|ME|MH|MD|MA|MI|MN|MS|MO|MT|NE|NV|NH|NJ|NM|NY|NC|ND|MP|OH|OK|OR|PW|PA|PR|RI|SC|SD|TN|TX|UT|UM|VT|VI|VA|WA|WV|WI|WY|";
             bool stateValid = stateCode.IndexOf("|" + stateEditText.Text + "|", StringComparison.CurrentCulture) > -1;
             if (!stateValid)
             {
