@@ -153,6 +153,9 @@ namespace AndroidMobileBanking
             // The SSO request blocks, so it runs on a worker thread while the progress bar shows.
             await Task.Run(() => url = TransactionManager.GetBillPaySSOUrl());
 
+            if (Activity == null || !IsAdded)
+                return;
+
             if (!string.IsNullOrWhiteSpace(url))
             {
                 // A non-empty reply without "http" is treated as an error text from the server and
@@ -218,13 +221,13 @@ namespace AndroidMobileBanking
                     // Clears the shared static buffer so a later result cannot reuse this photo.
                     CameraActivity.JpegData = null;
 
-                    // Hands a one-file array to the page; the callback is answered only on
-                    // success.
+                    // Hands a one-file array to the page.
                     callBack.OnReceiveValue(uris);
                 }
                 else if (resultCode == 0)
                 {
                     TransactionManager.LogError("Error occurred in the Camera Activity: " + CameraActivity.ErrorCode.ToString());
+                    CancelFileChooser();
                 }
 
             }
@@ -237,6 +240,15 @@ namespace AndroidMobileBanking
         public void SetCallBack(IValueCallback cb)
         {
             callBack = cb;
+        }
+
+        /// <summary>
+        /// Answers the page's file chooser with no file, so the page can open it again.
+        /// </summary>
+        public void CancelFileChooser()
+        {
+            callBack?.OnReceiveValue(null);
+            callBack = null;
         }
 
         public void TakePhoto()

@@ -985,6 +985,7 @@ namespace AndroidMobileBanking
 			        }
 			        else
 			        {
+			            alliedBillPayFragment.CancelFileChooser();
 			            Toast.MakeText(this, "Camera Permission Denied", ToastLength.Long).Show();
 			        }
 			        break;
