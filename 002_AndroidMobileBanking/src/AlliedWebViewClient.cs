@@ -38,13 +38,19 @@ namespace AndroidMobileBanking
         /// </summary>
         public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
         {
-            // This is a substring match on the whole URL, so any URL that contains "sms" or
-            // "mailto" anywhere is handed off.
-            if (request.Url.ToString().Contains("sms") || request.Url.ToString().Contains("mailto"))
+            // Only URLs whose scheme is sms, smsto or mailto are handed off.
+            string scheme = request.Url.Scheme?.ToLowerInvariant();
+            if (scheme == "sms" || scheme == "smsto" || scheme == "mailto")
             {
                 Intent i = new Intent(Intent.ActionSendto, request.Url);
 
-                context.StartActivity(i);
+                try
+                {
+                    context.StartActivity(i);
+                }
+                catch (ActivityNotFoundException)
+                {
+                }
 
                 // Returning true stops the WebView from loading the link itself.
                 return true;
