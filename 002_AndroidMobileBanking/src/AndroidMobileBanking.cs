@@ -59,12 +59,23 @@ namespace AndroidMobileBanking
 
 			foreach (string domain in friendlyDomains)
 			{
-				if (!string.IsNullOrWhiteSpace(domain) && url.Contains(domain.Trim()))
+				if (!string.IsNullOrWhiteSpace(domain) && IsHostMatch(url, domain.Trim()))
 				{
 					return true;
 				}
 			}
 			return false;
+		}
+
+		private static bool IsHostMatch(string url, string domain)
+		{
+			Uri uri;
+			if (string.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out uri))
+				return false;
+			Uri domainUri;
+			string d = Uri.TryCreate(domain, UriKind.Absolute, out domainUri) && !string.IsNullOrEmpty(domainUri.Host) ? domainUri.Host : domain;
+			string host = uri.Host;
+			return host.Equals(d, StringComparison.OrdinalIgnoreCase) || host.EndsWith("." + d, StringComparison.OrdinalIgnoreCase);
 		}
 
 		public static int GetIconResource(string iconNumber)
@@ -391,7 +402,7 @@ namespace AndroidMobileBanking
 				{
 					return true;
 				}
-				else if (loggedInActivity != null && Settings.Instance.DarkModeOption == "2" && loggedInActivity.Resources.Configuration.UiMode == (UiMode.NightNo | UiMode.TypeNormal))
+				else if (loggedInActivity != null && Settings.Instance.DarkModeOption == "2" && (loggedInActivity.Resources.Configuration.UiMode & UiMode.NightMask) == UiMode.NightYes)
 				{
 					return true;
 				}
