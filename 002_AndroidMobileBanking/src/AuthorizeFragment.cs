@@ -82,10 +82,10 @@ namespace AndroidMobileBanking
             progressBar.Visibility = ViewStates.Visible;
             List<AuthorizeItem> items = new List<AuthorizeItem>();
 
-            await Task.Run(() => items = DataAccess.TransactionManager.GetAuthorizeItems() );
+            await Task.Run(() => items = DataAccess.TransactionManager.GetAuthorizeItems() ?? new List<AuthorizeItem>() );
 
-            // The adapter is set before the null check; a null list would make Count throw when
-            // the list view asks for rows.
+            // The adapter is set before the null check; a null result is replaced by an empty
+            // list above so Count is safe when the list view asks for rows.
             adapter = new AuthorizeAdapter(Activity, items);
             listView.Adapter = adapter;
             adapter.NotifyDataSetChanged();
