@@ -47,6 +47,10 @@ namespace AndroidMobileBanking
         /// of focusing first.
         /// </summary>
         bool preFocused = false;
+        /// <summary>
+        /// Set while a focus-then-shoot or a shot is under way, so a second capture request is ignored.
+        /// </summary>
+        bool _capturing = false;
 
         #region Camera Data
         bool ZoomSupported = false;
@@ -108,6 +112,7 @@ namespace AndroidMobileBanking
             try
             {
                 base.OnResume();
+                _capturing = false;
                 sv = FindViewById<SurfaceView>(Resource.Id.mySurfaceView);
                 holder = sv.Holder;
                 // Registering the callback here makes SurfaceCreated open the camera and
@@ -243,7 +248,9 @@ namespace AndroidMobileBanking
         {
             try
             {
+                if (_capturing) return;
                 if (camera == null) OpenCamera();
+                _capturing = true;
 
                 if (!preFocused)
                 {
