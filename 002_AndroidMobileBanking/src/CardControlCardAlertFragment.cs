@@ -426,6 +426,10 @@ namespace AndroidMobileBanking
 		/// </summary>
 		private async void UpdateAlertSetings()
 		{
+			if (cardAlertSettings == null)
+			{
+				return;
+			}
 			progressBar.Visibility = ViewStates.Visible;
 			string message = "";
 			Dictionary<string, object> response = null;
@@ -455,6 +459,10 @@ namespace AndroidMobileBanking
 					message = "To enable the transaction amount alert, at least one notification type " +
 						"must be checked and an amount must be entered.";
 				}
+				else if (!noDollarAmount && !int.TryParse(highThresholdAmtTxt.Text, out _))
+				{
+					message = "The transaction amount must be a whole dollar amount.";
+				}
 				else
 				{
 					CardControlAlertSettings updateAlertSettings = new CardControlAlertSettings();
@@ -463,8 +471,7 @@ namespace AndroidMobileBanking
 					updateAlertSettings.sms = transAmtSmsChk.Checked;
 					if (!string.IsNullOrWhiteSpace(highThresholdAmtTxt.Text))
 					{
-						// int.Parse needs whole digits. Text such as "500.50" or "1,000" would
-						// throw.
+						// The text was checked above to be a whole number.
 						updateAlertSettings.highDollarThreshold = int.Parse(highThresholdAmtTxt.Text);
 					}
 					else
