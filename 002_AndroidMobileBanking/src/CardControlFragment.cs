@@ -60,12 +60,12 @@ namespace AndroidMobileBanking
                 Boolean hasChanges = false;
                 // The form counts as changed when any field differs from the loaded card. The
                 // limit only takes part when the card holder has a limit of their own, and a blank
-                // or unparseable limit field throws here.
+                // or unparseable limit field counts as a change.
                 if (freezeSwitch.Checked != card.CardHolderBlocked ||
                     freezeInternationalSwitch.Checked != card.BlockInternationalByCardHolder ||
                     inPersonSwitch.Checked != card.BlockNotPresentByCardHolder ||
                     (nicknameEditText.Text != card.Nickname) ||
-                    (card.BlockHighAmountByCardHolder.HasValue && Decimal.Parse(transactionLimitEditText.Text, System.Globalization.NumberStyles.Currency) != card.BlockHighAmountByCardHolder.Value))
+                    (card.BlockHighAmountByCardHolder.HasValue && (!Decimal.TryParse(transactionLimitEditText.Text, System.Globalization.NumberStyles.Currency, null, out var limit) || limit != card.BlockHighAmountByCardHolder.Value)))
                 {
                     hasChanges = true;
                 }
@@ -276,9 +276,13 @@ namespace AndroidMobileBanking
             if (!String.IsNullOrEmpty(transactionLimitEditText.Text))
             {
                 // Only "$" is stripped before parsing. A grouped value such as "$1,000" depends on
-                // the current culture accepting the comma, and any other symbol makes the parse
-                // throw.
-                amount = Decimal.Parse(transactionLimitEditText.Text.Replace("$", ""));
+                // the current culture accepting the comma, and text that does not parse as currency
+                // stops the update with a message.
+                if (!Decimal.TryParse(transactionLimitEditText.Text.Replace("$", ""), System.Globalization.NumberStyles.Currency, null, out amount))
+                {
+                    Toast.MakeText(Activity, "Please enter a valid transaction limit.", ToastLength.Long).Show();
+                    return;
+                }
             }
 
             // The edits are written into the shared card object before the save. If the update
