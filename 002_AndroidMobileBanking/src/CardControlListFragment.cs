@@ -92,6 +92,9 @@ namespace AndroidMobileBanking
             List<CardBlock> cards = new List<CardBlock>();
             await Task.Run(() => cards = TransactionManager.GetCards());
 
+            if (Activity == null || !IsAdded)
+                return;
+
             if (cards.Count == 0)
             {
                 messageTextView.Visibility = ViewStates.Visible;
