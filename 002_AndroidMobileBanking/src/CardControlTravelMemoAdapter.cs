@@ -57,8 +57,9 @@ namespace AndroidMobileBanking
             descTextView.Text = "Status: " + model.Status;
 
             // The month is cut to its first three letters, so with English names September shows
-            // as "Sep". Substring throws if a month name is shorter than three letters.
-            monthTextView.Text = model.StartDate.ToString("MMMMM").Substring(0, 3);
+            // as "Sep". A month name shorter than three letters is shown whole.
+            var startMonth = model.StartDate.ToString("MMMMM");
+            monthTextView.Text = startMonth.Substring(0, Math.Min(3, startMonth.Length));
             dayTextView.Text = model.StartDate.Day.ToString();
             // Single-digit days are padded to two digits, so 5 shows as "05".
             if (dayTextView.Text.Length == 1)
@@ -67,7 +68,8 @@ namespace AndroidMobileBanking
             }
             yearTextView.Text = model.StartDate.ToString("yyyy");
 
-            monthTextView2.Text = model.EndDate.ToString("MMMM").Substring(0, 3);
+            var endMonth = model.EndDate.ToString("MMMM");
+            monthTextView2.Text = endMonth.Substring(0, Math.Min(3, endMonth.Length));
             dayTextView2.Text = model.EndDate.Day.ToString();
             if (dayTextView2.Text.Length == 1)
             {
