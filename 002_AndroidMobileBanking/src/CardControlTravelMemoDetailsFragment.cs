@@ -117,7 +117,10 @@ namespace AndroidMobileBanking
 			{
 				locationsTextView.Text += dest.Name + " | ";
 			}
-			locationsTextView.Text = locationsTextView.Text.Substring(0, locationsTextView.Text.Length - 2);
+			if (locationsTextView.Text.Length >= 2)
+			{
+				locationsTextView.Text = locationsTextView.Text.Substring(0, locationsTextView.Text.Length - 2);
+			}
 			memoTextView.Text = travelMemo.Memo;
 		}
 
