@@ -296,11 +296,14 @@ namespace AndroidMobileBanking
             {
                 // Old values are copied only when every check above has passed.
                 addressInformation.OldAddressLine1 = addressOneEditText.Text;
-                // An empty line 2 is not written, so a value set by an earlier pass through here
-                // stays.
+                // An empty line 2 clears any value set by an earlier pass through here.
                 if(!string.IsNullOrWhiteSpace(addressTwoEditText.Text))
                 {
                     addressInformation.OldAddressLine2 = addressTwoEditText.Text;
+                }
+                else
+                {
+                    addressInformation.OldAddressLine2 = null;
                 }
                 addressInformation.OldCity = cityEditText.Text;
                 addressInformation.OldPhoneNumber = phoneNumEditText.Text;
