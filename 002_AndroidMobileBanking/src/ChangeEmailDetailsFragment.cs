@@ -92,9 +92,18 @@ namespace AndroidMobileBanking
 					return;
 				}
 
+				if (progressBar.Visibility == ViewStates.Visible)
+					return;
+
 				progressBar.Visibility = ViewStates.Visible;
 
 				var response = await Task.Run(() => TransactionManager.ChangeEmailAddress(emailAddressPairing.EmailAddress, emailEditText.Text));
+
+				if (Activity == null)
+				{
+					progressBar.Visibility = ViewStates.Gone;
+					return;
+				}
 
 				// The server message is shown for every outcome, including failure, where the
 				// screen stays open for another try.
