@@ -176,6 +176,7 @@ namespace AndroidMobileBanking
             phoneNumNewEditText.KeyPress += (object sender, View.KeyEventArgs e) =>
             {
                 if (e.Event.Action == Android.Views.KeyEventActions.Up) return;
+                if (string.IsNullOrEmpty(this.phoneNumNewEditText.Text)) phoneText = "";
                 char pressedKey = Convert.ToChar(e.Event.GetUnicodeChar(Android.Views.MetaKeyStates.ScrollLockOn));
                 string ascii = pressedKey.ToString();
 
