@@ -111,6 +111,7 @@ namespace AndroidMobileBanking
                 // selected even if the picker is dismissed.
                 endDate = DateTime.Now.Date.AddDays(1);
                 numberOfTimes = 0;
+                untilNumberEditText.Text = 0.ToString();
 
                 LoadEndDate();
 
