@@ -72,8 +72,8 @@ namespace AndroidMobileBanking
         }
 
         /// <summary>
-        /// This method is async void, and the empty catch swallows every failure. On an error the
-        /// progress bar stays visible and the list stays empty.
+        /// This method is async void, so the catch handles every failure. On an error the
+        /// progress bar is hidden, a message is shown and the list stays empty.
         /// </summary>
         public async void LoadLoanOptions()
         {
@@ -97,6 +97,11 @@ namespace AndroidMobileBanking
             }
             catch (Exception)
             {
+                progressBar.Visibility = ViewStates.Gone;
+                if (Activity != null)
+                {
+                    Toast.MakeText(Activity, "Unable to load loan payment options.", ToastLength.Long).Show();
+                }
             }
         }
     }
