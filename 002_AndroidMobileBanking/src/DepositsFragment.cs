@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using System.Globalization;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -130,7 +131,7 @@ namespace AndroidMobileBanking
                 {
                     double dAmount = 0;
 
-                    bool success = double.TryParse(amountEditText.Text, out dAmount);
+                    bool success = double.TryParse(amountEditText.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out dAmount);
 
                     if(success)
                     {
@@ -315,8 +316,8 @@ namespace AndroidMobileBanking
 
         public async void LoadPendingDeposits()
         {
-            // The fetch runs off the UI thread. The list and its header are hidden only when the
-            // result is empty, never shown again here.
+            // The fetch runs off the UI thread. The list and its header are hidden when the
+            // result is empty and shown otherwise.
             List<PendingDepositListItem> pendingDeposits = await Task.Run(() => DataAccess.TransactionManager.GetPendingDeposits());
 
             adapter = new PendingDepositsAdapter(Activity, pendingDeposits);
@@ -327,6 +328,11 @@ namespace AndroidMobileBanking
             {
                 pendingDepositsTextView.Visibility = ViewStates.Gone;
                 listView.Visibility = ViewStates.Gone;
+            }
+            else
+            {
+                pendingDepositsTextView.Visibility = ViewStates.Visible;
+                listView.Visibility = ViewStates.Visible;
             }
         }
 
@@ -685,9 +691,10 @@ namespace AndroidMobileBanking
 
                 double dAmount = 0;
 
-                // When parsing fails, amount keeps its previous value. The validation chain below
-                // then runs on that older figure, not on the text shown.
-                bool success = double.TryParse(amountEditText.Text, out dAmount);
+                // When parsing fails, amount is cleared, so the validation chain below rejects
+                // the deposit instead of using an older figure.
+                amount = 0;
+                bool success = double.TryParse(amountEditText.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out dAmount);
 
                 if(success)
                 {
