@@ -101,11 +101,24 @@ namespace AndroidMobileBanking
             this.progressBar.Visibility = ViewStates.Visible;
             // DownloadDocument is expected to return base64 text; FromBase64String throws on
             // invalid input, and with async void that exception is not observed by the caller.
-            await Task.Run(() => base64 = bd.DownloadDocument(document.ID));
-            byte[] bytes = Convert.FromBase64String(base64);
-            pdfView.FromBytes(bytes).EnableAnnotationRendering(true).Load();
-            this.downloadButton.Enabled = true;
-            this.progressBar.Visibility = ViewStates.Gone;
+            try
+            {
+                await Task.Run(() => base64 = bd.DownloadDocument(document.ID));
+                byte[] bytes = Convert.FromBase64String(base64);
+                pdfView.FromBytes(bytes).EnableAnnotationRendering(true).Load();
+                this.downloadButton.Enabled = true;
+            }
+            catch (Exception)
+            {
+                if (this.Activity != null)
+                {
+                    Toast.MakeText(this.Activity, "Unable to load the document.", ToastLength.Long).Show();
+                }
+            }
+            finally
+            {
+                this.progressBar.Visibility = ViewStates.Gone;
+            }
         }
 
         /// <summary>
