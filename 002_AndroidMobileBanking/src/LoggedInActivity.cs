@@ -273,10 +273,10 @@ namespace AndroidMobileBanking
 			if (resultCode != ConnectionResult.Success)
 			{
 				if (GoogleApiAvailability.Instance.IsUserResolvableError(resultCode))
-					Toast.MakeText(this, GoogleApiAvailability.Instance.GetErrorString(resultCode), ToastLength.Long).Show();
+					RunOnUiThread(() => Toast.MakeText(this, GoogleApiAvailability.Instance.GetErrorString(resultCode), ToastLength.Long).Show());
 				else
 				{
-					Toast.MakeText(this, "Google Play Services are unavailable.", ToastLength.Long).Show();
+					RunOnUiThread(() => Toast.MakeText(this, "Google Play Services are unavailable.", ToastLength.Long).Show());
 				}
 				return false;
 			}
@@ -330,7 +330,8 @@ namespace AndroidMobileBanking
                         shortcutsFragment = new ShortcutsFragment();
                         break;
                     case MenuFragmentTypes.MenuFragmentType.Accounts:
-                        accountListFragment = new AccountListFragment();
+                        if (currentFragment.GetType() != typeof(AccountOverviewFragment))
+                            accountListFragment = new AccountListFragment();
                         break;
                     case MenuFragmentTypes.MenuFragmentType.Transfers:
                         scheduledTransfersFragment = new ScheduledTransfersFragment();
@@ -786,7 +787,7 @@ namespace AndroidMobileBanking
         {
 
 
-            if (task.Result != null)
+            if (task.IsSuccessful && task.Result != null)
             {
                 var firebaseToken = (task.Result).ToString();
                 Settings.Instance.FirebaseToken = firebaseToken;
