@@ -574,7 +574,7 @@ namespace AndroidMobileBanking
                     .Show();
                 }
 
-                ShowUserID();
+                ShowUserID(false);
                 HideProgressDialog();
                 return;
             }
@@ -589,7 +589,7 @@ namespace AndroidMobileBanking
                 .SetPositiveButton("Ok", (a, c) => { })
                 .Show();
 
-                ShowUserID();
+                ShowUserID(false);
                 HideProgressDialog();
                 return;
             }
@@ -618,7 +618,7 @@ namespace AndroidMobileBanking
             {
                 Android.Widget.Toast.MakeText(this, "There was an error beginning your session, please try again later.", ToastLength.Long).Show();
                 HideProgressDialog();
-                ShowUserID();
+                ShowUserID(false);
             }
         }
 
@@ -673,7 +673,7 @@ namespace AndroidMobileBanking
                     TransactionManager.Logoff();
                     Android.Widget.Toast.MakeText(this, "Access Denied: Please contact your bank representative for support.", ToastLength.Long).Show();
 
-                    ShowUserID();
+                    ShowUserID(false);
                     HideProgressDialog();
                 }
                 else
