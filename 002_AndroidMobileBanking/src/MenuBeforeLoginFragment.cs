@@ -24,6 +24,12 @@ namespace AndroidMobileBanking {
             HideMenu = hide;
         }
 
+        // Used by the framework when it recreates the fragment; the host's callback is not
+        // available then, so the menu hides its own fragment.
+        public MenuBeforeLoginFragment() {
+            HideMenu = () => FragmentManager.BeginTransaction().Hide(this).Commit();
+        }
+
         public override void OnCreate(Bundle savedInstanceState) {
             base.OnCreate(savedInstanceState);
         }
