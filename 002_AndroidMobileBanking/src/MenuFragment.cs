@@ -289,6 +289,9 @@ namespace AndroidMobileBanking
 
             string customURLLink2 = "";
             XmlDocument xmlCustomLink2 = new XmlDocument();
+            showAfterLoginCustomLink1 = "";
+            customIconImagePath1 = "";
+            customMenuNameCustomLink1 = "";
             try
             {
                 // This uses the same customlink element layout as the first link. A parse failure
@@ -350,6 +353,9 @@ namespace AndroidMobileBanking
 
             string customURLLink3 = "";
             XmlDocument xmlCustomLink3 = new XmlDocument();
+            showAfterLoginCustomLink1 = "";
+            customIconImagePath1 = "";
+            customMenuNameCustomLink1 = "";
             try
             {
                 // This uses the same customlink element layout as the first link. A parse failure
