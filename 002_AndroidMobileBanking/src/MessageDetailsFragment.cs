@@ -112,7 +112,7 @@ namespace AndroidMobileBanking
 				{
 					// Delete, refresh and advance run in this order so NextMessage steps through
 					// the list as it is after the deletion. If any step throws, the progress bar
-					// stays visible and nothing is reported.
+					// is hidden and an error is shown.
 					try {
 						progressBar.Visibility = ViewStates.Visible;
 						await System.Threading.Tasks.Task.Run(() => TransactionManager.SecureMessagesDeleteMessage(currentMessage.ID));
@@ -120,6 +120,8 @@ namespace AndroidMobileBanking
 						NextMessage();
 						progressBar.Visibility = ViewStates.Gone;
 					} catch (Exception ex) {
+						progressBar.Visibility = ViewStates.Gone;
+						Toast.MakeText (Activity, "Error deleting message, please try again.", ToastLength.Long).Show ();
 					}
 				})
 				.SetNegativeButton ("No", (o, e) => { })
@@ -232,15 +234,16 @@ namespace AndroidMobileBanking
 		int attemptedIndex { get; set; }
 
 		/// <summary>
-		/// The attachment body arrives as base64 and is decoded before the try block, so a fetch or
-		/// decode failure is not caught by it.
+		/// The attachment body arrives as base64 and is fetched and decoded inside the try block, so a
+		/// fetch or decode failure is reported like a write failure.
 		/// </summary>
 		public async void DownloadAttachment(int attachmentIndex)
 		{
-			string base64 = await System.Threading.Tasks.Task.Run(() => TransactionManager.SecureMessagesGetAttachmentContent(currentMessage.Attachments[attachmentIndex].Key));
-			byte[] bytes = Convert.FromBase64String(base64);
+			attemptedIndex = attachmentIndex;
 			try
 			{
+				string base64 = await System.Threading.Tasks.Task.Run(() => TransactionManager.SecureMessagesGetAttachmentContent(currentMessage.Attachments[attachmentIndex].Key));
+				byte[] bytes = Convert.FromBase64String(base64);
 				// Both paths are made absolute so a name containing ".." or a rooted path is
 				// resolved before comparison. For example "../x" under "/storage/Download" becomes
 				// "/storage/x", which fails the prefix test.
