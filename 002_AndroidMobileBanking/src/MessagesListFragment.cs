@@ -312,8 +312,13 @@ namespace AndroidMobileBanking
         public void PreviousMessage()
         {
             SecureMessage previousMessage = null;
+            if (currentState.FolderMessages.Count == 0)
+            {
+                HideMessageDetails();
+                return;
+            }
             int currentIndex = currentState.FolderMessages.IndexOf(currentState.FolderMessages.Where(sm => sm.ID == currentMessage.ID).FirstOrDefault());
-            if (currentIndex == 0)
+            if (currentIndex <= 0)
             {
                 previousMessage = currentState.FolderMessages[currentState.FolderMessages.Count - 1];
             }
