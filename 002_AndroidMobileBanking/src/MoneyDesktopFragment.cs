@@ -92,6 +92,11 @@ namespace AndroidMobileBanking
             }
             else
             {
+                if (Activity == null)
+                {
+                    progressBar.Visibility = ViewStates.Gone;
+                    return;
+                }
                 (Activity as LoggedInActivity).alertDialog = new global::Android.App.AlertDialog.Builder(Activity).SetTitle("Error")
                                                                      .SetMessage("There was an error connecting to " + TransactionManager.SessionData.MoneyDesktopDisplayName + ". Please try again later or contact your bank representative." + Environment.NewLine +
             "Alternatively, you can access " + TransactionManager.SessionData.MoneyDesktopDisplayName + " through your online banking site.")
