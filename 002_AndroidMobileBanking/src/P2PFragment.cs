@@ -459,8 +459,7 @@ Bundle savedInstanceState)
         }
 
         /// <summary>
-        /// Resets the text fields only. fromAccount and amount keep their old values, so the
-        /// account label says "Select Account" while an account is still held.
+        /// Resets the text fields and clears the chosen account. amount keeps its old value.
         /// </summary>
         void ClearForNewPayment()
         {
@@ -470,7 +469,7 @@ Bundle savedInstanceState)
             descriptionEditText.Text = "";
             // "$0.00" is the value the empty-amount checks in ShowConfirm treat as no amount.
             amountEditText.Text = "$0.00";
-            fromValueTextView.Text = "Select Account";
+            SetFromAccount(null);
         }
         #endregion
     }
