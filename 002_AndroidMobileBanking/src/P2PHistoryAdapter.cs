@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Android.App;
 using Android.Content;
@@ -67,12 +68,12 @@ namespace AndroidMobileBanking
             // The sign is shown by minusTextView, so the amount is formatted without it.
             if (amount < 0)
             {
-                final = (amount * -1).ToString("C");
+                final = (amount * -1).ToString("N2", CultureInfo.InvariantCulture);
                 minusTextView.Visibility = ViewStates.Visible;
             }
             else
             {
-                final = amount.ToString("C");
+                final = amount.ToString("N2", CultureInfo.InvariantCulture);
                 minusTextView.Visibility = ViewStates.Gone;
             }
             // Splits the formatted amount into whole and cents parts, e.g. "1,234.56" gives
