@@ -148,6 +148,10 @@ namespace AndroidMobileBanking
             // The request runs on a worker thread; the code after the await continues on the UI
             // thread, where touching views is allowed.
             var history = await Task.Run(() => TransactionManager.GetP2PPayments());
+            if (Activity == null)
+            {
+                return;
+            }
 
             adapter = new P2PHistoryAdapter(this.Activity, history);
 
@@ -194,6 +198,10 @@ namespace AndroidMobileBanking
             var url = "";
             // An empty or whitespace result falls through to bill pay.
             await Task.Run(() => url = TransactionManager.GetP2PSSOUrl());
+            if (Activity == null)
+            {
+                return;
+            }
 
             if (!String.IsNullOrWhiteSpace(url))
             {
@@ -276,15 +284,22 @@ namespace AndroidMobileBanking
         }
 
         /// <summary>
-        /// Any URL containing "sms" or "mailto" anywhere in its text is sent out as ActionSendto.
+        /// URLs whose scheme is sms, smsto or mailto are sent out as ActionSendto.
         /// </summary>
         public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
         {
-            if (request.Url.ToString().Contains("sms") || request.Url.ToString().Contains("mailto"))
+            string scheme = request.Url.Scheme?.ToLowerInvariant();
+            if (scheme == "sms" || scheme == "smsto" || scheme == "mailto")
             {
 
                 Intent smsIntent = new Intent(Intent.ActionSendto, request.Url);
-                context.StartActivity(smsIntent);
+                try
+                {
+                    context.StartActivity(smsIntent);
+                }
+                catch (ActivityNotFoundException)
+                {
+                }
                 return true;
             }
             else
