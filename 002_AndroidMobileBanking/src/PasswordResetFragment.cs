@@ -191,6 +191,7 @@ namespace AndroidMobileBanking
 				// Clearing the form before GoBack keeps it from being submitted again while the
 				// screen closes.
 				ll.RemoveAllViews();
+				if (Activity != null)
 				new Android.App.AlertDialog.Builder(Activity)
 				.SetTitle("Password Reset")
 				.SetMessage("You will receive an email in a few minutes with more instructions")
@@ -210,6 +211,7 @@ namespace AndroidMobileBanking
 				emailText.Text = "";
 				subjectText.Text = "";
 				uNameText.RequestFocus();
+				if (Activity != null)
 				new Android.App.AlertDialog.Builder(Activity)
 				.SetTitle("Error")
 				.SetMessage(response.Message)
