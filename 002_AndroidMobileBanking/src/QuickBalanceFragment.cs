@@ -54,6 +54,8 @@ namespace AndroidMobileBanking
 
 			// Balances are fetched on a worker thread using this device's ID.
 			List<Account> accounts = await Task.Run(() => TransactionManager.GetSnapBalances(Settings.Instance.DeviceID));
+			if (Activity == null)
+				return;
 			adapter = new AccountsAdapter(accounts, onItemSelected);
 
 			// The adapter is created only after the data arrives, and the list stays hidden until
