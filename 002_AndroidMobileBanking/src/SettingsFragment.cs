@@ -251,22 +251,27 @@ namespace AndroidMobileBanking
                     swipeSwitch.Checked = false;
 
                     // Biometric login keeps a random GUID as the stored PIN. The value is written
-                    // to Settings before the save, so it stays there even when the save fails.
-                    Settings.Instance.Pin = Guid.NewGuid().ToString();
-
-                    bool success = await Task.Run(() => DataAccess.TransactionManager.SavePin(Settings.Instance.Pin));
-
-                    if (success)
+                    // to Settings only after the save succeeds, and only when biometrics is not
+                    // already the stored method.
+                    if (Settings.Instance.LoginMethod != "3")
                     {
-                        Settings.Instance.LoginMethod = "3";
-                        // Biometrics records the session user name, whereas full password login
-                        // clears Username.
-                        Settings.Instance.Username = DataAccess.TransactionManager.UserName;
-                    }
-                    else
-                    {
-                        SetRadioButton();
-                        Toast.MakeText(Activity, "There was an error saving your choice, please try again.", ToastLength.Long).Show();
+                        string newPin = Guid.NewGuid().ToString();
+
+                        bool success = await Task.Run(() => DataAccess.TransactionManager.SavePin(newPin));
+
+                        if (success)
+                        {
+                            Settings.Instance.Pin = newPin;
+                            Settings.Instance.LoginMethod = "3";
+                            // Biometrics records the session user name, whereas full password login
+                            // clears Username.
+                            Settings.Instance.Username = DataAccess.TransactionManager.UserName;
+                        }
+                        else
+                        {
+                            SetRadioButton();
+                            Toast.MakeText(Activity, "There was an error saving your choice, please try again.", ToastLength.Long).Show();
+                        }
                     }
                 }
                 else
@@ -642,9 +647,8 @@ namespace AndroidMobileBanking
         /// </summary>
         public void OnComplete(Android.Gms.Tasks.Task task)
         {
-            // Reading Result on a task that failed can throw, because only a null result is
-            // checked here.
-            if (task.Result != null)
+            // Result is read only when the task succeeded and returned a value.
+            if (task.IsSuccessful && task.Result != null)
             {
                 string pushToken = task.Result.ToString();
                 Settings.Instance.FirebaseToken = pushToken;
@@ -1355,11 +1359,17 @@ namespace AndroidMobileBanking
             {
                 // Activity can be null here if the fragment was detached while the send was in
                 // progress.
-                Toast.MakeText(Activity, $"Message Sent!", ToastLength.Long).Show();
+                if (Activity != null)
+                {
+                    Toast.MakeText(Activity, $"Message Sent!", ToastLength.Long).Show();
+                }
             }
             else
             {
-                Toast.MakeText(Activity, $"There was an error sending the message. Please try again.", ToastLength.Long).Show();
+                if (Activity != null)
+                {
+                    Toast.MakeText(Activity, $"There was an error sending the message. Please try again.", ToastLength.Long).Show();
+                }
             }
         }
 
