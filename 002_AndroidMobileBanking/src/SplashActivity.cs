@@ -183,12 +183,15 @@ namespace AndroidMobileBanking
                 // short-circuits.
                 Settings.Instance.InitializeFail = Settings.Instance.InitializeFail || !await DataAccess.SettingsManager.GetSettings(appId, versionId, groupId, false);
 
-                // Saving happens even after a failed fetch, so the cache takes whatever values the
-                // manager holds.
-                SaveSettings();
-                // Recording the version here means a later launch of the same version fetches
-                // again only if the timestamp moves.
-                Settings.Instance.PreviousVersion = appVersion;
+                // Saving happens only after a successful fetch, so a failed or skipped fetch
+                // leaves the cache and its timestamp as they were.
+                if (!Settings.Instance.InitializeFail)
+                {
+                    SaveSettings();
+                    // Recording the version here means a later launch of the same version fetches
+                    // again only if the timestamp moves.
+                    Settings.Instance.PreviousVersion = appVersion;
+                }
                 LoadSettings();
             }
             else
