@@ -359,13 +359,14 @@ namespace AndroidMobileBanking
 						if (DataAccess.TransferManager.AllowOneTimeTrsfs)
 						{
 								// When one-time transfers are not allowed, the date defaults to
-								// tomorrow, but the date label above still shows today.
+								// tomorrow, and the date label is set to match below.
 								transferDate = DateTime.Now;
 						}
 						else
 						{
 								transferDate = DateTime.Now.AddDays(1);
 						}
+						dateValueTextView.Text = transferDate.ToShortDateString();
 						isRecurring = false;
 						selectedInterval = "Daily";
 						selectedOption = "Until Canceled";
@@ -509,8 +510,9 @@ namespace AndroidMobileBanking
 				public void SubmitTransfer()
 				{
 						((LoggedInActivity)Activity).ShowProgressDialog("Transferring...");
-						// Text that is empty or "$0.00" is not parsed and keeps the last value in
-						// amount. The zero check below then rejects an amount that was never set.
+						// Text that is empty or "$0.00" is not parsed and leaves amount at zero.
+						// The zero check below then rejects it.
+						amount = 0;
 						if (amountEditText.Text != "$0.00" && amountEditText.Text != "")
 						{
 								amountEditText.Text = amountEditText.Text.Replace("$", "");
@@ -584,8 +586,8 @@ namespace AndroidMobileBanking
 						DataAccess.TransferManager.Amount = (decimal)amount;
 						DataAccess.TransferManager.WithdrawalAccount = fromAccount;
 						DataAccess.TransferManager.DepositAccount = toAccount;
-						// Recurring uses a count first, otherwise an end date, but only when that
-						// date is after the start date. With neither set, no Count or EndDate is
+						// Recurring uses a count first, otherwise an end date, which must be
+						// after the start date. With neither set, no Count or EndDate is
 						// sent. A one-time transfer sends Count 1.
 						if (isRecurring)
 						{
@@ -598,6 +600,12 @@ namespace AndroidMobileBanking
 										if (endDate.Value > transferDate)
 										{
 												transfer.EndDate = endDate;
+										}
+										else
+										{
+												Toast.MakeText(Activity, "The end date must be after the transfer date.", ToastLength.Long).Show();
+												((LoggedInActivity)Activity).HideProgressDialog();
+												return;
 										}
 								}
 						}
