@@ -358,9 +358,9 @@ namespace AndroidMobileBanking
                 checkNumberEditText.Visibility = ViewStates.Gone;
             }
 
-            // The one-time checkbox is set from the template's AutoDelete, not from the saved
-            // trigger. An edited alert therefore shows the template default.
-            if (template.AutoDelete)
+            // The one-time checkbox is set from the saved trigger's AutoDelete. An edited alert
+            // therefore shows its own one-time choice.
+            if (selectedeAlertTrigger.AutoDelete)
             {
                 oneTimeCheckBox.Checked = true;
             }
@@ -658,6 +658,7 @@ namespace AndroidMobileBanking
             layoutParams.Weight = 2;
 
             selectAllRowLayout.AddView(selectAllButton, layoutParams);
+            rl_eAlertCreateAccounts.RemoveAllViews();
 
             rl_layoutParams = new RelativeLayout.LayoutParams(
                 ViewGroup.LayoutParams.MatchParent,
