@@ -182,6 +182,10 @@ namespace AndroidMobileBanking
             // progress bar and toasts after it are updated there.
             await Task.Run(() => success = BillPayManager.Instance.StopPayment(ref refPayment));
             progressBar.Visibility = ViewStates.Gone;
+            if (Activity == null)
+            {
+                return;
+            }
             // On success the list is refreshed before leaving so the stopped payment no longer
             // shows as scheduled.
             if(success)
