@@ -96,6 +96,8 @@ namespace AndroidMobileBanking
             progressBar.Visibility = ViewStates.Visible;
             iPayCheckEnrollmentResponse response = new iPayCheckEnrollmentResponse();
             await Task.Run(() => response = TransactionManager.iPayCheckEnrollment());
+            if (!IsAdded || Activity == null)
+                return;
 
             progressBar.Visibility = ViewStates.Gone;
 
@@ -124,6 +126,8 @@ namespace AndroidMobileBanking
             string url = "";
             // The service returns either a URL or an error text in the same string.
             await Task.Run(() => url = TransactionManager.GetBillPaySSOUrl());
+            if (!IsAdded || Activity == null)
+                return;
 
             if (!string.IsNullOrWhiteSpace(url))
             {
