@@ -34,6 +34,7 @@ namespace AndroidMobileBanking
         ListView listView { get; set; }
         iPayScheduledAdapter adapter { get; set; }
         TextView messageTextView { get; set; }
+        int loadRequest;
 
         iPayPaymentDetailsFragment detailsFragment { get; set; }
         iPayCreatePaymentFragment createFragment { get; set; }
@@ -151,7 +152,7 @@ namespace AndroidMobileBanking
 
         /// <summary>
         /// Fires for both the radio that is unchecked and the one that is checked, so one tap can
-        /// start two loads; each finishes by replacing the adapter, and the last to finish wins.
+        /// start two loads; only the last one started replaces the adapter when it finishes.
         /// </summary>
         private void RadioGroup_CheckedChange(object sender, RadioGroup.CheckedChangeEventArgs e)
         {
@@ -167,6 +168,7 @@ namespace AndroidMobileBanking
 
         public async void GetScheduledPayments()
         {
+            int request = ++loadRequest;
             progressBar.Visibility = ViewStates.Visible;
             // An empty adapter clears the old rows at once, so a tap during the load cannot open a
             // payment from the other list.
@@ -177,6 +179,8 @@ namespace AndroidMobileBanking
             System.Collections.Generic.List<Payment> payments = new System.Collections.Generic.List<Payment>();
 
             await Task.Run(() => payments = BillPayManager.Instance.GetScheduled(true));
+            if (request != loadRequest)
+                return;
 
             // An empty result shows the message and hides the list; any other count does the
             // reverse.
@@ -206,6 +210,7 @@ namespace AndroidMobileBanking
         /// </summary>
         public async void GetHistoryPayments()
         {
+            int request = ++loadRequest;
             progressBar.Visibility = ViewStates.Visible;
             adapter = new iPayScheduledAdapter(Activity, new System.Collections.Generic.List<Payment>());
             listView.Adapter = adapter;
@@ -214,6 +219,8 @@ namespace AndroidMobileBanking
             System.Collections.Generic.List<Payment> payments = new System.Collections.Generic.List<Payment>();
 
             await Task.Run(() => payments = BillPayManager.Instance.GetPaymentHistory(true));
+            if (request != loadRequest)
+                return;
 
             if (payments.Count == 0)
             {
@@ -374,12 +381,13 @@ namespace AndroidMobileBanking
                         gotDates = true;
                     }
 
-                    // For business users this navigates to Shortcuts but the method keeps going,
-                    // fetching disclosures and loading payments.
+                    // For business users this navigates to Shortcuts and stops without
+                    // fetching disclosures or loading payments.
                     if (BillPayManager.Instance.BusinessBillPay)
                     {
                         Toast.MakeText(Activity, "Bill Pay is currently not enabled for Businesses. Please contact your bank representative if you have any questions.", ToastLength.Long).Show();
                         ((LoggedInActivity)Activity).ShowMenuFragment(MenuFragmentTypes.MenuFragmentType.Shortcuts);
+                        return;
                     }
 
                     await Task.Run(() => showDisclosure = BillPayManager.Instance.GetDisclosures());
@@ -391,6 +399,7 @@ namespace AndroidMobileBanking
                 {
                     Toast.MakeText(Activity, "Bill Pay is currently not enabled for Businesses. Please contact your bank representative if you have any questions.", ToastLength.Long).Show();
                     ((LoggedInActivity)Activity).ShowMenuFragment(MenuFragmentTypes.MenuFragmentType.Shortcuts);
+                    return;
                 }
             }
 
@@ -400,6 +409,7 @@ namespace AndroidMobileBanking
             {
                 Toast.MakeText(Activity, "Please make sure you have already enrolled for Bill Pay from your Online Banking site.", ToastLength.Long).Show();
                 ((LoggedInActivity)Activity).ShowMenuFragment(MenuFragmentTypes.MenuFragmentType.Shortcuts);
+                return;
             }
 
             if (showDisclosure)
@@ -409,7 +419,7 @@ namespace AndroidMobileBanking
 
             progressBar.Visibility = ViewStates.Gone;
 
-            // Runs even after navigating away, so the list request is made in every case.
+            // Reached only when the user stays on this screen, so the list is then loaded.
             GetScheduledPayments();
         }
 
