@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using DataAccess;
 using Android.App;
 using Android.Content;
@@ -136,20 +137,19 @@ namespace AndroidMobileBanking
 			// is shown unless the group is "Amount", where the sign is dropped entirely.
 			if (theAmount < 0) {
 					if (DetailsAccountItem.GroupName != "Amount") {
-						amountString = (theAmount * -1).ToString ("C");
+						amountString = (theAmount * -1).ToString ("N2", CultureInfo.InvariantCulture);
 						vh.minusTextView.Visibility = ViewStates.Visible;
 					} else {
-						amountString = (theAmount * -1).ToString ("C");
+						amountString = (theAmount * -1).ToString ("N2", CultureInfo.InvariantCulture);
 						vh.minusTextView.Visibility = ViewStates.Gone;
 					}
 			} else {
-				amountString = theAmount.ToString ("C");
+				amountString = theAmount.ToString ("N2", CultureInfo.InvariantCulture);
 				vh.minusTextView.Visibility = ViewStates.Gone;
 			}
 
-			// The currency text has its symbol removed and is split around a two-digit cents part,
-			// so "$1,234.56" gives dollars "1,234" and cents "56". This relies on the current
-			// culture producing "$" and exactly two decimals.
+			// The amount text is split around a two-digit cents part, so "1,234.56" gives dollars
+			// "1,234" and cents "56".
 			amountString = amountString.Replace ("$", "");
 			vh.dollarTextView.Text = amountString.Substring (0, amountString.Length - 3);
 			vh.centsTextView.Text = amountString.Substring (amountString.Length - 2, 2);

@@ -7,6 +7,7 @@ using DeviceBanking.DTO;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Globalization;
 using DataAccess;
 
 namespace AndroidMobileBanking
@@ -54,21 +55,20 @@ namespace AndroidMobileBanking
             // no minus sign; other amounts use the darker colour.
             if (theAmount < 0)
             {
-                amountString = (theAmount * -1).ToString("C");
+                amountString = (theAmount * -1).ToString("N2", CultureInfo.InvariantCulture);
                 detailLine.SetTextColor(AndroidMobileBanking.ParseColor("#FF7b7d80"));
                 dollarValue.SetTextColor(AndroidMobileBanking.ParseColor("#FF7b7d80"));
                 cents.SetTextColor(AndroidMobileBanking.ParseColor("#FF7b7d80"));
             }
             else
             {
-                amountString = (theAmount).ToString("C");
+                amountString = (theAmount).ToString("N2", CultureInfo.InvariantCulture);
                 detailLine.SetTextColor(AndroidMobileBanking.ParseColor("#FF2b3342"));
                 dollarValue.SetTextColor(AndroidMobileBanking.ParseColor("#FF2b3342"));
                 cents.SetTextColor(AndroidMobileBanking.ParseColor("#FF2b3342"));
             }
 
-            // The same split as the history list: "$250.00" gives dollars "250" and cents "00",
-            // which needs a "$" symbol and two decimals in the current culture.
+            // The same split as the history list: "250.00" gives dollars "250" and cents "00".
             amountString = amountString.Replace("$", "");
             dollarValue.Text = amountString.Substring(0, amountString.Length - 3);
             cents.Text = amountString.Substring(amountString.Length - 2, 2);

@@ -15,6 +15,7 @@ using Color = Android.Graphics.Color;
 using DeviceBanking.DTO;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using static AndroidMobileBanking.AndroidMobileBanking;
 
 namespace AndroidMobileBanking
@@ -93,19 +94,18 @@ namespace AndroidMobileBanking
 			string balAsString = "";
 
 			// The sign is shown in its own view, so the amount is made positive before formatting.
-			// For example, -12.50 becomes "$12.50" with minusTextView visible.
+			// For example, -12.50 becomes "12.50" with minusTextView visible.
 			if (bal < 0)
 			{
-				balAsString = (bal * -1d).ToString("C");
+				balAsString = (bal * -1d).ToString("N2", CultureInfo.InvariantCulture);
 				vh.minusTextView.Visibility = Android.Views.ViewStates.Visible;
 			} else {
-				balAsString = (bal.ToString("C"));
+				balAsString = (bal.ToString("N2", CultureInfo.InvariantCulture));
 				vh.minusTextView.Visibility = Android.Views.ViewStates.Gone;
 			}
 
-			// This split assumes the "C" format gives a dollar sign and exactly two decimals. For
-			// example, "$1,234.56" becomes "1,234.56", which gives dollars "1,234" (drop the last
-			// 3 chars) and cents "56" (last 2 chars).
+			// The amount has exactly two decimals. For example, "1,234.56" gives dollars "1,234"
+			// (drop the last 3 chars) and cents "56" (last 2 chars).
 			balAsString = balAsString.Replace("$", "");
 			vh.dollarTextView.Text = balAsString.Substring(0, balAsString.Length - 3);
 			vh.centsTextView.Text = balAsString.Substring(balAsString.Length - 2, 2);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -89,17 +90,17 @@ namespace AndroidMobileBanking
 		    // The sign is shown by its own view, so the amount is formatted as positive.
 		    if (amount < 0)
 		    {
-		      	amountString = (amount * -1).ToString("C");
+		      	amountString = (amount * -1).ToString("N2", CultureInfo.InvariantCulture);
 		      	amountMinusDollarsTextView.Visibility = ViewStates.Visible;
 		    }
 		    else 
 		    {
-		      	amountString = amount.ToString("C");
+		      	amountString = amount.ToString("N2", CultureInfo.InvariantCulture);
 		      	amountMinusDollarsTextView.Visibility = ViewStates.Gone;
 		    }
                 
-            // Only "$" is removed, so this split assumes a dollar format with two decimals. For
-            // 1234.5: "$1,234.50" becomes "1,234.50", dollars "1,234", cents "50".
+            // The amount has two decimals. For 1234.5: "1,234.50" gives dollars "1,234", cents
+            // "50".
             amountString = amountString.Replace("$", "");
             amountDollarsTextView.Text = amountString.Substring(0, amountString.Length - 3);
 			amountCentsTextView.Text = amountString.Substring(amountString.Length - 2, 2);

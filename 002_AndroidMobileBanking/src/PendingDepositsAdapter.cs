@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 using Android.App;
 using Android.Content;
@@ -67,18 +68,17 @@ namespace AndroidMobileBanking
             string cost = "";
             if (itemAmount < 0)
             {
-                cost = (itemAmount * -1).ToString("C");
+                cost = (itemAmount * -1).ToString("N2", CultureInfo.InvariantCulture);
                 idollar.Visibility = ViewStates.Visible;
             }
             else
             {
-                cost = itemAmount.ToString("C");
+                cost = itemAmount.ToString("N2", CultureInfo.InvariantCulture);
                 idollar.Visibility = ViewStates.Gone;
             }
 
-            // Splitting the string assumes a "$" symbol and exactly two decimal digits at the end:
-            // "$1,234.56" becomes "1,234" for the amount and "56" for the cents. Other cultures
-            // may yield a different layout.
+            // The amount ends in exactly two decimal digits: "1,234.56" becomes "1,234" for the
+            // amount and "56" for the cents.
             cost = cost.Replace("$", "");
             iamount.Text = cost.Substring(0, cost.Length - 3);
             icent.Text = cost.Substring(cost.Length - 2, 2);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Android.App;
 using Android.Graphics.Drawables;
 using Android.Views;
@@ -65,12 +66,12 @@ namespace AndroidMobileBanking
             // instead, e.g. -12.50 shows "-" beside "12.50".
             if (amount < 0)
             {
-                amountString = (amount * -1).ToString("C");
+                amountString = (amount * -1).ToString("N2", CultureInfo.InvariantCulture);
                 minusTextView.Visibility = ViewStates.Visible;
             }
             else
             {
-                amountString = amount.ToString("C");
+                amountString = amount.ToString("N2", CultureInfo.InvariantCulture);
                 minusTextView.Visibility = ViewStates.Gone;
             }
             // With "$" removed, the last three characters are taken to be a separator and two

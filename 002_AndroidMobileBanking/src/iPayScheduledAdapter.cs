@@ -5,6 +5,7 @@ using Android.Widget;
 using DataAccess.wrBillPayService;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 namespace AndroidMobileBanking
 {
@@ -37,12 +38,12 @@ namespace AndroidMobileBanking
             // the formatted string never carries its own sign.
             if (amountDecimal < 0)
             {
-                amountString = (amountDecimal * -1).ToString("C");
+                amountString = (amountDecimal * -1).ToString("N2", CultureInfo.InvariantCulture);
                 view.FindViewById<TextView>(Resource.Id.ipayscheduledamountnegativesign).Visibility = ViewStates.Visible;
             }
             else
             {
-                amountString = amountDecimal.ToString("C");
+                amountString = amountDecimal.ToString("N2", CultureInfo.InvariantCulture);
                 view.FindViewById<TextView>(Resource.Id.ipayscheduledamountnegativesign).Visibility = ViewStates.Gone;
             }
             // Strips the currency symbol because a separate dollar sign view shows it; this only
