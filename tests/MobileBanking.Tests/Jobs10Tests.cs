@@ -181,7 +181,9 @@ namespace MobileBanking.Tests
             f.Do("tap chooseaccount_recyclerview " + Jobs10Fixture.Row(screen, "chooseaccount_recyclerview", "Everyday Checking"), "type amountEditText 45.50", "type secretCodeText blue42");
             screen = f.Do("tap Submit", "tap p2pConfirmConfirmButton");
             Assert.Contains("Your payment to Carol Blue was sent.", screen);
-            screen = f.Do("dialog Ok", "back", "back");
+            // the cleared form holds no account: a next payment must choose one again
+            Assert.Contains("You must choose a From Account", f.Do("dialog Ok", "back", "type toNameEditText \"Dan Gray\"", "type toEmailEditText dan@example.com", "tap Submit"));
+            screen = f.Do("dialog Ok", "back");
             int row = Jobs10Fixture.Row(screen, "listview", "Carol Blue carol@example.com | DDA x5678 | $ | 45 | 50 | Waiting for Recipient");
             screen = f.Do("tap listview " + row, "tap deleteIcon", "dialog Yes");
             Assert.Contains("Carol Blue carol@example.com | DDA x5678 | $ | 45 | 50 | Cancelled", screen);

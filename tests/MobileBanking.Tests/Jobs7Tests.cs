@@ -151,6 +151,25 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
+        public void J3_MaintenanceTurnsASavedUserIDAwayOnce()
+        {
+            f.Bank.St.Settings["LoginDisabled"] = "True";
+            try
+            {
+                // the saved user ID is sent at the start; the maintenance answer leaves the form, with no second try
+                AppData.Setting("Username", "jsmith");
+                var screen = Phone.Start(f.Url);
+                Assert.Single(Regex.Matches(screen, "-- dialog: Site Maintenance --"));
+                Assert.DoesNotContain("-- dialog", Phone.Dialog("Ok"));
+            }
+            finally
+            {
+                f.Bank.St.Settings["LoginDisabled"] = "False";
+                AppData.Setting("Username", "");
+            }
+        }
+
+        [Fact]
         public void J4_PinSwipeAndFingerprintSetUpInSettingsLogInAgain()
         {
             AppData.PhoneKnownTo(User("mjones"));
