@@ -204,7 +204,7 @@ namespace BankServer
 				return new List<MultiKeyInput>();
 			var guard = s.User.ScreenChallenges.First(g => (int)Enum.Parse<Screen>(g.Key) == int.Parse(screen)).Value;
 			var answer = inputs.FirstOrDefault(i => i.Name == (guard.Name ?? "ScreenChallenge"))?.Answer;
-			// a "Two-Step Verification" item takes the authenticator's code for the key set up in J39
+			// a "Two-Step Verification" item takes the authenticator's code for the key set up in settings
 			bool twoStep = guard.Name == "Two-Step Verification";
 			if (twoStep ? s.User.TwoStepKey == null || !CheckTotp(s.User.TwoStepKey, answer) : !string.Equals(answer?.Trim(), guard.Answer, StringComparison.OrdinalIgnoreCase))
 				return new List<MultiKeyInput> { Input("Message", MultiKeyAnswerType.NoAnswer, twoStep ? "The code is incorrect." : "The answer to your security question is incorrect.") };

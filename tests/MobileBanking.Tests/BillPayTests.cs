@@ -10,12 +10,12 @@ using Xunit;
 namespace MobileBanking.Tests
 {
 	/// <summary>
-	/// Bill-pay jobs of issue 11 on the stand-in phone against one in-process bank server: Allied web bill pay (J21,
-	/// mjones), iPay web bill pay (J22, kbrown), native iPay (J23, jsmith) and the bill-pay contact information (J43,
-	/// jsmith). Each test logs in as its user (the app starts again only when the user changes) and opens the job from
-	/// the menu; it checks what the screen shows after the server kept the test's input.
+	/// Bill-pay jobs on the stand-in phone against one in-process bank server: Allied web bill pay (mjones), iPay web
+	/// bill pay (kbrown), native iPay (jsmith) and the bill-pay contact information (jsmith). Each test logs in as its
+	/// user (the app starts again only when the user changes) and opens the job from the menu; it checks what the
+	/// screen shows after the server kept the test's input.
 	/// </summary>
-	public class Jobs11Tests : IClassFixture<Jobs11Tests.Server>
+	public class BillPayTests : IClassFixture<BillPayTests.Server>
 	{
 		public class Server : IDisposable
 		{
@@ -40,7 +40,7 @@ namespace MobileBanking.Tests
 		readonly Server phone;
 		readonly Device device;
 
-		public Jobs11Tests(Server fixture)
+		public BillPayTests(Server fixture)
 		{
 			phone = fixture;
 			device = fixture.Device;
@@ -79,7 +79,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J21_AlliedEnrolmentThenTheBillPaySitesPage()
+		public void AlliedEnrolmentThenTheBillPaySitesPage()
 		{
 			LoginAs("mjones", "Welcome2!");
 			Assert.Contains("Button enrollButton \"Enroll\"", Open("btnBillPay"));
@@ -97,7 +97,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J21_PhotoPayUploadsTheCamerasImageToTheBillPaySite()
+		public void PhotoPayUploadsTheCamerasImageToTheBillPaySite()
 		{
 			// enrolled for this test only, on an app started afresh (as is the next test's): the enrolment test may run before or after it
 			var mjones = phone.Bank.St.FindUser("mjones");
@@ -118,7 +118,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J22_iPayEnrolmentFromAChosenAccountThenTheSsoPage()
+		public void iPayEnrolmentFromAChosenAccountThenTheSsoPage()
 		{
 			LoginAs("kbrown", "Secret3!", "color", "Blue");
 			var screen = Open("btnBillPay");
@@ -139,7 +139,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J23_NativeiPayDisclosuresThenAPaymentEditedAndStopped()
+		public void NativeiPayDisclosuresThenAPaymentEditedAndStopped()
 		{
 			LoginAs("jsmith", "Password1!", "first pet", "Rex", "born", "Springfield");
 			var screen = Open("btnBillPay");
@@ -194,7 +194,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J43_BillPayContactInformationIsKeptByTheServer()
+		public void BillPayContactInformationIsKeptByTheServer()
 		{
 			LoginAs("jsmith", "Password1!", "first pet", "Rex", "born", "Springfield");
 			Open("btnSettings");

@@ -8,11 +8,11 @@ using Xunit;
 namespace MobileBanking.Tests
 {
 	/// <summary>
-	/// Jobs of issue 13 on the stand-in phone, logged in once as jsmith against one in-process bank server:
-	/// card control (J27), card alerts (J28), travel memos (J29), authorize (J32) and user admin (J33).
+	/// Card and business jobs on the stand-in phone, logged in once as jsmith against one in-process bank server:
+	/// card control, card alerts, travel memos, authorize and user admin.
 	/// Each test starts from the app's menu and checks what the screen shows after the server kept its input.
 	/// </summary>
-	public class Jobs13Tests : IClassFixture<Jobs13Tests.LoggedIn>
+	public class CardsAndBusinessTests : IClassFixture<CardsAndBusinessTests.LoggedIn>
 	{
 		public class LoggedIn : IDisposable
 		{
@@ -50,7 +50,7 @@ namespace MobileBanking.Tests
 
 		readonly Device device;
 
-		public Jobs13Tests(LoggedIn fixture)
+		public CardsAndBusinessTests(LoggedIn fixture)
 		{
 			device = fixture.Device;
 		}
@@ -67,7 +67,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J27_CardControlSavesNicknameBlocksAndLimit()
+		public void CardControlSavesNicknameBlocksAndLimit()
 		{
 			Open("btnCardControl");
 			device.Run("tap listView 1");
@@ -90,7 +90,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J28_CardAlertsAndContactsAreKeptByTheServer()
+		public void CardAlertsAndContactsAreKeptByTheServer()
 		{
 			Open("btnCardControl");
 			device.Run("tap listView 0");
@@ -111,7 +111,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J29_TravelMemoIsCreatedListedAndCancelled()
+		public void TravelMemoIsCreatedListedAndCancelled()
 		{
 			Open("btnCardControl");
 			device.Run("tap listView 0");
@@ -139,7 +139,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J32_AuthorizeOneItemAndDenyTheOther()
+		public void AuthorizeOneItemAndDenyTheOther()
 		{
 			var screen = Open("btnAuthorize");
 			Shows("itemsListView 2 rows", screen);
@@ -157,7 +157,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J33_LockAndUnlockASubUser()
+		public void LockAndUnlockASubUser()
 		{
 			var screen = Open("btnUserAdmin");
 			Shows("[1] Mary Jones | on", screen);

@@ -11,7 +11,7 @@ using Xunit;
 namespace MobileBanking.Tests
 {
     /// <summary>One bank server and the phone for the start-up, login, quick-login, session and logout jobs.</summary>
-    public sealed class Jobs7Fixture : IAsyncLifetime
+    public sealed class SignInFixture : IAsyncLifetime
     {
         public Bank Bank;
         public string Url;
@@ -33,17 +33,17 @@ namespace MobileBanking.Tests
     }
 
     /// <summary>
-    /// Jobs of issue 7 driven through the phone from the launcher: version enforcement, log in with the server's
+    /// Sign-in jobs driven through the phone from the launcher: version enforcement, log in with the server's
     /// challenges, quick-login methods, agreement and post-login prompts, forgot password, a screen's challenge,
     /// log out, session timeout and push notifications. The start-up itself (with and without the server) is
     /// DeviceTests.
     /// </summary>
-    public class Jobs7Tests : IClassFixture<Jobs7Fixture>
+    public class SignInTests : IClassFixture<SignInFixture>
     {
-        readonly Jobs7Fixture f;
+        readonly SignInFixture f;
         Device Phone => f.Phone;
 
-        public Jobs7Tests(Jobs7Fixture fixture)
+        public SignInTests(SignInFixture fixture)
         {
             f = fixture;
             // each job starts from the user-ID form with no session; a user ID the app saved (a quick-login method,
@@ -77,7 +77,7 @@ namespace MobileBanking.Tests
         UserData User(string name) => f.Bank.St.FindUser(name);
 
         [Fact]
-        public void J2_ASupportedVersionAboveTheAppsPromptsOrBlocks()
+        public void ASupportedVersionAboveTheAppsPromptsOrBlocks()
         {
             var settings = f.Bank.St.Settings;
             try
@@ -106,7 +106,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J3_PasswordThenTheServersQuestionOpenTheAccounts()
+        public void PasswordThenTheServersQuestionOpenTheAccounts()
         {
             var screen = Do("type \"User ID\" jsmith", "tap Submit", "type Password Wrong1!", "tap Submit");
             Assert.Contains("toast: Error: The user ID or password is incorrect.", screen);
@@ -127,7 +127,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J3_ThePictureTheSeedGaveIsChosenAmongOthers()
+        public void ThePictureTheSeedGaveIsChosenAmongOthers()
         {
             var screen = Do("type \"User ID\" lwhite", "tap Submit", "type Password Empty4!", "tap Submit");
             Assert.Contains("TextView \"Choose your picture.\"", screen);
@@ -151,7 +151,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J3_MaintenanceTurnsASavedUserIDAwayOnce()
+        public void MaintenanceTurnsASavedUserIDAwayOnce()
         {
             f.Bank.St.Settings["LoginDisabled"] = "True";
             try
@@ -170,7 +170,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J4_PinSwipeAndFingerprintSetUpInSettingsLogInAgain()
+        public void PinSwipeAndFingerprintSetUpInSettingsLogInAgain()
         {
             AppData.PhoneKnownTo(User("mjones"));
             Login("mjones", "Welcome2!");
@@ -211,7 +211,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J5_J48_RequiredAgreementTakesTheUserIDThenEnrolsAndBackLogsOff()
+        public void RequiredAgreementTakesTheUserIDThenEnrolsAndBackLogsOff()
         {
             var screen = Do("type \"User ID\" lgreen", "tap Submit", "type Password Change4!", "tap Submit");
             Assert.Contains("headerTextView \"Mobile Banking Agreement\"", screen);
@@ -221,10 +221,10 @@ namespace MobileBanking.Tests
             Assert.Contains("[1] Savings 9999 | x9999 | Available: $12,000.00", screen);
             Assert.True(User("lgreen").Agreements.Single().Enrolled);
             Assert.NotNull(User("lgreen").MultiKeyCookie);
-            // J6: the password changed 85 days ago expires in 5
+            // the password changed 85 days ago expires in 5
             Assert.Contains("Your password will expire in 5 days.", screen);
             Nags(screen);
-            // J48: Back on the last screen, confirmed, logs off at the server; Home leads to the login screen
+            // Back on the last screen, confirmed, logs off at the server; Home leads to the login screen
             Assert.Contains(f.Bank.St.Sessions.Values, s => s.UserName == "lgreen" && s.LoggedIn);
             Assert.Contains("Are you sure you want to logout?", Do("back"));
             Assert.Contains("TextView \"Your session has ended.\"", Phone.Dialog("Yes"));
@@ -233,7 +233,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J6_ForcedPasswordAndUserIDChangesBeforeTheAccounts()
+        public void ForcedPasswordAndUserIDChangesBeforeTheAccounts()
         {
             var screen = Login("rgray", "Expired5!");
             Assert.Contains("currentPasswordEditText", screen);
@@ -250,7 +250,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J7_ForgotPasswordSendsTheServersTemporaryPassword()
+        public void ForgotPasswordSendsTheServersTemporaryPassword()
         {
             var user = User("kbrown");
             var (password, changed) = (user.Password, user.PasswordChanged);
@@ -274,7 +274,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J11_TransfersAskTheSeedsQuestionFirst()
+        public void TransfersAskTheSeedsQuestionFirst()
         {
             Nags(Do("type \"User ID\" kbrown", "tap Submit", "type Password Secret3!", "tap Submit", "type Answer Blue", "tap Submit"));
             var screen = Do("tap headerMenuImageButton", "tap btnTransfers");
@@ -288,7 +288,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J11_TwoStepVerificationIsSetUpFirstThenMessagesAskTheAuthenticatorCode()
+        public void TwoStepVerificationIsSetUpFirstThenMessagesAskTheAuthenticatorCode()
         {
             string[] login = { "type \"User ID\" kbrown", "tap Submit", "type Password Secret3!", "tap Submit", "type Answer Blue", "tap Submit" };
             Nags(Do(login));
@@ -305,7 +305,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J49_ASessionPastTheServersTimeoutCountsDown()
+        public void ASessionPastTheServersTimeoutCountsDown()
         {
             var settings = f.Bank.St.Settings;
             try
@@ -343,7 +343,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J49_ALaterScreenBindingTheTimerKeepsOnlyItsOwnTimeoutQueued()
+        public void ALaterScreenBindingTheTimerKeepsOnlyItsOwnTimeoutQueued()
         {
             // a timeout left queued for a closed screen would end a later session in the background
             var expiration = DataAccess.TransactionManager.Expiration;
@@ -364,7 +364,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J50_PushSwitchRegistersTheTokenAndARenewedOneFollows()
+        public void PushSwitchRegistersTheTokenAndARenewedOneFollows()
         {
             var user = User("mjones");
             Login("mjones", "Welcome2!");

@@ -9,15 +9,15 @@ using Xunit;
 
 namespace MobileBanking.Tests
 {
-	/// <summary>One bank server and one phone for the settings jobs (J35-J42, J44), logged in as jsmith.</summary>
-	public sealed class Jobs14Fixture : IDisposable
+	/// <summary>One bank server and one phone for the settings jobs, logged in as jsmith.</summary>
+	public sealed class SettingsFixture : IDisposable
 	{
 		public readonly Bank Bank = TestBank.Seed();
 		public readonly Device Phone = new Device(Path.Combine(Path.GetTempPath(), "jobs14-tests-" + Guid.NewGuid().ToString("N")));
 		readonly Microsoft.AspNetCore.Builder.WebApplication app;
 		public string User = "jsmith", Password = "Password1!";
 
-		public Jobs14Fixture()
+		public SettingsFixture()
 		{
 			// The phone may have registered with an earlier test's server, so this server is told its name.
 			Bank.St.FindUser(User).DeviceNickname = "Test phone";
@@ -79,25 +79,25 @@ namespace MobileBanking.Tests
 		public void Dispose()
 		{
 			Phone.Quit();
-			// The phone's app data outlives this class: forget the changed user ID the app remembered (J38).
+			// The phone's app data outlives this class: forget the changed user ID the app remembered.
 			AppData.Setting("Username", "");
 			app.StopAsync().Wait();
 		}
 	}
 
-	public class Jobs14Tests : IClassFixture<Jobs14Fixture>
+	public class SettingsTests : IClassFixture<SettingsFixture>
 	{
-		readonly Jobs14Fixture f;
+		readonly SettingsFixture f;
 		readonly Device phone;
 
-		public Jobs14Tests(Jobs14Fixture fixture)
+		public SettingsTests(SettingsFixture fixture)
 		{
 			f = fixture;
 			phone = fixture.Phone;
 		}
 
 		[Fact]
-		public void J35_SettingsHubSavesTheDeviceNicknameStartScreenAndSendsTheLogFile()
+		public void SettingsHubSavesTheDeviceNicknameStartScreenAndSendsTheLogFile()
 		{
 			f.Settings();
 			phone.Type("nickNameEditText", "Kitchen tablet");
@@ -108,7 +108,7 @@ namespace MobileBanking.Tests
 			Assert.Contains("startScreenValue \"Shortcuts Screen\"", phone.Run("tap LayoutList 1"));
 			try
 			{
-				// J6: the next login opens on the shortcuts
+				// the next login opens on the shortcuts
 				Assert.Contains("Transfers_shortcut_light", f.LogOutAndIn());
 			}
 			finally
@@ -129,7 +129,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J36_AccountNicknamesAndHiddenAccountsShowInTheAccountsList()
+		public void AccountNicknamesAndHiddenAccountsShowInTheAccountsList()
 		{
 			f.Settings();
 			phone.Tap("accountNicknamesButton");
@@ -149,7 +149,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J37_ChangedPasswordIsTheOneTheNextLoginTakes()
+		public void ChangedPasswordIsTheOneTheNextLoginTakes()
 		{
 			f.Settings();
 			var screen = phone.Tap("passwordButton");
@@ -165,7 +165,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J38_ChangedUserIdIsTheOneTheNextLoginTakes()
+		public void ChangedUserIdIsTheOneTheNextLoginTakes()
 		{
 			f.Settings();
 			phone.Tap("changeUserIDButton");
@@ -178,7 +178,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J39_TwoStepVerificationAcceptsTheAuthenticatorCodeOnly()
+		public void TwoStepVerificationAcceptsTheAuthenticatorCodeOnly()
 		{
 			f.Settings();
 			var screen = phone.Tap("twoStepVerificationButton");
@@ -192,7 +192,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J40_ChangedEmailAddressIsListedAfterItsCode()
+		public void ChangedEmailAddressIsListedAfterItsCode()
 		{
 			f.Settings();
 			var screen = phone.Tap("emailButton");
@@ -210,7 +210,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J41_NewInternationalAddressIsKeptByTheServer()
+		public void NewInternationalAddressIsKeptByTheServer()
 		{
 			f.Settings();
 			phone.Tap("addressButton");
@@ -236,7 +236,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J42_NewMobilePhoneIsKeptOnlyWithTheRightCode()
+		public void NewMobilePhoneIsKeptOnlyWithTheRightCode()
 		{
 			f.Settings();
 			phone.Tap("changeMobilePhoneButton");
@@ -254,7 +254,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void J44_ProjectStepsAreCompletedAndAProjectIsPostponed()
+		public void ProjectStepsAreCompletedAndAProjectIsPostponed()
 		{
 			f.Settings();
 			var screen = phone.Tap("offersAndAgreementsButton");
@@ -266,7 +266,7 @@ namespace MobileBanking.Tests
 			phone.Type("EditText", Regex.Match(pdf, @"code is (\d+)").Groups[1].Value);
 			screen = phone.Tap("I Agree");
 			Assert.Equal(2, Regex.Matches(screen, "image checkmark").Count);
-			// the e-mail step by SMS: the code goes to the phone's carrier address, which joins the e-mail list (removed again for J40)
+			// the e-mail step by SMS: the code goes to the phone's carrier address, which joins the e-mail list (removed again for the e-mail job)
 			Assert.Contains("\"Your phone number:\"", phone.Tap("SMS"));
 			phone.Type("EditText", "5551234567");
 			phone.Tap("Send Code");

@@ -9,8 +9,8 @@ using Xunit;
 
 namespace MobileBanking.Tests
 {
-    /// <summary>One bank server and one phone for the jobs of issue 8 (J8 quick balance, J9 contact us, J10 custom links, J34 newsfeed, J45-J47).</summary>
-    public class Jobs8Fixture : IAsyncLifetime
+    /// <summary>One bank server and one phone for quick balance, contact us, custom links, the newsfeed, about us, shortcuts and the side menu.</summary>
+    public class MenuAndInformationFixture : IAsyncLifetime
     {
         public Bank Bank;
         public string Url;
@@ -34,12 +34,12 @@ namespace MobileBanking.Tests
         }
     }
 
-    public class Jobs8Tests : IClassFixture<Jobs8Fixture>
+    public class MenuAndInformationTests : IClassFixture<MenuAndInformationFixture>
     {
-        readonly Jobs8Fixture fx;
+        readonly MenuAndInformationFixture fx;
         readonly Device device;
 
-        public Jobs8Tests(Jobs8Fixture fixture)
+        public MenuAndInformationTests(MenuAndInformationFixture fixture)
         {
             fx = fixture;
             device = fixture.Device;
@@ -107,7 +107,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J8QuickBalanceListsTheDevicesAccountsOnceTurnedOn()
+        public void QuickBalanceListsTheDevicesAccountsOnceTurnedOn()
         {
             AppData.PhoneKnownTo(fx.Bank.St.FindUser("mjones"));
             LogIn("mjones", "Welcome2!");
@@ -125,7 +125,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J9ContactUsBeforeLoginShowsTheServersLocationsAndSendsTheForm()
+        public void ContactUsBeforeLoginShowsTheServersLocationsAndSendsTheForm()
         {
             LoginScreen();
             device.Tap("globe_alt");
@@ -155,7 +155,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J10CustomLinksOpenFriendlyDomainsAtOnceAndOthersAfterTheWarning()
+        public void CustomLinksOpenFriendlyDomainsAtOnceAndOthersAfterTheWarning()
         {
             LoginScreen();
             var s = device.Tap("menuWhite");
@@ -171,7 +171,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J34NewsfeedShowsOnceAfterLoginAndAcceptGoesToAccounts()
+        public void NewsfeedShowsOnceAfterLoginAndAcceptGoesToAccounts()
         {
             // the server marks a newsfeed new: one this phone has not accepted yet
             var feed = fx.Bank.St.Users.First(u => u.UserName == "jsmith").Newsfeed;
@@ -198,7 +198,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J45AboutUsShowsTheBankLogoAndFdicImage()
+        public void AboutUsShowsTheBankLogoAndFdicImage()
         {
             LogIn("mjones", "Welcome2!");
             OpenMenu(device);
@@ -208,7 +208,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J46ShortcutsShowTheSessionsFeaturesAndOpenTheirScreens()
+        public void ShortcutsShowTheSessionsFeaturesAndOpenTheirScreens()
         {
             LogIn("mjones", "Welcome2!");
             OpenMenu(device);
@@ -223,7 +223,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J47SideMenuRowsFollowThePermissionsAndOpenTheirScreens()
+        public void SideMenuRowsFollowThePermissionsAndOpenTheirScreens()
         {
             LogIn("mjones", "Welcome2!");
             var s = OpenMenu(device);

@@ -8,8 +8,8 @@ using Xunit;
 
 namespace MobileBanking.Tests
 {
-    /// <summary>One bank server and one phone for the secure-message, e-alert, document and Money Desktop jobs (issue 12).</summary>
-    public sealed class Jobs12Phone : IAsyncLifetime
+    /// <summary>One bank server and one phone for the secure-message, e-alert, document and Money Desktop jobs.</summary>
+    public sealed class MessagesAlertsAndDocumentsPhone : IAsyncLifetime
     {
         Microsoft.AspNetCore.Builder.WebApplication app;
         public Bank Bank;
@@ -66,12 +66,12 @@ namespace MobileBanking.Tests
         }
     }
 
-    public class Jobs12Tests : IClassFixture<Jobs12Phone>
+    public class MessagesAlertsAndDocumentsTests : IClassFixture<MessagesAlertsAndDocumentsPhone>
     {
-        readonly Jobs12Phone phone;
+        readonly MessagesAlertsAndDocumentsPhone phone;
         Device device => phone.Device;
 
-        public Jobs12Tests(Jobs12Phone phone) { this.phone = phone; }
+        public MessagesAlertsAndDocumentsTests(MessagesAlertsAndDocumentsPhone phone) { this.phone = phone; }
 
         [Fact]
         public void AMessageIsDeletedToTrashAndANewOneWithAnAttachmentIsListedInSent()

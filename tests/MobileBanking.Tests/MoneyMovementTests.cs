@@ -10,10 +10,10 @@ using Xunit;
 namespace MobileBanking.Tests
 {
     /// <summary>
-    /// One bank server and one phone, logged in once as jsmith, for the money-moving jobs of issue 10: a transfer,
+    /// One bank server and one phone, logged in once as jsmith, for the money-moving jobs: a transfer,
     /// the scheduled transfers, a mobile deposit and a P2P payment, each driven through the phone's screens.
     /// </summary>
-    public class Jobs10Fixture : IAsyncLifetime
+    public class MoneyMovementFixture : IAsyncLifetime
     {
         public Bank Bank;
         public Device Phone;
@@ -87,25 +87,25 @@ namespace MobileBanking.Tests
         }
     }
 
-    public class Jobs10Tests : IClassFixture<Jobs10Fixture>
+    public class MoneyMovementTests : IClassFixture<MoneyMovementFixture>
     {
-        readonly Jobs10Fixture f;
+        readonly MoneyMovementFixture f;
 
-        public Jobs10Tests(Jobs10Fixture fixture) { f = fixture; }
+        public MoneyMovementTests(MoneyMovementFixture fixture) { f = fixture; }
 
         static string Money(decimal amount) => amount.ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US"));
 
         [Fact]
-        public void J19TransferMovesTheAmountBetweenTheListedBalancesAfterEndOfDayHeldItBack()
+        public void TransferMovesTheAmountBetweenTheListedBalancesAfterEndOfDayHeldItBack()
         {
             var screen = f.Menu("btnTransfers");
             screen = f.Do("tap addButton", "tap fromOptionLayout");
-            decimal savings = Jobs10Fixture.Balance(screen, "Rainy Day");
-            screen = f.Do("tap chooseaccount_recyclerview " + Jobs10Fixture.Row(screen, "chooseaccount_recyclerview", "Rainy Day"));
+            decimal savings = MoneyMovementFixture.Balance(screen, "Rainy Day");
+            screen = f.Do("tap chooseaccount_recyclerview " + MoneyMovementFixture.Row(screen, "chooseaccount_recyclerview", "Rainy Day"));
             Assert.Contains("explanationTextView \"Savings accounts allow 6 transfers", screen);
             screen = f.Do("tap continueButton", "tap toOptionLayout");
-            decimal checking = Jobs10Fixture.Balance(screen, "Everyday Checking");
-            f.Do("tap chooseaccount_recyclerview " + Jobs10Fixture.Row(screen, "chooseaccount_recyclerview", "Everyday Checking"), "type amountEditText 150.25");
+            decimal checking = MoneyMovementFixture.Balance(screen, "Everyday Checking");
+            f.Do("tap chooseaccount_recyclerview " + MoneyMovementFixture.Row(screen, "chooseaccount_recyclerview", "Everyday Checking"), "type amountEditText 150.25");
 
             f.Bank.St.Settings["EodProcessing"] = "True";
             try
@@ -124,23 +124,23 @@ namespace MobileBanking.Tests
             Assert.Matches("traceTextView \"Trace Number: \\d+\"", screen);
 
             screen = f.Do("tap accountsButton");
-            Assert.Equal(checking + 150.25m, Jobs10Fixture.Balance(screen, "Everyday Checking"));
-            Assert.Equal(savings - 150.25m, Jobs10Fixture.Balance(screen, "Rainy Day"));
+            Assert.Equal(checking + 150.25m, MoneyMovementFixture.Balance(screen, "Everyday Checking"));
+            Assert.Equal(savings - 150.25m, MoneyMovementFixture.Balance(screen, "Rainy Day"));
         }
 
         [Fact]
-        public void J18ScheduledTransferIsEditedThenCancelled()
+        public void ScheduledTransferIsEditedThenCancelled()
         {
             var screen = f.Menu("btnTransfers");
             Assert.Contains("From Rainy Day | To Everyday Checking | 100 | 00", screen);
-            screen = f.Do("tap listView " + Jobs10Fixture.Row(screen, "listView", "To Auto Loan 1234 | 250 | 00"));
+            screen = f.Do("tap listView " + MoneyMovementFixture.Row(screen, "listView", "To Auto Loan 1234 | 250 | 00"));
             Assert.Contains("descriptionTextView \"Car payment\"", screen);
             screen = f.Do("tap editButton", "type amountEditText 275.50", "tap Save");
             Assert.Contains("completeTextView \"Transfer Scheduled\"", screen);
             screen = f.Do("back", "back");
             Assert.DoesNotContain("headerTextView \"New Transfer\"", screen);
             Assert.Equal(275.50, f.Bank.St.FindUser("jsmith").Transfers.Single(t => t.Sequence == 502).Amount);
-            screen = f.Do("tap listView " + Jobs10Fixture.Row(screen, "listView", "To Auto Loan 1234 | 275 | 50"));
+            screen = f.Do("tap listView " + MoneyMovementFixture.Row(screen, "listView", "To Auto Loan 1234 | 275 | 50"));
             Assert.Contains("amountTextView \"$275.50\"", screen);
             screen = f.Do("tap cancelButton", "dialog Yes");
             Assert.DoesNotContain("Auto Loan 1234 | 275", screen);
@@ -148,7 +148,7 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J20DepositIsListedPendingAndTheNextCheckIsOverTheDailyLimit()
+        public void DepositIsListedPendingAndTheNextCheckIsOverTheDailyLimit()
         {
             string photo = Path.Combine(AppContext.BaseDirectory, "Resources", "drawable", "settings.png");
             var screen = f.Menu("btnDeposits");
@@ -157,7 +157,7 @@ namespace MobileBanking.Tests
                 screen = f.Do("tap helpButton");
             Assert.True(screen.Contains("deposits_help_text \"" + f.Bank.St.DepositHelpText), screen);
             screen = f.Do("tap ok_button", "tap chooseAccountButton");
-            f.Do("tap chooseaccount_recyclerview " + Jobs10Fixture.Row(screen, "chooseaccount_recyclerview", "Everyday Checking"), "type amountEditText 310.40",
+            f.Do("tap chooseaccount_recyclerview " + MoneyMovementFixture.Row(screen, "chooseaccount_recyclerview", "Everyday Checking"), "type amountEditText 310.40",
                 "camera " + photo, "tap frontTakePix", "camera " + photo, "tap backTakePix", "type descriptionEditText \"Birthday check\"");
             screen = f.Do("tap depositButton");
             Assert.Contains("success_amount \"$310.40\"", screen);
@@ -165,7 +165,7 @@ namespace MobileBanking.Tests
 
             decimal overDailyLimit = f.Bank.St.FindUser("jsmith").Features.DepositLimit - 310.40m + 1;
             screen = f.Do("tap new_deposit_button", "tap chooseAccountButton");
-            f.Do("tap chooseaccount_recyclerview " + Jobs10Fixture.Row(screen, "chooseaccount_recyclerview", "Rainy Day"), "type amountEditText " + overDailyLimit,
+            f.Do("tap chooseaccount_recyclerview " + MoneyMovementFixture.Row(screen, "chooseaccount_recyclerview", "Rainy Day"), "type amountEditText " + overDailyLimit,
                 "camera " + photo, "tap frontTakePix", "camera " + photo, "tap backTakePix");
             screen = f.Do("tap depositButton");
             Assert.Contains("-- dialog: Failed --", screen);
@@ -174,17 +174,17 @@ namespace MobileBanking.Tests
         }
 
         [Fact]
-        public void J24PaymentAppearsInTheHistoryAndIsCancelled()
+        public void PaymentAppearsInTheHistoryAndIsCancelled()
         {
             var screen = f.Menu("btnP2P");
             screen = f.Do("tap addButton", "type toNameEditText \"Carol Blue\"", "type toEmailEditText carol@example.com", "tap chooseFromAccountButton");
-            f.Do("tap chooseaccount_recyclerview " + Jobs10Fixture.Row(screen, "chooseaccount_recyclerview", "Everyday Checking"), "type amountEditText 45.50", "type secretCodeText blue42");
+            f.Do("tap chooseaccount_recyclerview " + MoneyMovementFixture.Row(screen, "chooseaccount_recyclerview", "Everyday Checking"), "type amountEditText 45.50", "type secretCodeText blue42");
             screen = f.Do("tap Submit", "tap p2pConfirmConfirmButton");
             Assert.Contains("Your payment to Carol Blue was sent.", screen);
             // the cleared form holds no account: a next payment must choose one again
             Assert.Contains("You must choose a From Account", f.Do("dialog Ok", "back", "type toNameEditText \"Dan Gray\"", "type toEmailEditText dan@example.com", "tap Submit"));
             screen = f.Do("dialog Ok", "back");
-            int row = Jobs10Fixture.Row(screen, "listview", "Carol Blue carol@example.com | DDA x5678 | $ | 45 | 50 | Waiting for Recipient");
+            int row = MoneyMovementFixture.Row(screen, "listview", "Carol Blue carol@example.com | DDA x5678 | $ | 45 | 50 | Waiting for Recipient");
             screen = f.Do("tap listview " + row, "tap deleteIcon", "dialog Yes");
             Assert.Contains("Carol Blue carol@example.com | DDA x5678 | $ | 45 | 50 | Cancelled", screen);
         }

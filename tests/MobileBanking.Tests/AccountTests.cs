@@ -8,14 +8,14 @@ using Xunit;
 namespace MobileBanking.Tests
 {
 	/// <summary>One bank server for the accounts jobs; the phone logs in once and goes back to the account list between tests.</summary>
-	public sealed class Jobs9Fixture : IDisposable
+	public sealed class AccountFixture : IDisposable
 	{
 		public readonly Device Phone = new Device();
 		readonly WebApplication app;
 		readonly string url;
 		bool loggedIn;
 
-		public Jobs9Fixture()
+		public AccountFixture()
 		{
 			(app, url) = TestBank.Start(TestBank.Seed()).GetAwaiter().GetResult();
 		}
@@ -62,21 +62,21 @@ namespace MobileBanking.Tests
 	}
 
 	/// <summary>
-	/// Issue 9 through the phone: the account list, history with its filter, transaction details and check images,
+	/// Account jobs through the phone: the account list, history with its filter, transaction details and check images,
 	/// account details with unmasking, statements and notices as PDF and their download, the glossary.
 	/// </summary>
-	public class Jobs9Tests : IClassFixture<Jobs9Fixture>
+	public class AccountTests : IClassFixture<AccountFixture>
 	{
-		readonly Jobs9Fixture f;
+		readonly AccountFixture f;
 		Device Phone => f.Phone;
 
-		public Jobs9Tests(Jobs9Fixture fixture)
+		public AccountTests(AccountFixture fixture)
 		{
 			f = fixture;
 		}
 
 		[Fact]
-		public void Job12AccountListShowsEachAccountWithItsTypeColour()
+		public void AccountListShowsEachAccountWithItsTypeColour()
 		{
 			var screen = f.Accounts();
 			Assert.Contains("Everyday Checking | x5678 | Available: $2,500.00 | $ | 2,500 | 00 | colour #2eabc9", screen);
@@ -86,7 +86,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void Job13HistoryFollowsTheChosenCycleOrderAndFilter()
+		public void HistoryFollowsTheChosenCycleOrderAndFilter()
 		{
 			f.Accounts();
 			var screen = Phone.Tap("accounts_recycler_view", 0);
@@ -126,7 +126,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void Job14TransactionDocumentsLeadToTheCheckImages()
+		public void TransactionDocumentsLeadToTheCheckImages()
 		{
 			// ViewDepositImageCheck on (the seed): the transaction's documents, then the images
 			f.Accounts();
@@ -141,7 +141,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void Job15DetailsListTheServersRowsAndUnmaskOnlyWithThePassword()
+		public void DetailsListTheServersRowsAndUnmaskOnlyWithThePassword()
 		{
 			f.Accounts();
 			Phone.Tap("accounts_recycler_view", 1);
@@ -164,7 +164,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void Job16StatementsAndNoticesOpenAsPdfAndDownloadAfterThePermissionAnswer()
+		public void StatementsAndNoticesOpenAsPdfAndDownloadAfterThePermissionAnswer()
 		{
 			var sdk = Android.OS.Build.VERSION.SdkInt;
 			// Android 10 asks for the storage permission; its answer must reach the statement's download
@@ -210,7 +210,7 @@ namespace MobileBanking.Tests
 		}
 
 		[Fact]
-		public void Job17GlossaryTabExplainsTheTerms()
+		public void GlossaryTabExplainsTheTerms()
 		{
 			f.Accounts();
 			Phone.Tap("accounts_recycler_view", 0);
