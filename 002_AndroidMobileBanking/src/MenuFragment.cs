@@ -216,9 +216,9 @@ namespace AndroidMobileBanking
 
 
             XmlDocument xmlCustomLink1 = new XmlDocument();
-            string showAfterLoginCustomLink1 = "";
-            string customIconImagePath1 = "";
-            string customMenuNameCustomLink1 = "";
+            string showAfterLoginCustomLink = "";
+            string customIconImagePath = "";
+            string customMenuNameCustomLink = "";
             string customURLLink1 = "";
             try
             {
@@ -227,9 +227,9 @@ namespace AndroidMobileBanking
                 // null and InnerText throws. The exception is logged, and any fields read before
                 // it keep their new values.
                 xmlCustomLink1.LoadXml(Settings.Instance.CustomLink1);
-                showAfterLoginCustomLink1 = xmlCustomLink1.SelectSingleNode("customlink/showafterlogin").InnerText;
-                customIconImagePath1 = xmlCustomLink1.SelectSingleNode("customlink/icon").InnerText;
-                customMenuNameCustomLink1 = xmlCustomLink1.SelectSingleNode("customlink/title").InnerText;
+                showAfterLoginCustomLink = xmlCustomLink1.SelectSingleNode("customlink/showafterlogin").InnerText;
+                customIconImagePath = xmlCustomLink1.SelectSingleNode("customlink/icon").InnerText;
+                customMenuNameCustomLink = xmlCustomLink1.SelectSingleNode("customlink/title").InnerText;
                 customURLLink1 = xmlCustomLink1.SelectSingleNode("customlink/url").InnerText;
             }
             catch (Exception e)
@@ -240,14 +240,14 @@ namespace AndroidMobileBanking
             RelativeLayout layoutCustomLink1 = view.FindViewById<RelativeLayout>(Resource.Id.layoutCustomLink1);
             // The row is hidden only when showafterlogin reads exactly "False". If the setting is
             // missing or fails to parse, the string stays empty and the row remains visible.
-            if (showAfterLoginCustomLink1 == "False") 
+            if (showAfterLoginCustomLink == "False") 
             {
                 layoutCustomLink1.Visibility = ViewStates.Gone;
             }
             ImageView customImageView1 = view.FindViewById<ImageView>(Resource.Id.customImageICON1);
-            customImageView1.SetImageResource(Utilities.GetIconResource(customIconImagePath1));
+            customImageView1.SetImageResource(Utilities.GetIconResource(customIconImagePath));
             TextView customText1 = view.FindViewById<TextView>(Resource.Id.customTextICON1);
-            customText1.Text = customMenuNameCustomLink1;
+            customText1.Text = customMenuNameCustomLink;
             Button btnCustomLink1 = view.FindViewById<Button>(Resource.Id.btnCustom1);
             // The dialog is stored on the hosting LoggedInActivity, so the activity holds a
             // reference to whichever dialog was shown last.
@@ -289,17 +289,17 @@ namespace AndroidMobileBanking
 
             string customURLLink2 = "";
             XmlDocument xmlCustomLink2 = new XmlDocument();
-            showAfterLoginCustomLink1 = "";
-            customIconImagePath1 = "";
-            customMenuNameCustomLink1 = "";
+            showAfterLoginCustomLink = "";
+            customIconImagePath = "";
+            customMenuNameCustomLink = "";
             try
             {
                 // This uses the same customlink element layout as the first link. A parse failure
                 // is logged rather than thrown, so the menu still builds.
                 xmlCustomLink2.LoadXml(Settings.Instance.CustomLink2);
-                showAfterLoginCustomLink1 = xmlCustomLink2.SelectSingleNode("customlink/showafterlogin").InnerText;
-                customIconImagePath1 = xmlCustomLink2.SelectSingleNode("customlink/icon").InnerText;
-                customMenuNameCustomLink1 = xmlCustomLink2.SelectSingleNode("customlink/title").InnerText;
+                showAfterLoginCustomLink = xmlCustomLink2.SelectSingleNode("customlink/showafterlogin").InnerText;
+                customIconImagePath = xmlCustomLink2.SelectSingleNode("customlink/icon").InnerText;
+                customMenuNameCustomLink = xmlCustomLink2.SelectSingleNode("customlink/title").InnerText;
                 customURLLink2 = xmlCustomLink2.SelectSingleNode("customlink/url").InnerText;
             }
             catch (Exception e)
@@ -307,14 +307,14 @@ namespace AndroidMobileBanking
                 TransactionManager.LogException(e);
             }
             RelativeLayout layoutCustomLink2 = view.FindViewById<RelativeLayout>(Resource.Id.layoutCustomLink2);
-            if (showAfterLoginCustomLink1 == "False")
+            if (showAfterLoginCustomLink == "False")
             {
                 layoutCustomLink2.Visibility = ViewStates.Gone;
             }
             ImageView customImageView2 = view.FindViewById<ImageView>(Resource.Id.customImageICON2);
-            customImageView2.SetImageResource(Utilities.GetIconResource(customIconImagePath1));
+            customImageView2.SetImageResource(Utilities.GetIconResource(customIconImagePath));
             TextView customText2 = view.FindViewById<TextView>(Resource.Id.customTextICON2);
-            customText2.Text = customMenuNameCustomLink1;
+            customText2.Text = customMenuNameCustomLink;
             Button btnCustomLink2 = view.FindViewById<Button>(Resource.Id.btnCustom2);
             btnCustomLink2.Click += delegate (object a, EventArgs c)
             {
@@ -353,17 +353,17 @@ namespace AndroidMobileBanking
 
             string customURLLink3 = "";
             XmlDocument xmlCustomLink3 = new XmlDocument();
-            showAfterLoginCustomLink1 = "";
-            customIconImagePath1 = "";
-            customMenuNameCustomLink1 = "";
+            showAfterLoginCustomLink = "";
+            customIconImagePath = "";
+            customMenuNameCustomLink = "";
             try
             {
                 // This uses the same customlink element layout as the first link. A parse failure
                 // is logged rather than thrown, so the menu still builds.
                 xmlCustomLink3.LoadXml(Settings.Instance.CustomLink3);
-                showAfterLoginCustomLink1 = xmlCustomLink3.SelectSingleNode("customlink/showafterlogin").InnerText;
-                customIconImagePath1 = xmlCustomLink3.SelectSingleNode("customlink/icon").InnerText;
-                customMenuNameCustomLink1 = xmlCustomLink3.SelectSingleNode("customlink/title").InnerText;
+                showAfterLoginCustomLink = xmlCustomLink3.SelectSingleNode("customlink/showafterlogin").InnerText;
+                customIconImagePath = xmlCustomLink3.SelectSingleNode("customlink/icon").InnerText;
+                customMenuNameCustomLink = xmlCustomLink3.SelectSingleNode("customlink/title").InnerText;
                 customURLLink3 = xmlCustomLink3.SelectSingleNode("customlink/url").InnerText;
             }
             catch (Exception e)
@@ -371,14 +371,14 @@ namespace AndroidMobileBanking
                 TransactionManager.LogException(e);
             }
             RelativeLayout layoutCustomLink3 = view.FindViewById<RelativeLayout>(Resource.Id.layoutCustomLink3);
-            if (showAfterLoginCustomLink1 == "False")
+            if (showAfterLoginCustomLink == "False")
             {
                 layoutCustomLink3.Visibility = ViewStates.Gone;
             }
             ImageView customImageView3 = view.FindViewById<ImageView>(Resource.Id.customImageICON3);
-            customImageView3.SetImageResource(Utilities.GetIconResource(customIconImagePath1));
+            customImageView3.SetImageResource(Utilities.GetIconResource(customIconImagePath));
             TextView customText3 = view.FindViewById<TextView>(Resource.Id.customTextICON3);
-            customText3.Text = customMenuNameCustomLink1;
+            customText3.Text = customMenuNameCustomLink;
             Button btnCustomLink3 = view.FindViewById<Button>(Resource.Id.btnCustom3);
             btnCustomLink3.Click += delegate (object a, EventArgs c)
             {
