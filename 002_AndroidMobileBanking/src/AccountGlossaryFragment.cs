@@ -25,7 +25,7 @@ namespace AndroidMobileBanking
             var availableBalanceLabelTextView = view.FindViewById<TextView>(Resource.Id.availableBalanceLabelTextView);
             var availBalTextView = view.FindViewById<TextView>(Resource.Id.availableBalanceTextView);
             var earnedInterestNameTextView = view.FindViewById<TextView>(Resource.Id.earnedInterestNameTextView);
-            ((TextView)earnedInterestNameTextView).Text = Settings.Instance.RealTimeBalanceName;
+            earnedInterestNameTextView.Text = Settings.Instance.RealTimeBalanceName;
             var earnedInterestTextView = view.FindViewById<TextView>(Resource.Id.earnedInterestTextView);
             var dividendEarnedLabelTextView = view.FindViewById<TextView>(Resource.Id.dividendEarnedLabelTextView);
             var dividendEarnedTextView = view.FindViewById<TextView>(Resource.Id.dividendEarnedTextView);
@@ -41,7 +41,7 @@ namespace AndroidMobileBanking
             // Labels share the account cell colour so they stay readable in both light and dark
             // themes.
             availableBalanceLabelTextView.SetTextColor(Colors.AccountCellTextColor);
-            ((TextView)earnedInterestNameTextView).SetTextColor(Colors.AccountCellTextColor);
+            earnedInterestNameTextView.SetTextColor(Colors.AccountCellTextColor);
             dividendEarnedLabelTextView.SetTextColor(Colors.AccountCellTextColor);
             dividendYtdLabelTextView.SetTextColor(Colors.AccountCellTextColor);
             dividendLastYearLabelTextView.SetTextColor(Colors.AccountCellTextColor);

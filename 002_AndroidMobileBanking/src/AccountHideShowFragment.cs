@@ -85,13 +85,13 @@ namespace AndroidMobileBanking
             // for a light or dark header.
             if (bool.Parse(Settings.Instance.HeaderIconsLight))
             {
-                ((ImageView)backButton).SetImageResource(Resource.Drawable.HBack);
-                ((Button)saveButton).SetTextColor(Android.Graphics.Color.White);
+                backButton.SetImageResource(Resource.Drawable.HBack);
+                saveButton.SetTextColor(Android.Graphics.Color.White);
             }
             else
             {
-                ((ImageView)backButton).SetImageResource(Resource.Drawable.HBackDark);
-                ((Button)saveButton).SetTextColor(Android.Graphics.Color.Black);
+                backButton.SetImageResource(Resource.Drawable.HBackDark);
+                saveButton.SetTextColor(Android.Graphics.Color.Black);
             }
 
             this.LoadAccounts();

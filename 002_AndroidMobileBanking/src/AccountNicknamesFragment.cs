@@ -209,13 +209,13 @@ namespace AndroidMobileBanking
             foreach (Account acct in viewAccounts)
             {
                 bool needsUpdate = false;
-                if (acct.NickName != ((TextView)editTexts[index]).Text)
+                if (acct.NickName != editTexts[index].Text)
                 {                    
                     needsUpdate = true;
                     // The nickname is written onto the account object before the server call; if
                     // the update fails the previous value is put back on the in-memory account.
                     previousNicknames.Add(acct.NickName);
-                    viewAccounts[index].NickName = ((TextView)editTexts[index]).Text;
+                    viewAccounts[index].NickName = editTexts[index].Text;
                 }
                 
                 if (needsUpdate)

@@ -95,7 +95,7 @@ namespace AndroidMobileBanking
                     // The Tag holds the picture's index in the list, so comparing it with
                     // MultiKeyAnswer tells whether this picture is already the chosen one; a
                     // second tap on it clears the choice.
-                    if ((int)((ImageButton)newButton).Tag == MultiKeyAnswer)
+                    if ((int)newButton.Tag == MultiKeyAnswer)
                     {
                         // Clearing the choice brings every picture back to full opacity, because
                         // while a choice was held all the others were dimmed.
@@ -116,7 +116,7 @@ namespace AndroidMobileBanking
                             button.Alpha = 0.5f;
                             button.Background = border;
                         }
-                        MultiKeyAnswer = (int)((ImageButton)newButton).Tag;
+                        MultiKeyAnswer = (int)newButton.Tag;
                         newButton.Alpha = 1f;
                         newButton.Background = selectedBorder;
                     }

@@ -270,14 +270,14 @@ namespace AndroidMobileBanking
             {
                 Id = Android.Views.View.GenerateViewId()
             };
-            ((ImageView)menuButton).Click += (a, c) => { ShowMenu(); };
+            menuButton.Click += (a, c) => { ShowMenu(); };
             // LoginIconsLight must hold "true" or "false". Any other value makes bool.Parse throw.
             if (bool.Parse(Settings.Instance.LoginIconsLight))
-                ((ImageView)menuButton).SetImageResource(Resource.Drawable.menuWhite);
-            else ((ImageView)menuButton).SetImageResource(Resource.Drawable.menuBlack);
+                menuButton.SetImageResource(Resource.Drawable.menuWhite);
+            else menuButton.SetImageResource(Resource.Drawable.menuBlack);
             menuButton.Background = null;
             menuButton.SetPadding((int)(5 * density), (int)(5 * density), (int)(5 * density), (int)(5 * density));
-            ((ImageView)menuButton).SetScaleType(ImageView.ScaleType.FitCenter);
+            menuButton.SetScaleType(ImageView.ScaleType.FitCenter);
             Android.Widget.RelativeLayout.LayoutParams relativeParams = new Android.Widget.RelativeLayout.LayoutParams((int)(36 * density), (int)(36 * density));
             relativeParams.SetMargins(0, (int)(12 * density), (int)(12 * density), 0);
             relativeParams.AddRule(LayoutRules.AlignParentTop);
@@ -416,9 +416,9 @@ namespace AndroidMobileBanking
             {
                 Id = View.GenerateViewId()
             };
-            ((ImageView)imgHomeButton).SetImageResource(Resource.Drawable.home);
-            ((View)imgHomeButton).SetBackgroundColor(Android.Graphics.Color.Transparent);
-            ((ImageView)imgHomeButton).SetScaleType(ImageView.ScaleType.FitCenter);
+            imgHomeButton.SetImageResource(Resource.Drawable.home);
+            imgHomeButton.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            imgHomeButton.SetScaleType(ImageView.ScaleType.FitCenter);
             imgHomeButton.Click += (a, c) => { ShowLoginScreen(); };
             LinearLayout.LayoutParams llp = new LinearLayout.LayoutParams((int)(58 * density), (int)(58 * density));
             buttonLineLayout.AddView(imgHomeButton, llp);
@@ -427,9 +427,9 @@ namespace AndroidMobileBanking
 
             // button 2
             ImageButton imgBalanceButton = new ImageButton(this);
-            ((ImageView)imgBalanceButton).SetImageResource(Resource.Drawable.snap_balance);
-            ((View)imgBalanceButton).SetBackgroundColor(Android.Graphics.Color.Transparent);
-            ((ImageView)imgBalanceButton).SetScaleType(ImageView.ScaleType.FitCenter);
+            imgBalanceButton.SetImageResource(Resource.Drawable.snap_balance);
+            imgBalanceButton.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            imgBalanceButton.SetScaleType(ImageView.ScaleType.FitCenter);
             imgBalanceButton.Click += (a, c) =>
             {
                 // The balance button toggles its own panel and takes the place of contact or
@@ -481,9 +481,9 @@ namespace AndroidMobileBanking
 
             // button 3
             ImageButton imgInformationButton = new ImageButton(this);
-            ((ImageView)imgInformationButton).SetImageResource(Resource.Drawable.globe_alt);
-            ((View)imgInformationButton).SetBackgroundColor(Android.Graphics.Color.Transparent);
-            ((ImageView)imgInformationButton).SetScaleType(ImageView.ScaleType.FitCenter);
+            imgInformationButton.SetImageResource(Resource.Drawable.globe_alt);
+            imgInformationButton.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            imgInformationButton.SetScaleType(ImageView.ScaleType.FitCenter);
             imgInformationButton.Click += (a, c) =>
             {
                 if (contactUsFragment.IsVisible)
