@@ -192,8 +192,7 @@ namespace AndroidMobileBanking
         {
             try
             {
-                // -1 is Activity.RESULT_OK and 0 is RESULT_CANCELED.
-                if (resultCode == -1)
+                if (resultCode == (int)Result.Ok)
                 {
                     using (var bmpCheckImage = BitmapFactory.DecodeByteArray(CameraActivity.JpegData, 0, CameraActivity.JpegData.Length))
                     {
@@ -224,7 +223,7 @@ namespace AndroidMobileBanking
                     // Hands a one-file array to the page.
                     callBack.OnReceiveValue(uris);
                 }
-                else if (resultCode == 0)
+                else if (resultCode == (int)Result.Canceled)
                 {
                     TransactionManager.LogError("Error occurred in the Camera Activity: " + CameraActivity.ErrorCode.ToString());
                     CancelFileChooser();
