@@ -150,7 +150,6 @@ namespace AndroidMobileBanking
 
 			// The amount text is split around a two-digit cents part, so "1,234.56" gives dollars
 			// "1,234" and cents "56".
-			amountString = amountString.Replace ("$", "");
 			vh.dollarTextView.Text = amountString.Substring (0, amountString.Length - 3);
 			vh.centsTextView.Text = amountString.Substring (amountString.Length - 2, 2);
 			vh.runningBalanceTextView.SetTextColor (Colors.AccountCellTextColor);

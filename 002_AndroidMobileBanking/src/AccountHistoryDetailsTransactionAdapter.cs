@@ -69,7 +69,6 @@ namespace AndroidMobileBanking
             }
 
             // The same split as the history list: "250.00" gives dollars "250" and cents "00".
-            amountString = amountString.Replace("$", "");
             dollarValue.Text = amountString.Substring(0, amountString.Length - 3);
             cents.Text = amountString.Substring(amountString.Length - 2, 2);
 

@@ -106,7 +106,6 @@ namespace AndroidMobileBanking
 
 			// The amount has exactly two decimals. For example, "1,234.56" gives dollars "1,234"
 			// (drop the last 3 chars) and cents "56" (last 2 chars).
-			balAsString = balAsString.Replace("$", "");
 			vh.dollarTextView.Text = balAsString.Substring(0, balAsString.Length - 3);
 			vh.centsTextView.Text = balAsString.Substring(balAsString.Length - 2, 2);
 

@@ -101,7 +101,6 @@ namespace AndroidMobileBanking
                 
             // The amount has two decimals. For 1234.5: "1,234.50" gives dollars "1,234", cents
             // "50".
-            amountString = amountString.Replace("$", "");
             amountDollarsTextView.Text = amountString.Substring(0, amountString.Length - 3);
 			amountCentsTextView.Text = amountString.Substring(amountString.Length - 2, 2);
 

@@ -79,7 +79,6 @@ namespace AndroidMobileBanking
             // Splits the formatted amount into whole and cents parts, e.g. "1,234.56" gives
             // "1,234" and "56". This assumes the format ends in a separator followed by two
             // digits.
-            final = final.Replace("$", "");
             dollarsTextView.Text = final.Substring(0, final.Length - 3);
             centsTextView.Text = final.Substring(final.Length - 2, 2);
             TextView statusTextView = view.FindViewById<TextView>(Resource.Id.statusTextView);

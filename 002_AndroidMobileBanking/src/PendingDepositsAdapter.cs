@@ -79,7 +79,6 @@ namespace AndroidMobileBanking
 
             // The amount ends in exactly two decimal digits: "1,234.56" becomes "1,234" for the
             // amount and "56" for the cents.
-            cost = cost.Replace("$", "");
             iamount.Text = cost.Substring(0, cost.Length - 3);
             icent.Text = cost.Substring(cost.Length - 2, 2);
             // Outside dark mode the layout's own text colours are kept.

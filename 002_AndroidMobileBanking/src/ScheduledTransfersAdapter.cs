@@ -74,9 +74,8 @@ namespace AndroidMobileBanking
                 amountString = amount.ToString("N2", CultureInfo.InvariantCulture);
                 minusTextView.Visibility = ViewStates.Gone;
             }
-            // With "$" removed, the last three characters are taken to be a separator and two
-            // cents digits: "1,234.56" gives "1,234" and "56".
-            amountString = amountString.Replace("$", "");
+            // The last three characters are taken to be a separator and two cents digits:
+            // "1,234.56" gives "1,234" and "56".
             // Despite the view names, centsTextView receives the whole-dollar part and dotTextView
             // receives the cents.
             centsTextView.Text = amountString.Substring(0, amountString.Length - 3);

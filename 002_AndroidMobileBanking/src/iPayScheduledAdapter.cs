@@ -46,9 +46,7 @@ namespace AndroidMobileBanking
                 amountString = amountDecimal.ToString("N2", CultureInfo.InvariantCulture);
                 view.FindViewById<TextView>(Resource.Id.ipayscheduledamountnegativesign).Visibility = ViewStates.Gone;
             }
-            // Strips the currency symbol because a separate dollar sign view shows it; this only
-            // removes "$".
-            amountString = amountString.Replace("$", "");
+            // The amount carries no currency symbol; a separate dollar sign view shows it.
             var amountColorTextView = view.FindViewById<TextView>(Resource.Id.ipayscheduledamountnegativesign);
             amountColorTextView.SetTextColor(Colors.CurrencyTextColor);
             var dollarAmountTextView = view.FindViewById<TextView>(Resource.Id.ipayscheduledamountdollarsigntextview);
