@@ -273,40 +273,13 @@ namespace AndroidMobileBanking
         }
     }
 
-    public class AlliedP2pWebViewClient : WebViewClient
+    /// <summary>
+    /// Hands text and e-mail links to the phone's apps exactly as the Allied bill-pay view does.
+    /// </summary>
+    public class AlliedP2pWebViewClient : AlliedWebViewClient
     {
-        
-        private Android.App.Activity context { get; set; }
-
-        public AlliedP2pWebViewClient(Android.App.Activity con)
+        public AlliedP2pWebViewClient(Android.App.Activity con) : base(con)
         {
-            this.context = con;
-        }
-
-        /// <summary>
-        /// URLs whose scheme is sms, smsto or mailto are sent out as ActionSendto.
-        /// </summary>
-        public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
-        {
-            string scheme = request.Url.Scheme?.ToLowerInvariant();
-            if (scheme == "sms" || scheme == "smsto" || scheme == "mailto")
-            {
-
-                Intent smsIntent = new Intent(Intent.ActionSendto, request.Url);
-                try
-                {
-                    context.StartActivity(smsIntent);
-                }
-                catch (ActivityNotFoundException)
-                {
-                }
-                return true;
-            }
-            else
-            {
-                // Other URLs follow the default WebViewClient behavior and load in the view.
-                return base.ShouldOverrideUrlLoading(view, request);
-            }
         }
     }
 }
