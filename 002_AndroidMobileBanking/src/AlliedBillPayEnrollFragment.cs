@@ -35,6 +35,17 @@ namespace AndroidMobileBanking
         /// </summary>
         public Action GoBack { get; set; }
 
+        /// <summary>
+        /// Each code is wrapped in "|" delimiters, and the input is wrapped the same way before the
+        /// search. This means only a whole code matches. For example, "KA" cannot match across the
+        /// "AK|AS" boundary.
+        /// </summary>
+        static bool IsStateCode(string text)
+        {
+            string stateCode = "|AA|AE|AP|AL|AK|AS|AZ|AR|CA|CO|CT|DE|DC|FM|FL|GA|GU|HI|ID|IL|IN|IA|KS|KY|LA|ME|MH|MD|MA|MI|MN|MS|MO|MT|NE|NV|NH|NJ|NM|NY|NC|ND|MP|OH|OK|OR|PW|PA|PR|RI|SC|SD|TN|TX|UT|UM|VT|VI|VA|WA|WV|WI|WY|";
+            return stateCode.IndexOf("|" + text + "|", StringComparison.CurrentCulture) > -1;
+        }
+
         RadioButton individualRadio;
         RadioButton businessRadio;
         EditText firstNameEditText;
@@ -210,12 +221,7 @@ namespace AndroidMobileBanking
             {
                 if (stateEditText.Text == "") return;
 
-                // Each code is wrapped in "|" delimiters, and the input is wrapped the same way
-                // before the search. This means only a whole code matches. For example, "KA"
-                // cannot match across the "AK|AS" boundary.
-                string stateCode = "|AA|AE|AP|AL|AK|AS|AZ|AR|CA|CO|CT|DE|DC|FM|FL|GA|GU|HI|ID|IL|IN|IA|KS|KY|LA|ME|MH|MD|MA|MI|MN|MS|MO|MT|NE|NV|NH|NJ|NM|NY|NC|ND|MP|OH|OK|OR|PW|PA|PR|RI|SC|SD|TN|TX|UT|UM|VT|VI|VA|WA|WV|WI|WY|";
-                bool stateValid = stateCode.IndexOf("|" + stateEditText.Text + "|", StringComparison.CurrentCulture) > -1;
-                if (stateValid) { 
+                if (IsStateCode(stateEditText.Text)) { 
                     return;
                 }
                 Toast.MakeText(Activity, "Please enter a valid two digit state code.", ToastLength.Short).Show();
@@ -373,10 +379,7 @@ namespace AndroidMobileBanking
                 return false;
             }
 
-            // This check uses its own list of codes, separate from the one in the focus handler.
-            string stateCode = "|AA|AE|AP|AL|AK|AS|AZ|AR|CA|CO|CT|DE|DC|FM|FL|GA|GU|HI|ID|IL|IN|IA|KS|KY|LA|ME|MH|MD|MA|MI|MN|MS|MO|MT|NE|NV|NH|NJ|NM|NY|NC|ND|MP|OH|OK|OR|PW|PA|PR|RI|SC|SD|TN|TX|UT|UM|VT|VI|VA|WA|WV|WI|WY|";
-            bool stateValid = stateCode.IndexOf("|" + stateEditText.Text + "|", StringComparison.CurrentCulture) > -1;
-            if (!stateValid)
+            if (!IsStateCode(stateEditText.Text))
             {
                 Toast.MakeText(Activity, "Please enter a valid two digit state code.", ToastLength.Short).Show();
                 stateEditText.Text = "";
