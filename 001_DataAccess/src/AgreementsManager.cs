@@ -157,14 +157,15 @@ namespace DataAccess
         public static bool GetUserAgreements()
         {
 #pragma warning disable CS8604 // Possible null reference argument.
-            var list = TransactionManager.GetUserAgreements();
+            // A failed call gives no list, which reads as an empty one.
+            var list = TransactionManager.GetUserAgreements() ?? new List<UserAgreement>();
 
             // If the list holds duplicates of a type, only the first one is used.
             BankingAgreement = list.FirstOrDefault(ua => ua.Type == EnrollType.Banking);
             DepositAgreement = list.FirstOrDefault(ua => ua.Type == EnrollType.Deposit);
-            // Indexing the first element throws on an empty list; the remote-enroll flag is taken
-            // from whichever agreement comes first, not from a specific type.
-            if (list[0] != null)
+            // The remote-enroll flag is taken from whichever agreement comes first, not from a
+            // specific type; an empty list leaves it as it was.
+            if (list.Count > 0 && list[0] != null)
             {
                 RemoteEnrollEnabled = list[0].AllowRemoteEnroll;
             }

@@ -591,9 +591,8 @@ public class CFramework
 
 		try
 		{
-			// Note the branches: true returns the current buffer unchanged with no caching, false
-			// replaces the buffer and returns "".
-			if (bCacheResult)
+			// With caching the buffer is replaced by the token, which is returned either way.
+			if (!bCacheResult)
 			{
 				strResult = this.getXml(this.m_strXmlRequest, strToken);
 			}
@@ -656,8 +655,8 @@ public class CFramework
 		try
 		{
 			// TryParse failure leaves 0, so an unparsable value reads the same as an explicit
-			// zero; parsing uses the current culture.
-			Double.TryParse(this.getXml(this.m_strXmlRequest, strToken), out dResult);
+			// zero; messages carry a dot decimal, whatever the device's culture.
+			Double.TryParse(this.getXml(this.m_strXmlRequest, strToken), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out dResult);
 		}
 		catch
 		{
@@ -804,7 +803,7 @@ public class CFramework
 		{
 			decimal nResult = 0;
 
-			Decimal.TryParse(this.getXml(this.m_strXmlRequest, strToken), out nResult);
+			Decimal.TryParse(this.getXml(this.m_strXmlRequest, strToken), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out nResult);
 
 			return (nResult);
 
@@ -1202,7 +1201,7 @@ public class CFramework
 			if ((sPosEnd >= strTargetToken.Length)
 				&& (sPosEnd > sPosBegin)
 				&& (sPosBegin >= 0)
-				&& (sPosEnd < strRequest.Length))
+				&& (sPosEnd <= strRequest.Length))
 			{
 				strResult = strRequest.Substring(iFormulaIndexStart, (iFormulaIndexEnd - iFormulaIndexStart));
 				strRequest = strRequest.Remove(sPosBegin, (sPosEnd - sPosBegin));

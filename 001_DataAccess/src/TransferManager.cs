@@ -230,7 +230,9 @@ namespace DataAccess
 
             if (DepositAccount.Equals(WithdrawalAccount))
                 message = "Withdrawal and Deposit accounts are the same.";
-            else if (Amount <= 0 || (DepositAccount.Type != AcctType.Credit && DepositAccount.Type != AcctType.Loan && (decimal)deptFunds - Amount <= 0))
+            // A Loan or Credit balance goes down with a deposit (see ScheduleTransfer), so only
+            // there may the amount not exceed it.
+            else if (Amount <= 0 || ((DepositAccount.Type == AcctType.Credit || DepositAccount.Type == AcctType.Loan) && (decimal)deptFunds - Amount < 0))
                 message = "Please enter a valid amount for the transfer.";
             else if (Amount > (decimal)WithdrawalAccount.AvailBal)
                 message = "Withdraw account does not have sufficient funds for this transfer.";
@@ -252,7 +254,9 @@ namespace DataAccess
                 message = "The first scheduled transfer must be in the future.";
             else if (TransferDate < DateTime.Now.Date)
                 message = "Transfer date cannot be before today.";
-            else if (EndDate < TransferDate)
+            // EndDate keeps Reset's default of today when no end was chosen, and counts only for
+            // a recurring series.
+            else if (Recurring && EndDate != DateTime.Now.Date && EndDate < TransferDate)
                 message = "End date cannot be before the first transfer date.";
 
             var result = message == String.Empty;

@@ -230,12 +230,15 @@ namespace AndroidMobileBanking
         /// </summary>
         public async void EnrollUserAgreement()
 		{
-			// async void: exceptions from the enroll call are not observed by the caller, and the
-			// view fields must still be alive when the await resumes.
+			// async void: exceptions from the enroll call are not observed by the caller.
 			progressBar.Visibility = ViewStates.Visible;
 
 			bool success = false;
 			await Task.Run(() => success = AgreementsManager.EnrollUser(DeviceBanking.DTO.EnrollType.Login));
+
+			// The view was destroyed while enrolling (e.g. rotation); the new view shows the agreement again.
+			if (progressBar == null)
+				return;
 
 			progressBar.Visibility = ViewStates.Gone;
 
@@ -260,9 +263,9 @@ namespace AndroidMobileBanking
 			}
 			else
 			{
-				// Even after a failed enrollment the flow moves on to the deposit check, using
-				// whatever needLogOff held before.
+				// On failure the screen stays as is so the user can press accept again.
 				Toast.MakeText(Activity, "I'm sorry, there was an error processing your request, please try again later.", ToastLength.Long).Show();
+				return;
 			}
 
 			//Check if there is a deposit agreement next
@@ -278,6 +281,9 @@ namespace AndroidMobileBanking
 
             bool success = false;
             await Task.Run(() => success = AgreementsManager.EnrollUser(DeviceBanking.DTO.EnrollType.RemoteDeposit));
+
+            if (progressBar == null)
+                return;
 
             progressBar.Visibility = ViewStates.Gone;
 

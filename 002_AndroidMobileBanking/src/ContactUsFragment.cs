@@ -321,7 +321,7 @@ namespace AndroidMobileBanking
                     {
                         // Builds a geo URI such as "geo:40.7,-74.0?z=20", where z=20 asks the map
                         // app for close zoom.
-                        string url = string.Concat("geo:", branch.Latitude.ToString(), ",", branch.Longitude.ToString(), "?z=20");
+                        string url = string.Concat("geo:", branch.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), ",", branch.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture), "?z=20");
                         Android.Net.Uri gmmIntentUri = Android.Net.Uri.Parse(url);
                         Intent mapIntent = new Intent(Intent.ActionView, gmmIntentUri);
                         StartActivity(mapIntent);
@@ -1362,7 +1362,7 @@ emailButton1.SetBackgroundColor(Android.Graphics.Color.Transparent);
                 Button atmButton = new Button(Activity);
                 atmButton.Click += (a, b) =>
                     {
-                        string url = string.Concat("geo:", atm.Latitude.ToString(), ",", atm.Longitude.ToString(), "?z=20");
+                        string url = string.Concat("geo:", atm.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), ",", atm.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture), "?z=20");
                         Android.Net.Uri gmmIntentUri = Android.Net.Uri.Parse(url);
                         Intent mapIntent = new Intent(Intent.ActionView, gmmIntentUri);
                         StartActivity(mapIntent);

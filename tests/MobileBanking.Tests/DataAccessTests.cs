@@ -43,6 +43,21 @@ namespace MobileBanking.Tests
             var stamp = new CAppSettings("<SETTINGRS><TIMESTAMP>20240131235959</TIMESTAMP></SETTINGRS>");
             Assert.Null(stamp.Settings);
             Assert.Equal(new DateTime(2024, 1, 31, 23, 59, 59, DateTimeKind.Utc), stamp.theTimestamp.ToUniversalTime());
+
+            // a branch's coordinates on a phone set to German, where a dot groups thousands
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var branch = new CAppSettings("<SETTINGRS><LOCATIONS><LOCATION><DISPLAY_NM>Main</DISPLAY_NM><LATITUDE>39.7990</LATITUDE>"
+                    + "<LONGITUDE>-89.7010</LONGITUDE></LOCATION></LOCATIONS></SETTINGRS>").theLocations[0];
+                Assert.Equal(39.7990m, branch.Latitude);
+                Assert.Equal(-89.7010m, branch.Longitude);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -213,9 +213,29 @@ namespace MobileBanking.Tests
         [Fact]
         public void RequiredAgreementTakesTheUserIDThenEnrolsAndBackLogsOff()
         {
+            // a bank that sends no agreements at all: the app says it can't go on
+            var agreements = User("lgreen").Agreements;
+            User("lgreen").Agreements = new System.Collections.Generic.List<DeviceBanking.DTO.UserAgreement>();
+            try
+            {
+                Assert.Contains("-- dialog: Unable To Connect --", Do("type \"User ID\" lgreen", "tap Submit", "type Password Change4!", "tap Submit"));
+            }
+            finally
+            {
+                User("lgreen").Agreements = agreements;
+                Phone.Start(f.Url);
+            }
+
             var screen = Do("type \"User ID\" lgreen", "tap Submit", "type Password Change4!", "tap Submit");
             Assert.Contains("headerTextView \"Mobile Banking Agreement\"", screen);
             Assert.Contains("toast: You must enter your User ID in the text field to accept the agreement.", Do("type editText someone", "tap \"I Agree\""));
+            // an enrolment the server turns away (the session ended there) leaves the agreement up and the user outside
+            lock (f.Bank.St)
+                f.Bank.St.Sessions.Clear();
+            screen = Do("type editText lgreen", "tap \"I Agree\"");
+            Assert.Contains("toast: I'm sorry, there was an error processing your request, please try again later.", screen);
+            Assert.Contains("headerTextView \"Mobile Banking Agreement\"", screen);
+            Assert.Contains("headerTextView \"Mobile Banking Agreement\"", Do("tap closeButton", "type \"User ID\" lgreen", "tap Submit", "type Password Change4!", "tap Submit"));
             screen = Do("type editText lgreen", "tap \"I Agree\"");
             Assert.Contains("== LoggedInActivity ==", screen);
             Assert.Contains("[1] Savings 9999 | x9999 | Available: $12,000.00", screen);
